@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ItemUseButton : MonoBehaviour {
+	public EItemType itemType;
+	
+	void OnClick() {
+		GameManager.Instance.readyItem(itemType);
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LevelResetButton : MonoBehaviour {	
+	void OnClick() {
+		UserDataManager.Instance.resetLevelExp();		
+	}
+}

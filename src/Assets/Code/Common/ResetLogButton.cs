@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ResetLogButton : MonoBehaviour 
+{
+	void OnClick()
+	{
+		DataLogManager.sharedManager.reset();
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class WindowSizeCalculator {
+
+	void Start () {
+	}
+
+	void Update () {
+	
+	}
+}

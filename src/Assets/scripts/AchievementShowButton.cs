@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AchievementShowButton : MonoBehaviour
+{	
+	void OnClick()
+	{
+		AGSLeaderboardsClient.ShowLeaderboardsOverlay();
+	}
+}

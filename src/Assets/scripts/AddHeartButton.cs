@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class AddHeartButton : MonoBehaviour
+{
+	void OnClick()
+	{
+
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CoinAddButton : MonoBehaviour {
+	
+	void OnClick () 
+	{
+		UserDataManager.Instance.addMoney(1000);
+	}
+}

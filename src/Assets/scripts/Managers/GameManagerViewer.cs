@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GameManagerViewer : MonoBehaviour{
+
+	public EGameStatus gameStatus;
+
+	void Update(){
+		gameStatus = GameManager.Instance.gameStatus;
+	}
+}

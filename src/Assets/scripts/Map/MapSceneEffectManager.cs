@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class MapSceneEffectManager : SceneEffectManager
+{
+    public ParticleSystem levelUp;
+    public ParticleSystem unlockMap;
+    public ParticleSystem mapHere;
+    
+    public GameObject objTicketUnlocked;
+    
+    public ParticleSystem bossOpenEffect;
+    public ParticleSystem starGetEffect;
+	
+	public static new MapSceneEffectManager Instance{
+		get{ return (MapSceneEffectManager)SceneEffectManager.Instance; }
+	}
+}

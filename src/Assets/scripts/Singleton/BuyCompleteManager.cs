@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class BuyCompleteManager : MonoBehaviour
+{
+	public	BuyCompletePopup	completePopup;
+	
+    private static BuyCompleteManager singletonInstance;
+    private GameObject messageReceiver;
+	
+    public static BuyCompleteManager instance
+    {
+		get
+		{
+			if( singletonInstance == null )
+			{
+				singletonInstance = FindObjectOfType(typeof(BuyCompleteManager)) as BuyCompleteManager;
+			}
+			
+			return singletonInstance;
+		}
+	}
+	
+	void Start ()
+	{
+		completePopup.gameObject.SetActive(false);
+	}
+	
+	public void showPopup (string _text, GameObject _messageReceiver)
+	{
+		completePopup.titleString	= _text;
+		completePopup.gameObject.SetActive(true);
+		messageReceiver	= _messageReceiver;
+		
+		Invoke ("softMoveOut", 0.8f);
+	}
+	
+	void softMoveOut ()
+	{
+		completePopup.gameObject.SetActive(false);
+		
+		if(messageReceiver != null)
+		{
+			messageReceiver.SendMessage ("buyCompleteManagerEnded");
+			messageReceiver = null;
+		}
+	}
+	
+	void OnDestroy ()
+	{
+		singletonInstance = null;
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TicketLockObject : MonoBehaviour {
+	void ticketButtonClicked( ) {
+	}
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class TileDecayAnimation : MonoBehaviour
+{
+    private StopMotionSprite stopMotion;
+
+    void Awake()
+    {
+        UISprite sprite = NGUITools.AddSprite(this.gameObject, AtlasLoader.Loader.atlas, "worm_0");
+        sprite.MakePixelPerfect();
+        sprite.depth = 10;
+        stopMotion = sprite.gameObject.AddComponent<StopMotionSprite>();
+    }
+
+    public void startAnimation(ETileColor _color)
+    {
+        Vector3 go = GameManager.Instance.GetTileSize();
+        stopMotion.forceWidth = (int)go.x;
+        stopMotion.forceHeight = (int)go.y;
+        stopMotion.frameCount = 6;
+        stopMotion.frameTime = 0.17f;
+        stopMotion.isRepeat = true;
+        stopMotion.nameFormat = _color == ETileColor.ETileColorNone ? "worm_block_0" : "worm";
+        stopMotion.startAnimation();
+    }
+
+    void OnDestroy()
+    {
+        Destroy(stopMotion.gameObject);
+    }
+
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class AtlasLoader : MonoBehaviour {
+
+	public UIAtlas atlas;
+	public UIAtlas commonAtlas;
+	public UIFont forText;
+
+	public static AtlasLoader Loader {
+		get {
+			AtlasLoader l = FindObjectOfType(typeof(AtlasLoader)) as AtlasLoader;
+			return l;
+		}
+	}
+
+}

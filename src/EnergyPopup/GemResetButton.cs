@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class GemResetButton : MonoBehaviour {
+
+
+
+	void OnClick(){
+
+		UserDataManager.Instance.resetMoney();
+
+
+	}
+
+
+}

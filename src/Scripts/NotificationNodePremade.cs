@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class NotificationNodePremade : NotificationNode {
+
+	override public void setData( NotificationData _data ) {
+	}
+}

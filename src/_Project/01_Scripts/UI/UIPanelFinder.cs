@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class UIPanelFinder : MonoBehaviour
+{
+	public static UIPanel Panel
+	{
+		get
+		{
+			UIPanelFinder finder	= FindObjectOfType(typeof(UIPanelFinder)) as UIPanelFinder;
+			UIPanel tempPanel = finder.gameObject.GetComponent<UIPanel>();
+			return tempPanel;
+		}
+	}
+}

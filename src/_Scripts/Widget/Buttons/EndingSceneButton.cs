@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EndingSceneButton : MonoBehaviour {
+
+	void OnClick () {
+
+		Application.LoadLevel("map");
+	}
+}
