@@ -1,0 +1,25 @@
+// Stands in for Unity's Java bridge (AndroidJavaObject, AndroidJavaClass): there is no Java here, so calls do nothing.
+using System;
+
+namespace UnityEngine
+{
+	public partial class AndroidJavaObject : IDisposable
+	{
+		public string className;
+		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public void Call(string method, params object[] args) { }
+		public T Call<T>(string method, params object[] args) { return default(T); }
+		public void CallStatic(string method, params object[] args) { }
+		public T CallStatic<T>(string method, params object[] args) { return default(T); }
+		public T Get<T>(string field) { return default(T); }
+		public void Set<T>(string field, T value) { }
+		public T GetStatic<T>(string field) { return default(T); }
+		public void SetStatic<T>(string field, T value) { }
+		public void Dispose() { }
+	}
+
+	public partial class AndroidJavaClass : AndroidJavaObject
+	{
+		public AndroidJavaClass(string className) : base(className) { }
+	}
+}

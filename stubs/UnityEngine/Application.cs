@@ -1,0 +1,115 @@
+// Stands in for UnityEngine.Application, Screen, SystemInfo, Handheld and PlayerPrefs (kept in a file under persistentDataPath).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, Unknown = 42 }
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+	public static partial class Engine
+	{
+		public static RuntimePlatform Platform = RuntimePlatform.Android;
+		public static SystemLanguage Language = SystemLanguage.English;
+		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+	}
+
+	public static partial class Application
+	{
+		internal static string sLevel = "";
+		public static string loadedLevelName { get { return sLevel; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+		public static RuntimePlatform platform { get { return Engine.Platform; } }
+		public static SystemLanguage systemLanguage { get { return Engine.Language; } }
+		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
+		public static string version { get { return "1.0"; } }
+		public static int targetFrameRate = 30;
+		public static bool runInBackground;
+		public static string persistentDataPath
+		{
+			get
+			{
+				string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+				if (string.IsNullOrEmpty(dir)) dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".puzzle-game");
+				Directory.CreateDirectory(dir);
+				return dir;
+			}
+		}
+		public static string dataPath { get { return AppContext.BaseDirectory; } }
+		public static string temporaryCachePath { get { return persistentDataPath; } }
+
+		public static void LoadLevel(string name) { Engine.sLoadName = name; }
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			Engine.sLoadName = name;
+			return Engine.sLoadOp = new AsyncOperation();
+		}
+		public static void OpenURL(string url) { Engine.OpenedURLs.Add(url); }
+		public static void Quit()
+		{
+			Engine.QuitRequested = true;
+			Engine.Broadcast("OnApplicationQuit", null);
+		}
+	}
+
+	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+
+	public static partial class Screen
+	{
+		public static int width { get { return 480; } }
+		public static int height { get { return 800; } }
+		public static float dpi { get { return 240f; } }
+		public static int sleepTimeout = SleepTimeout.SystemSetting;
+		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
+	}
+
+	public static partial class SystemInfo
+	{
+		public static string deviceUniqueIdentifier { get { return "device-" + Environment.MachineName.ToLowerInvariant(); } }
+		public static string deviceModel { get { return "Stand-in"; } }
+		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
+	}
+
+	public static partial class Handheld
+	{
+		public static void ClearShaderCache() { }
+		public static void Vibrate() { }
+	}
+
+	public static partial class PlayerPrefs
+	{
+		internal static Dictionary<string, string> sData;
+		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.txt"); } }
+		static Dictionary<string, string> Data
+		{
+			get
+			{
+				if (sData != null) return sData;
+				sData = new Dictionary<string, string>();
+				if (File.Exists(FilePath))
+					foreach (string line in File.ReadAllLines(FilePath))
+					{
+						int i = line.IndexOf('\t');
+						if (i > 0) sData[Uri.UnescapeDataString(line.Substring(0, i))] = Uri.UnescapeDataString(line.Substring(i + 1));
+					}
+				return sData;
+			}
+		}
+		static void Set(string key, string value) { Data[key] = value; Save(); }
+		public static void Save() { File.WriteAllLines(FilePath, Data.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value))); }
+		public static int GetInt(string key, int def = 0) { return Data.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : def; }
+		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
+		public static float GetFloat(string key, float def = 0) { return Data.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : def; }
+		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
+		public static string GetString(string key, string def = "") { return Data.TryGetValue(key, out string v) ? v : def; }
+		public static void SetString(string key, string value) { Set(key, value); }
+		public static bool HasKey(string key) { return Data.ContainsKey(key); }
+		public static void DeleteKey(string key) { Data.Remove(key); Save(); }
+		public static void DeleteAll() { Data.Clear(); Save(); }
+	}
+}

@@ -1,0 +1,48 @@
+// Stands in for UnityEngine.Input: mouse, touches and keys as the host program sets them.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323 }
+
+	public partial struct Touch
+	{
+		public int fingerId;
+		public Vector2 position, deltaPosition;
+		public TouchPhase phase;
+		public int tapCount;
+		public float deltaTime;
+	}
+
+	public static partial class Input
+	{
+		internal static Vector3 sMouse;
+		internal static HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>(), sKeysUp = new HashSet<KeyCode>();
+		internal static HashSet<int> sButtons = new HashSet<int>(), sButtonsDown = new HashSet<int>(), sButtonsUp = new HashSet<int>();
+		public static bool multiTouchEnabled = true;
+
+		public static Vector3 mousePosition { get { return sMouse; } }
+		public static int touchCount { get { return Engine.Touches.Count; } }
+		public static Touch GetTouch(int i) { return Engine.Touches[i]; }
+		public static Touch[] touches { get { return Engine.Touches.ToArray(); } }
+		public static bool GetKeyDown(KeyCode k) { return sKeysDown.Contains(k); }
+		public static bool GetKeyUp(KeyCode k) { return sKeysUp.Contains(k); }
+		public static bool GetKey(KeyCode k) { return sKeysDown.Contains(k); }
+		public static bool GetMouseButtonDown(int b) { return sButtonsDown.Contains(b); }
+		public static bool GetMouseButtonUp(int b) { return sButtonsUp.Contains(b); }
+		public static bool GetMouseButton(int b) { return sButtons.Contains(b); }
+		public static bool anyKeyDown { get { return sKeysDown.Count > 0 || sButtonsDown.Count > 0; } }
+
+		// a key pressed for one frame is released the next
+		internal static void EndFrame()
+		{
+			sKeysUp = sKeysDown;
+			sKeysDown = new HashSet<KeyCode>();
+			sButtonsDown.Clear();
+			sButtonsUp.Clear();
+		}
+		internal static void Reset() { sMouse = Vector3.zero; sKeysDown.Clear(); sKeysUp.Clear(); sButtons.Clear(); sButtonsDown.Clear(); sButtonsUp.Clear(); }
+	}
+}
