@@ -34,15 +34,15 @@ namespace UnityEngine
 		internal static List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
 		internal static HashSet<MonoBehaviour> sInvokers = new HashSet<MonoBehaviour>();
 		internal static List<Coroutine> sRoutines = new List<Coroutine>();
-		internal static List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
+		internal static List<KeyValuePair<Object, double>> sDestroys = new List<KeyValuePair<Object, double>>();
 		internal static Dictionary<string, GameObject> sPrefabCache = new Dictionary<string, GameObject>();
-		internal static bool sBuildingAsset, sLoading;
+		internal static bool sBuildingAsset, sLoading, sEndOfFrame;
 		internal static List<Component> sPending = new List<Component>();
 		internal static List<GameObject> sCreated = new List<GameObject>();
 		internal static string sLoadName;
 		internal static AsyncOperation sLoadOp;
 
-		public class Invocation { public string method; public float at, rate; }
+		public class Invocation { public string method; public double at; public float rate; }
 
 		public static void Reset()
 		{
@@ -56,6 +56,7 @@ namespace UnityEngine
 			sPending.Clear(); sCreated.Clear(); sBuildingAsset = sLoading = false; sLoadName = null; sLoadOp = null;
 			Scenes.Clear(); Prefabs.Clear(); Values.Clear(); Sizes.Clear(); Errors.Clear(); OpenedURLs.Clear(); Touches.Clear();
 			QuitRequested = false;
+			Social.Active = new UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform();
 			Time.Reset(); Input.Reset(); Application.sLevel = ""; PlayerPrefs.sData = null; Random.seed = 0;
 		}
 
@@ -101,6 +102,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in sObjects.Where(g => !g.mDestroyed && g.transform.parent == null && !g.mKeep).ToList()) DestroyNow(g);
 			Application.sLevel = scene;
+			Time.sLevelStart = Time.sTime;
 			if (!Scenes.TryGetValue(scene, out Action build)) { Debug.LogError("no scene " + scene); return; }
 			sLoading = true;
 			try { build(); }
@@ -126,7 +128,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f)
 		{
-			return !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+			return !f.IsStatic && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
 		}
 		static bool IsStub(Type t) { return t.Assembly == typeof(Engine).Assembly; }
 		static IEnumerable<FieldInfo> Fields(Type type)
@@ -144,7 +146,7 @@ namespace UnityEngine
 				if (IsStub(f.DeclaringType) || !Serialized(f)) continue;
 				Type ft = f.FieldType;
 				string key = f.DeclaringType.Name + "." + f.Name;
-				if (Values.TryGetValue(key, out object v)) { f.SetValue(c, v); continue; }
+				if (Values.TryGetValue(key, out object v)) { f.SetValue(c, v is Func<object> fn ? fn() : v); continue; }
 				object cur = f.GetValue(c);
 				if (cur is Object o ? o : cur != null) continue;
 				if (ft == typeof(string)) f.SetValue(c, "");
@@ -233,7 +235,7 @@ namespace UnityEngine
 				if (t.gameObject.mActive) foreach (GameObject g in Was(t.gameObject)) yield return g;
 		}
 
-		internal static void QueueDestroy(Object o, float t) { sDestroys.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
+		internal static void QueueDestroy(Object o, float t) { sDestroys.Add(new KeyValuePair<Object, double>(o, Time.sTime + t)); }
 
 		internal static void DestroyNow(Object o)
 		{
@@ -355,6 +357,7 @@ namespace UnityEngine
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string method)
 		{
+			if (!owner.mGo.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!"); return null; }
 			Coroutine c = new Coroutine { owner = owner, routine = routine, method = method };
 			owner.mRoutines.Add(c);
 			sRoutines.Add(c);
@@ -376,8 +379,10 @@ namespace UnityEngine
 			RunInvokes();
 			RunRoutines(false);
 			Each("LateUpdate");
+			sEndOfFrame = true;
 			RunRoutines(true);
-			foreach (var d in sDestroys.Where(d => d.Value <= Time.time).ToList()) { sDestroys.Remove(d); DestroyNow(d.Key); }
+			sEndOfFrame = false;
+			foreach (var d in sDestroys.Where(d => Time.Due(d.Value)).ToList()) { sDestroys.Remove(d); DestroyNow(d.Key); }
 			if (sLoadName != null)
 			{
 				string name = sLoadName;
@@ -400,7 +405,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in sInvokers.ToList())
 			{
 				if (b.mDestroyed) { sInvokers.Remove(b); continue; }
-				foreach (Invocation i in b.mInvokes.Where(i => i.at <= Time.time).ToList())
+				foreach (Invocation i in b.mInvokes.Where(i => Time.Due(i.at)).ToList())
 				{
 					if (!b.mInvokes.Contains(i)) continue;
 					if (i.rate < 0) b.mInvokes.Remove(i); else i.at += Math.Max(i.rate, FrameTime);

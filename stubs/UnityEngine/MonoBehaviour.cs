@@ -17,7 +17,7 @@ namespace UnityEngine
 		public void Invoke(string method, float time) { InvokeRepeating(method, time, -1f); }
 		public void InvokeRepeating(string method, float time, float repeatRate)
 		{
-			mInvokes.Add(new Engine.Invocation { method = method, at = Time.time + time, rate = repeatRate });
+			mInvokes.Add(new Engine.Invocation { method = method, at = Time.sTime + time, rate = repeatRate });
 			Engine.sInvokers.Add(this);
 		}
 		public void CancelInvoke() { mInvokes.Clear(); }
@@ -63,7 +63,9 @@ namespace UnityEngine
 		internal IEnumerator routine;
 		internal string method;
 		internal object waitFor;
-		internal float until;
+		internal double until;
+		internal int frame;
+		internal bool inEndOfFrame;
 		internal bool done;
 		internal Coroutine parent;
 
@@ -95,21 +97,24 @@ namespace UnityEngine
 				if (c.done) y = null;
 				else c.parent = this;
 			}
-			if (y is WaitForSeconds w) until = Time.time + w.mSeconds;
+			if (y is WaitForSeconds w) until = Time.sTime + w.mSeconds;
 			waitFor = y;
+			frame = Time.frameCount;
+			inEndOfFrame = Engine.sEndOfFrame;
 		}
 
 		internal bool Ready(bool endOfFrame)
 		{
 			if (done) return false;
+			bool later = Time.frameCount > frame;
 			switch (waitFor)
 			{
-				case WaitForEndOfFrame _: return endOfFrame;
-				case WaitForSeconds _: return !endOfFrame && Time.time >= until;
+				case WaitForEndOfFrame _: return endOfFrame && (later || !inEndOfFrame);
+				case WaitForSeconds _: return !endOfFrame && later && Time.Due(until);
 				case Coroutine c: return false;
-				case AsyncOperation a: return !endOfFrame && a.isDone;
-				case WWW w: return !endOfFrame && w.isDone;
-				default: return !endOfFrame;
+				case AsyncOperation a: return !endOfFrame && later && a.isDone;
+				case WWW w: return !endOfFrame && later && w.isDone;
+				default: return !endOfFrame && later;
 			}
 		}
 	}

@@ -3,21 +3,25 @@ namespace UnityEngine
 {
 	public static partial class Time
 	{
-		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, timeScale = 1f, fixedDeltaTime = 0.02f;
+		internal static double sTime, sUnscaled, sLevelStart;
+		public static float deltaTime, unscaledDeltaTime, timeScale = 1f, fixedDeltaTime = 0.02f;
 		public static int frameCount;
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - sLevelStart; } }
-		internal static float sLevelStart;
+		public static float time { get { return (float)sTime; } }
+		public static float unscaledTime { get { return (float)sUnscaled; } }
+		public static float realtimeSinceStartup { get { return (float)sUnscaled; } }
+		public static float timeSinceLevelLoad { get { return (float)(sTime - sLevelStart); } }
 
 		internal static void Advance(float dt)
 		{
 			frameCount++;
 			unscaledDeltaTime = dt;
-			unscaledTime += dt;
+			sUnscaled += dt;
 			deltaTime = dt * timeScale;
-			time += deltaTime;
+			sTime += deltaTime;
 		}
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = sLevelStart = 0; timeScale = 1f; frameCount = 0; }
+		// a time that is due within a hair of now counts as due (frame times are not exact in float)
+		internal static bool Due(double at) { return sTime >= at - 1e-4; }
+		internal static void Reset() { sTime = sUnscaled = sLevelStart = 0; deltaTime = unscaledDeltaTime = 0; timeScale = 1f; frameCount = 0; }
 	}
 
 	public static partial class Random
