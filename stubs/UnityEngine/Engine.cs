@@ -149,10 +149,10 @@ namespace UnityEngine
 				if (Values.TryGetValue(key, out object v)) { f.SetValue(c, v is Func<object> fn ? fn() : v); continue; }
 				object cur = f.GetValue(c);
 				if (cur is Object o ? o : cur != null) continue;
+				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
 				if (ft == typeof(string)) f.SetValue(c, "");
-				else if (ft.IsArray || (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)))
+				else if (et != null && Serializable(et))
 				{
-					Type et = ft.IsArray ? ft.GetElementType() : ft.GetGenericArguments()[0];
 					Sizes.TryGetValue(key, out int n);
 					IList list = ft.IsArray ? Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(ft);
 					for (int i = 0; i < n; i++)
@@ -163,7 +163,15 @@ namespace UnityEngine
 					f.SetValue(c, list);
 				}
 				else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) f.SetValue(c, Placeholder(c, ft, f.Name, depth));
+				else if (ft.IsClass && Serializable(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
 			}
+		}
+
+		// a type Unity serializes in a script field
+		static bool Serializable(Type t)
+		{
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (t.IsValueType && t.Namespace == "UnityEngine")
+				|| (!t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false));
 		}
 
 		static object Placeholder(Component owner, Type t, string name, int depth)
@@ -501,14 +509,14 @@ namespace UnityEngine
 				return true;
 			}
 			if (t.IsValueType) return true;
-			if (!stub && t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && depth < 7)
+			if (Serializable(t) && depth < 7)
 			{
 				object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				foreach (FieldInfo f in Fields(t))
 				{
-					if (f.IsStatic || !Serialized(f)) continue;
+					if (f.IsStatic || (!stub && !Serialized(f))) continue;
 					object e = f.GetValue(v);
-					if (CopyValue(ref e, map, false, depth + 1)) f.SetValue(copy, e);
+					if (CopyValue(ref e, map, stub, depth + 1)) f.SetValue(copy, e);
 				}
 				v = copy;
 				return true;
