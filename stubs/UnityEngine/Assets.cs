@@ -126,7 +126,7 @@ namespace UnityEngine
 
 	public partial class ParticleSystem : Component
 	{
-		public float duration = 5f, startDelay, startLifetime = 5f, startSpeed = 5f, startSize = 1f, playbackSpeed = 1f, emissionRate = 10f;
+		public float duration = 1f, startDelay, startLifetime = 1f, startSpeed = 5f, startSize = 1f, playbackSpeed = 1f, emissionRate = 10f;
 		public bool loop = true, playOnAwake = true, enableEmission = true;
 		public Color startColor = Color.white;
 		float mStart = -1f;
