@@ -46,7 +46,7 @@ public class GameStartManager : MonoBehaviour {
 			SceneSingleton<NetworkHandler>.Instance.version(GameDataManager.GAME_VERSION, networkHandlerOnVersion);
 		}
 		
-		if (GameDataManager.Instance.gameDataLoadingType == GameDataLoadingType.ALWAYS_LOAD_FROM_PLIST_USING_NORMALIZED_NAME) {
+		if (GameDataManager.Instance.gameDataLoadingType == EGameDataLoadingType.InResource) {
 			GameDataManager.Instance.translateAllData();
 		}
 		

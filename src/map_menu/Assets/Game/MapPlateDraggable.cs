@@ -259,7 +259,7 @@ public class MapPlateDraggable : MonoBehaviour
 
         int nextEnableIndex = GameDataManager.Instance.currentClearedIndex;
 
-        if ((int)GameManager.Instance.clearedStatus > (int)EClearedState.Finished && UserDataManager.Instance.canDailyBonusGet == false)
+        if ((int)GameManager.Instance.clearedStatus > (int)EGameClearedStatus.Finished && UserDataManager.Instance.canDailyBonusGet == false)
         {
             // 1 stage 클리어 못한 경우
             nextEnableIndex -= 1;
@@ -1112,7 +1112,7 @@ public class MapPlateDraggable : MonoBehaviour
                 if (_m.bossID >= 0)
                 {
                     if (_m.getIndex() > maxReachedIndex
-                        || (_m.getIndex() == maxReachedIndex && ((int)GameManager.Instance.clearedStatus > (int)EClearedState.Finished)))
+                        || (_m.getIndex() == maxReachedIndex && ((int)GameManager.Instance.clearedStatus > (int)EGameClearedStatus.Finished)))
                     {
                         int chapter = _m.getChapter() - 1;
                         UISprite hand = chapter < handSprites.Count ? handSprites[chapter] : null;

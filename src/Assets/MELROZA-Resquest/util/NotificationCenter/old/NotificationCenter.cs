@@ -17,7 +17,7 @@ public class NotificationCenter : SceneSingleton<NotificationCenter>
 
 #region Observer
 
-    public void AddObserver(Observer observer, string message, GameObject sender)
+    public void AddObserver(Observer observer, string message, GameObject sender = null)
     {
         Observing observing = null;
         List<Observing> observings = null;
