@@ -1,0 +1,71 @@
+// Stands in for Stan's Assets AndroidNative dialogs, local notifications, cloud messaging and Google Play scores: dialogs and notifications are recorded; no push service; not signed in.
+using System;
+using System.Collections.Generic;
+
+public enum AndroidDialogResult { YES, NO }
+
+public class AndroidDialog
+{
+	// dialogs shown so far
+	public static readonly List<AndroidDialog> shown = new List<AndroidDialog>();
+
+	public string title;
+	public string message;
+	public event Action<AndroidDialogResult> OnComplete;
+
+	public static AndroidDialog Create(string title, string message, string yes, string no)
+	{
+		AndroidDialog dialog = new AndroidDialog { title = title, message = message };
+		shown.Add(dialog);
+		return dialog;
+	}
+}
+
+public class AndroidNotificationManager : SA_Singleton<AndroidNotificationManager>
+{
+	public static readonly List<string> calls = new List<string>();
+	private int lastId;
+
+	public int ScheduleLocalNotification(string title, string message, int seconds)
+	{
+		lastId++;
+		calls.Add("ScheduleLocalNotification(" + lastId + ", " + title + ", " + message + ", " + seconds + ")");
+		return lastId;
+	}
+
+	public void CancelLocalNotification(int id, bool clearFromPrefs)
+	{
+		calls.Add("CancelLocalNotification(" + id + ")");
+	}
+
+	public void CancelAllLocalNotifications()
+	{
+		calls.Add("CancelAllLocalNotifications()");
+	}
+}
+
+// no push service here: registering fails
+public class GoogleCloudMessageService : SA_Singleton<GoogleCloudMessageService>
+{
+	public string registrationId = string.Empty;
+
+	public void InitPushNotifications()
+	{
+	}
+
+	public void RgisterDevice()
+	{
+		dispatch("cloud_message_service_registration_failed", null);
+	}
+}
+
+public enum GPBoardTimeSpan { TODAY, WEEK, ALL_TIME }
+public enum GPCollectionType { GLOBAL, FRIENDS }
+
+public class GooglePlayManager : SA_Singleton<GooglePlayManager>
+{
+	// not signed in: no scores are loaded
+	public void LoadPlayerCenteredScores(string leaderboardId, GPBoardTimeSpan span, GPCollectionType collection, int maxResults)
+	{
+	}
+}
