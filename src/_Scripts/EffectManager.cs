@@ -25,9 +25,8 @@ public class EffectManager : MonoBehaviour {
 		EffectText effect = null;
 		scoreEffectDic.TryGetValue(key, out effect);
 		if (effect == null) {
-			GameObject go = NGUITools.AddChild(gameObject);
-			go.AddComponent<UILabel>();
-			effect = go.AddComponent<EffectText>();
+			UILabel label = NGUITools.AddWidget<UILabel>(gameObject);
+			effect = label.gameObject.AddComponent<EffectText>();
 			effect.setAtlasAndFont(atlas, font);
 			scoreEffectDic[key] = effect;
 		}

@@ -556,7 +556,7 @@ public class MapPlateDraggable : MonoBehaviour
                 tickButton.isUnlocked = true;
             }
 
-            Invoke("moveToIndex", index, 0.1f);
+            this.Invoke("moveToIndex", index, 0.1f);
         }
         else
         {
@@ -751,7 +751,7 @@ public class MapPlateDraggable : MonoBehaviour
             {
                 float delay = ++count * term;
 
-                Invoke("buttonAppear", btn, delay);
+                this.Invoke("buttonAppear", btn, delay);
             }
         }
 
