@@ -209,8 +209,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 					touchedTile.saveTilePrevPosition();
 					willSwitchedTile.saveTilePrevPosition();
 
-					moveTile( touchedTile, xDirection, yDirection, true);
-					moveTile( willSwitchedTile, xDirection * -1, yDirection * -1, true);
+					moveTile( touchedTile, xDirection, yDirection, true, true);
+					moveTile( willSwitchedTile, xDirection * -1, yDirection * -1, true, true);
 
 					GameManager.Instance.gameStatus = EGameStatus.Moving;
 					return true;
@@ -740,7 +740,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 
 					
 					// if get new bomb.
-					if(tileStatus(tile.getRow(), tile.getCol()) > EMovingResult.Moved && isMatchedTileExist)
+					if(tileStatus(tile.getRow(), tile.getCol()) > ETileStatus.Normal && isMatchedTileExist)
 					{
 						TweenPosition pos = TweenPosition.Begin( tile.gameObject, scoringTime * 0.9f, tileMatchMaker.bombTile.transform.localPosition);
 						pos.method = UITweener.Method.EaseIn;
@@ -1056,7 +1056,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		}
 		else if( toBeBombType == ETileType.Bomb_M6) 
 		{
-			tileAimingActionBombShape( _target, _aiming, _actionType, 1);
+			tileAimingActionBombShape( _target, _aiming, _actionType, 1, 0);
 		}
 		else if( toBeBombType == ETileType.Bomb_BigM4) 
 		{

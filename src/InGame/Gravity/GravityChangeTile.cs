@@ -37,7 +37,7 @@ public class GravityChangeTile : MonoBehaviour {
 	}
 
 	
-	void OnDestory(){
+	void OnDestroy(){
 		
 		if(gravitySprite != null)		Destroy (gravitySprite.gameObject);
 		if(gravityLabel != null)		Destroy (gravityLabel.gameObject);

@@ -124,7 +124,7 @@ public class GameSceneTargetManager : MonoBehaviour {
 	
 	private bool gameCompleted;
 	
-	public bool getTarget(EGameSuccessType _type, Tile _target, int _count)
+	public bool getTarget(EGameSuccessType _type, Tile _target, int _count = 1)
 	{
 		if (_type != targetSuccessType) {
 			return false;

@@ -16,7 +16,7 @@ public class Crosshair : MonoBehaviour
 
     public float upperHeight { get { return this.targetUpperPosition.y; } }
 	
-	public void setCrosshairType(ECrosshairType _type, Tile _tile)
+	public void setCrosshairType(ECrosshairType _type, Tile _tile = null)
 	{
 		if (_type == ECrosshairType.Disabled || _tile == null)
 		{

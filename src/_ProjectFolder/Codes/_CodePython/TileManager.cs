@@ -625,7 +625,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		return mirror;
 	}
 
-	public bool breakMirror(Tile _t, bool _withBomb)
+	public bool breakMirror(Tile _t, bool _withBomb = true)
 	{
 		if (_t == null)
 			return false;

@@ -50,7 +50,7 @@ public class SceneEffectManager : MonoBehaviour
 
     // 이펙트를 생성하는 함수
     public GameObject makeEffectObj(GameObject _effectObj, Vector3 _pos
-                                    , GameObject _parent, bool _destroyAuto)
+                                    , GameObject _parent, bool _destroyAuto = true)
     {
         if (_effectObj == null) {
             return null;

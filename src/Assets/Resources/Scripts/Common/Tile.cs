@@ -630,7 +630,7 @@ public class Tile : MonoBehaviour
 		eachTileAnimation(false, true);
 	}
 	
-	public void eachTileAnimation(bool _decayed, bool _playRemoveAnimation)
+	public void eachTileAnimation(bool _decayed, bool _playRemoveAnimation = true)
 	{
 		TweenScale ts = TweenScale.Begin(this.gameObject, eachTileAniTime, new Vector3(0.005f, 0.005f, 1));
 		ts.method = UITweener.Method.EaseInOut;
@@ -1106,7 +1106,7 @@ public class Tile : MonoBehaviour
 		}
 	}
 	
-	public bool isTileBombCanShoot(bool _hasOwnerShip)
+	public bool isTileBombCanShoot(bool _hasOwnerShip = true)
 	{
 		if((int)type <= 2)
 			return false;

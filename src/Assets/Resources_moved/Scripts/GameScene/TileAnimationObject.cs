@@ -236,8 +236,6 @@ public class TileAnimationObject : MonoBehaviour {
         }
         if (_t.TimeBombID > 0) {
             timeBombManager.attack(_t, 1);
-            int point = GameDataManager.scoreManager.score(EScoreAddType.HitDwarf);
-            tManager.pushScore(_t, point);
         }
         if (_t.DwarfID > 0) {
             bossManager.moveDwarfAway(_t);

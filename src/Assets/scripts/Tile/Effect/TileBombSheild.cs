@@ -23,7 +23,7 @@ public class TileBombSheild : MonoBehaviour {
 
     void fadeOutEnded()
     {
-        Destroy(gameObject);
+        Destroy(this);
     }
     void OnDestroy()
     {

@@ -91,7 +91,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			{
 				int moveY = (gravityMovingDirection == EMovingDirection.Horizontal) ? -1 + i * 2 : 0;
 				int moveX = (gravityMovingDirection == EMovingDirection.Vertical) ? -1 + i * 2 : 0;
-				if (tileStatus(sd.row + moveY, sd.col + moveX) != ETileBindingStatus.Static)
+				if (tileStatus(sd.row + moveY, sd.col + moveX) > ETileStatus.Boundary)
 				{
 					if (i == 0)
 					{
@@ -201,7 +201,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				{
 					continue;
 				}
-				if (!basketSpriteDic.ContainsKey(hashKey))
+				if (basketSpriteDic.ContainsKey(hashKey))
 				{
 					continue;
 				}

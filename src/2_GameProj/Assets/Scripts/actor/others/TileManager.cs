@@ -1029,7 +1029,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		
 		bool virusSpreaded = false;
 		
-		ETileType virusType = _weakVirus ? ETileType.WEAK_VIRUS : ETileType.VIRUS;
+		ETileType virusType = _weakVirus ? ETileType.WeakVirus : ETileType.Virus;
 		List<Tile> allVirus = makeRandomTiles(-1, virusType);
 		
 		// null일 경우 확산시킬 바이러스를 찾지 못한 경우
@@ -1078,7 +1078,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			else
 			{	
 				Tile anotherTile = nearRandomTile(willBeInfested, false);
-				ETileType temp = _weakVirus ? ETileType.VIRUS : ETileType.WEAK_VIRUS;
+				ETileType temp = _weakVirus ? ETileType.Virus : ETileType.WeakVirus;
 				
 				if (anotherTile != null && anotherTile.getTileType() != virusType && anotherTile.getTileType() != temp)
 				{	
