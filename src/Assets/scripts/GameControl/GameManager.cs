@@ -119,10 +119,10 @@ public class GameManager
 		mMaxAlienCount = mMapData.shadowCoordDataList.Count;
 		mAlienCount = mMaxAlienCount;
 		mDwarfCount = 0;
-		mReqDwarfCount = mMapData.reqDwarfCount;
+		mReqDwarfCount = mMapData.dwarfPositionList.Count;
 		mMirrorCount = 0;
 		mStoredMirrorCount = 0;
-		mMaxMirrorCount = mMapData.reqMirrorCount;
+		mMaxMirrorCount = mMapData.mirrorPositionList.Count;
 
 		missionCheckerList.Clear();
 		foreach (KeyValuePair<ETileColor, StMissionInfo> pair in mMapData.missionInfoDic) {
@@ -312,7 +312,6 @@ public class GameManager
 		if (isScoreGoal && getIsSucceeded(goal)) {
 			goalSucceededAndEnd(goal);
 		} else {
-			mFailType = mMoveCountLimit > 0 ? EGameFailType.MoveCountOver : EGameFailType.TimeOver;
 			endGame(false);
 		}
 	}
@@ -584,13 +583,9 @@ public class GameManager
 		return mMaxAlienCount;
 	}
 
+	// 그림자를 모두 없앴으면 NotExist (게임이 곧 끝난다)
 	public EAlienStatus allAlienStatus {
-		get {
-			if (mMaxAlienCount <= 0) {
-				return EAlienStatus.None;
-			}
-			return mAlienCount > 0 ? EAlienStatus.Exist : EAlienStatus.NotExist;
-		}
+		get { return (mMaxAlienCount > 0 && mAlienCount <= 0) ? EAlienStatus.NotExist : EAlienStatus.Normal; }
 	}
 
 	public void setAlienKilled(int _count)
