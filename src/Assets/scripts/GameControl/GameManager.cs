@@ -328,9 +328,8 @@ public class GameManager
 	{
 		mIsGameOver = true;
 		mIsGameSucceeded = _isSuccess;
-		int restMoveCount = Mathf.Max(0, mMoveCountLimit - mMoveCount);
 		foreach (IGameManager listener in listeners) {
-			listener.endGame(mScore, restMoveCount, _isSuccess);
+			listener.endGame(mScore, mMoveCount, _isSuccess);
 		}
 	}
 	#endregion
@@ -377,6 +376,7 @@ public class GameManager
 		foreach (IGameManager listener in listeners) {
 			listener.addScore(_score, mScore);
 		}
+		checkGameEnd();
 	}
 
 	public int getScore()
@@ -505,10 +505,10 @@ public class GameManager
 		mPlayingEffectCount += _count;
 	}
 
+	// 이펙트가 도착하면 목표 콜백(addScore, setAlienKilled ...)이 이어서 불리고 거기서 종료를 확인한다
 	public void removePlayingEffectCount(int _count)
 	{
 		mPlayingEffectCount -= _count;
-		checkGameEnd();
 	}
 	#endregion
 
