@@ -96,6 +96,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	private bool mBonusTurnActivated;
 	private bool bombIgnited;
 	private bool endingEffectPlayed;
+	private int restMoveCount;
 	private int pickAxeRow, pickAxeCol, prevPickAxeRow, prevPickAxeCol;
 	private EItemType pickAxeType;
 	private Vector3 aniHidePosition, aniShowPosition;
@@ -242,20 +243,22 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	#region items
 	void itemUseAction(EItemType _type)
 	{
-		if (!activatedItemList.Contains(_type))
-		{
-			activatedItemList.Add(_type);
-		}
 		switch (_type)
 		{
+		case EItemType.InGame_AddRange:
+			activatedItemList.Add(_type);
+			break;
 		case EItemType.InGame_DeactivateVirus:
+			activatedItemList.Add(_type);
 			virusDeactivateCount = GameDataManager.Instance.getItemData(_type).itemValue;
 			break;
 		case EItemType.InGame_FreezeGravity:
+			activatedItemList.Add(_type);
 			gManager.disableGravity(GameDataManager.Instance.getItemData(_type).itemValue);
 			break;
 		case EItemType.InGame_RemoveOneArea:
 		case EItemType.InGame_RemoveAreas:
+			activatedItemList.Add(_type);
 			pickaxeReady(_type);
 			GameSceneItemUIManager itemManager = FindObjectOfType(typeof(GameSceneItemUIManager)) as GameSceneItemUIManager;
 			if (itemManager != null)
@@ -264,17 +267,14 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			}
 			break;
 		case EItemType.InGame_Shuffle:
-			activatedItemList.Remove(_type);
 			shuffleAllTile(false, true);
 			break;
 		case EItemType.InGame_BombShuffle:
-			activatedItemList.Remove(_type);
 			shuffleAllTile(true, true);
 			break;
 		case EItemType.InGame_M5:
 		case EItemType.InGame_M6:
 		case EItemType.InGame_8Combo:
-			activatedItemList.Remove(_type);
 			makeBomb(_type);
 			break;
 		}
@@ -307,16 +307,17 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		}
 	}
 
-	// 한 색을 없애는 붓 : 남은 색으로 다시 칠한다.
+	// 한 색(마지막 색)을 없애는 붓 : 그 색 블록을 남은 색으로 다시 칠한다.
 	void useMagicBrush()
 	{
 		if (!GameManager.Instance.useItem(EItemType.BGame_RemoveOneColorPermanant))
 		{
 			return;
 		}
+		ETileColor removedColor = (ETileColor)(GameManager.mapData.getColorCount() - 1);
 		foreach (Tile t in tileTable.Values)
 		{
-			if (t.getTileType() == ETileType.Normal)
+			while (t.getTileColor() == removedColor)
 			{
 				t.ShuffleTile();
 			}
@@ -440,21 +441,21 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		tp.method = UITweener.Method.EaseIn;
 	}
 
-	void endingEffectReady()
+	void endingEffectReady(int _finalMoveCount)
 	{
 		endingEffectPlayed = false;
+		restMoveCount = GameManager.Instance.getMoveCountLimit() - _finalMoveCount;
 	}
 
 	// 남은 이동 횟수만큼 일반 블록을 폭탄으로 바꾼다.
 	void replaceNormalBlockToExplosiveWithRestCount()
 	{
 		GameManager.Instance.endingStatus = EGameEndingStatus.Succeeded_Explosive;
-		int restCount = GameManager.Instance.getMoveCountLimit() - restMoveBase;
-		if (restCount <= 0)
+		if (restMoveCount <= 0)
 		{
 			return;
 		}
-		foreach (Tile t in makeRandomTiles(restCount, ETileType.Normal))
+		foreach (Tile t in makeRandomTiles(restMoveCount, ETileType.Normal))
 		{
 			t.SetTileType(randomBombType);
 			t.isProtected = true;

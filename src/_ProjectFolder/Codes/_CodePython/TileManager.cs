@@ -405,7 +405,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	{
 		EventLogManager.SendEvents();
 
-		endingEffectReady();
+		endingEffectReady(_finalMoveCount);
 
 		if (_isSuccess)
 		{
