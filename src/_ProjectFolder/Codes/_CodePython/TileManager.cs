@@ -405,7 +405,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	{
 		EventLogManager.SendEvents();
 
-		endingEffectReady();
+		endingEffectReady(_finalMoveCount);
 
 		if (_isSuccess)
 		{
@@ -625,7 +625,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		return mirror;
 	}
 
-	public bool breakMirror(Tile _t, bool _withBomb)
+	public bool breakMirror(Tile _t, bool _withBomb = true)
 	{
 		if (_t == null)
 			return false;
