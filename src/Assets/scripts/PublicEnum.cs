@@ -221,6 +221,7 @@ public enum EGameEndingStatus
 
 public enum EGameFailType
 {
+	None,
 	BeatenByBoss,
 	OverShuffled,
 	TimeBombCountdownEnded,
