@@ -81,8 +81,6 @@ public enum ETileType
 	Crystal,
 	CrystalVirus,
 	CrystalWeakVirus,
-	VIRUS = Virus,
-	WEAK_VIRUS = WeakVirus,
 }
 
 public enum ETileColor
