@@ -209,11 +209,11 @@ public class GameManager
 			pause = false;
 		}
 
-		int second = (int)mRemainTime;
+		int second = tickSecond;
 		mRemainTime = Mathf.Max(0f, mRemainTime - _delta);
-		if ((int)mRemainTime != second) {
+		if (tickSecond != second) {
 			foreach (IGameManager listener in listeners) {
-				listener.timeTicked((int)mRemainTime);
+				listener.timeTicked(tickSecond);
 			}
 		}
 		checkGameEnd();
@@ -419,8 +419,13 @@ public class GameManager
 	{
 		mRemainTime += _second;
 		foreach (IGameManager listener in listeners) {
-			listener.timeTicked((int)mRemainTime);
+			listener.timeTicked(tickSecond);
 		}
+	}
+
+	// timeTicked 로 보내는 값 (표시는 +1 : 남은 시간을 올림한 초)
+	private int tickSecond {
+		get { return Mathf.CeilToInt(mRemainTime) - 1; }
 	}
 
 	public int phaseCount {
