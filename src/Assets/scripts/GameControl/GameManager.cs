@@ -745,7 +745,7 @@ public class GameManager
 		get { return mRewardMoney; }
 	}
 
-	// 결과 저장 : 최고 점수, 진행 상황, 경험치, 처음 클리어 보상
+	// 결과 저장 : 최고 점수, 진행 상황, 경험치, 처음 클리어 보상 (코인은 결과 팝업에서 받는다)
 	public void clearStageAfterGame()
 	{
 		mRewardMoney = 0;
@@ -755,7 +755,11 @@ public class GameManager
 		}
 
 		int index = mMapData.getIndex();
-		UserDataManager.Instance.addExp(mMapData.starCount(mScore));
+		// 경험치는 점수의 1/10. 레벨업하면 그 레벨의 보상 코인
+		int level = UserDataManager.Instance.currentLevel;
+		if (UserDataManager.Instance.addExp(mScore / 10)) {
+			mRewardMoney += GameDataManager.Instance.getExpData(level).moneyReward;
+		}
 
 		if (mMapData.getStageType() == EStageType.WickedStage) {
 			GameDataManager.Instance.saveWickedStageIndex(index, true);
