@@ -81,8 +81,6 @@ public enum ETileType
 	Crystal,
 	CrystalVirus,
 	CrystalWeakVirus,
-	VIRUS = Virus,
-	WEAK_VIRUS = WeakVirus,
 }
 
 public enum ETileColor
@@ -221,6 +219,7 @@ public enum EGameEndingStatus
 
 public enum EGameFailType
 {
+	None,
 	BeatenByBoss,
 	OverShuffled,
 	TimeBombCountdownEnded,
