@@ -18,6 +18,11 @@ public abstract class UITweener : MonoBehaviour
 	float mWaited;
 	float mFactor;
 
+	public Transform cachedTransform
+	{
+		get { return transform; }
+	}
+
 	public GameObject eventReceiver
 	{
 		get { return mEventReceiver; }
@@ -93,11 +98,6 @@ public class TweenPosition : UITweener
 	public Vector3 from;
 	public Vector3 to;
 
-	public Transform cachedTransform
-	{
-		get { return transform; }
-	}
-
 	protected override void OnUpdate(float f)
 	{
 		transform.localPosition = from * (1f - f) + to * f;
@@ -116,11 +116,6 @@ public class TweenScale : UITweener
 {
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
-
-	public Transform cachedTransform
-	{
-		get { return transform; }
-	}
 
 	protected override void OnUpdate(float f)
 	{
