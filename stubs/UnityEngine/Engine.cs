@@ -36,6 +36,7 @@ namespace UnityEngine
 		internal static List<Coroutine> sRoutines = new List<Coroutine>();
 		internal static List<KeyValuePair<Object, double>> sDestroys = new List<KeyValuePair<Object, double>>();
 		internal static Dictionary<string, GameObject> sPrefabCache = new Dictionary<string, GameObject>();
+		static Dictionary<Type, Component> sSamples = new Dictionary<Type, Component>();
 		internal static bool sBuildingAsset, sLoading, sEndOfFrame;
 		internal static List<Component> sPending = new List<Component>();
 		internal static List<GameObject> sCreated = new List<GameObject>();
@@ -52,7 +53,7 @@ namespace UnityEngine
 					t.gameObject.mDestroyed = true;
 					foreach (Component c in t.gameObject.mComps) c.mDestroyed = true;
 				}
-			sObjects.Clear(); sBehaviours.Clear(); sInvokers.Clear(); sRoutines.Clear(); sDestroys.Clear(); sPrefabCache.Clear();
+			sObjects.Clear(); sBehaviours.Clear(); sInvokers.Clear(); sRoutines.Clear(); sDestroys.Clear(); sPrefabCache.Clear(); sSamples.Clear();
 			sPending.Clear(); sCreated.Clear(); sBuildingAsset = sLoading = false; sLoadName = null; sLoadOp = null;
 			Scenes.Clear(); Prefabs.Clear(); Values.Clear(); Sizes.Clear(); Errors.Clear(); OpenedURLs.Clear(); Touches.Clear();
 			QuitRequested = false;
@@ -184,13 +185,17 @@ namespace UnityEngine
 				if (found != null) return found;
 				if (t.IsAbstract || depth >= FillDepth) return null;
 			}
+			// a sample or prefab field holds an asset outside the scene, one per type
+			bool asset = sBuildingAsset, sample = name.IndexOf("sample", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+			if (sample && t != typeof(GameObject) && sSamples.TryGetValue(t, out Component made)) return made;
+			sBuildingAsset |= sample;
 			GameObject child = new GameObject(name);
-			child.transform.SetParent(owner.transform, false);
-			if (t == typeof(GameObject)) return child;
-			if (t == typeof(Transform)) return child.transform;
-			Component comp = child.AddComponent(t);
-			Fill(comp, depth + 1);
-			return comp;
+			if (child.mAsset == owner.mGo.mAsset) child.transform.SetParent(owner.transform, false);
+			Component comp = t == typeof(GameObject) ? null : t == typeof(Transform) ? child.transform : child.AddComponent(t);
+			if (sample && comp != null) sSamples[t] = comp;
+			if (comp != null && !(comp is Transform)) Fill(comp, sample ? 0 : depth + 1);
+			sBuildingAsset = asset;
+			return t == typeof(GameObject) ? child : (object)comp;
 		}
 
 		// ---- components and life cycle
