@@ -189,8 +189,8 @@ namespace UnityEngine
 			bool asset = sBuildingAsset, sample = name.IndexOf("sample", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
 			if (sample && t != typeof(GameObject) && sSamples.TryGetValue(t, out Component made)) return made;
 			sBuildingAsset |= sample;
-			GameObject child = new GameObject(name);
-			if (child.mAsset == owner.mGo.mAsset) child.transform.SetParent(owner.transform, false);
+			GameObject child = new GameObject(sample && t != typeof(GameObject) ? t.Name : name);
+			if (!sample) child.transform.SetParent(owner.transform, false);
 			Component comp = t == typeof(GameObject) ? null : t == typeof(Transform) ? child.transform : child.AddComponent(t);
 			if (sample && comp != null) sSamples[t] = comp;
 			if (comp != null && !(comp is Transform)) Fill(comp, sample ? 0 : depth + 1);

@@ -16,25 +16,25 @@ public class ItemButton : MonoBehaviour
 	[System.NonSerialized]
 	public EItemSideUIType plateUIType;
 	
-	[System.NonSerialized]
+	[HideInInspector]
 	public UISprite plusSprite; 
 	
-	[System.NonSerialized]
+	[HideInInspector]
 	public UISprite iconSprite; 
 	
-	[System.NonSerialized]
+	[HideInInspector]
 	public UISprite iconBGSprite; 
 	
-	[System.NonSerialized]
+	[HideInInspector]
 	public UISprite checkedSprite;
 	
-	[System.NonSerialized]
+	[HideInInspector]
 	public UISprite checkedBadgeSprite; 
 	
-	[System.NonSerialized]
+	[HideInInspector]
 	public UISprite countBG;
 	
-	[System.NonSerialized]
+	[HideInInspector]
 	public UILabel countLabel;
 	
 	[System.NonSerialized]
