@@ -11,6 +11,7 @@ public class DataLoaderComponent : MonoBehaviour
     public UILabel errorLabel         = null;
     public GameObject[] messageReceiverList;
     public bool isTestVersion = false;
+    public static string DATA_URL = "http://gamedata.example/";
     
     private int dataLoadCount;
     private int dataLoadReqCount;
@@ -46,7 +47,7 @@ public class DataLoaderComponent : MonoBehaviour
     private IEnumerator dataLoadWithSrc(object _arg)
     {
         string src = _arg.ToString();
-        string url = "http://gamedata.example/";
+        string url = DATA_URL;
         if (isTestVersion) url += "map_test";
         else url += "map";
         url = url + "/" + src + ".xml";
