@@ -175,7 +175,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		}
 		else
 		{
-			openingFlagMoveEnded();
+			Invoke("openingFlagMoveEnded", 0.1f);
 		}
 	}
 
@@ -241,6 +241,9 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	}
 
 	#region items
+	// 바이러스 정지, 중력 고정 아이템이 유지되는 턴 수
+	private const int ITEM_EFFECT_TURN = 3;
+
 	void itemUseAction(EItemType _type)
 	{
 		switch (_type)
@@ -250,11 +253,11 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			break;
 		case EItemType.InGame_DeactivateVirus:
 			activatedItemList.Add(_type);
-			virusDeactivateCount = GameDataManager.Instance.getItemData(_type).itemValue;
+			virusDeactivateCount = ITEM_EFFECT_TURN;
 			break;
 		case EItemType.InGame_FreezeGravity:
 			activatedItemList.Add(_type);
-			gManager.disableGravity(GameDataManager.Instance.getItemData(_type).itemValue);
+			gManager.disableGravity(ITEM_EFFECT_TURN);
 			break;
 		case EItemType.InGame_RemoveOneArea:
 		case EItemType.InGame_RemoveAreas:
