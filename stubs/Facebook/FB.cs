@@ -44,6 +44,14 @@ public static class FB
 		IsLoggedIn = true;
 	}
 
+	public static void SignOutForTest()
+	{
+		userId = null;
+		userName = null;
+		friendNames.Clear();
+		IsLoggedIn = false;
+	}
+
 	public static void Init(InitDelegate onInitComplete)
 	{
 		IsInitialized = true;

@@ -12,14 +12,16 @@ public static class GameServer
 {
 	class User
 	{
-		public string fbid, fbname = "", fbphoto = "", deviceId = "", pushToken = "";
+		public string fbid, fbname = "", fbphoto = "";
 		public int current, ticket = -1, score;
+		public bool accessed;
 		public Dictionary<int, int> stageScores = new Dictionary<int, int>();
 		public HashSet<string> friends = new HashSet<string>();
 	}
 
 	static HttpListener listener;
 	static readonly Dictionary<string, User> users = new Dictionary<string, User>();
+	// device id -> push token
 	static readonly Dictionary<string, string> pushTokens = new Dictionary<string, string>();
 	// a blank 1x1 picture
 	static readonly byte[] picture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
@@ -116,8 +118,8 @@ public static class GameServer
 			User me = Find((string)token["fbid"], true);
 			me.fbname = (string)token["fbname"];
 			me.fbphoto = (string)token["fbphoto"];
-			me.deviceId = (string)token["device_id"];
-			if (token.ContainsKey("push_token")) me.pushToken = (string)token["push_token"];
+			me.accessed = true;
+			if (token.ContainsKey("push_token")) pushTokens[(string)token["device_id"]] = (string)token["push_token"];
 			return Ok(UserData(me));
 		}
 		User user = token.ContainsKey("fbid") ? Find((string)token["fbid"], false) : null;
@@ -179,7 +181,7 @@ public static class GameServer
 	{
 		List<User> list = new List<User>();
 		foreach (string id in user.friends)
-			if (users[id].deviceId != "") list.Add(users[id]);
+			if (users[id].accessed) list.Add(users[id]);
 		return list;
 	}
 
