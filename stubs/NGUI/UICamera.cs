@@ -26,7 +26,7 @@ public class UICamera : MonoBehaviour
 		Send(mTouch.pressed, "OnPress", true);
 	}
 
-	// the finger moves to pos: OnDrag(delta) goes to the pressed object, else to go
+	// the finger moves to pos: OnDrag(delta) goes to the pressed object (no touch down: go is pressed first)
 	public static void Drag(GameObject go, Vector2 pos)
 	{
 		if (mTouch == null) Press(go, pos);
@@ -64,9 +64,10 @@ public class UICamera : MonoBehaviour
 
 	static void Send(GameObject go, string message, object arg)
 	{
+		lastTouchPosition = mTouch.pos;
+		Engine.SetMouse(mTouch.pos.x, mTouch.pos.y);
 		UICamera cam = (UICamera)FindObjectOfType(typeof(UICamera));
 		if (go == null || (cam != null && !cam.useTouch)) return;
-		lastTouchPosition = mTouch.pos;
 		currentTouch = mTouch;
 		if (arg == null) go.SendMessage(message, SendMessageOptions.DontRequireReceiver);
 		else go.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);

@@ -48,7 +48,7 @@ public class UIBasicSprite : UIWidget
 
 public class UISprite : UIBasicSprite
 {
-	public string spriteName;
+	public string spriteName = "";
 	public UIAtlas atlas { get; set; }
 }
 
