@@ -1,4 +1,4 @@
-// Stands in for NGUI's UICamera: holds the current touch and sends OnPress/OnDrag/OnClick to the touched object (fallThrough when it hits nothing).
+// Stands in for NGUI's UICamera: holds the current touch (the mouse position follows it) and sends OnPress/OnDrag/OnClick to the touched object (fallThrough when it hits nothing).
 using UnityEngine;
 
 public class MouseOrTouch
