@@ -4,6 +4,7 @@
 //   Scenes[name] = () => { Create(...); }     scene table; Load(name) builds one now, Application.LoadLevel at frame end
 //   Prefabs[path] = () => Create(...)         prefab table for Resources.Load (built as an inactive asset, then cloned)
 //   Create(name, params Type[])               root object with those scripts; inspector fields filled before Awake
+//                                             (game scripts FillDepth levels deep; engine/NGUI parts always)
 //   Values["Type.field"] = v, Sizes["Type.field"] = n   inspector values / array sizes used while filling
 //   Step(), Run(seconds)                      one frame of 1/30 s, or frames for that long
 //   SetMouse(x, y), Touches, PressKey(k), PressMouse(button, down)    input
@@ -182,7 +183,7 @@ namespace UnityEngine
 				IEnumerable<GameObject> scope = owner.mGo.mAsset ? owner.transform.root.gameObject.Tree(true) : sObjects.Where(g => !g.mDestroyed);
 				Component found = scope.SelectMany(g => g.mComps).FirstOrDefault(x => x.mRoot && !x.mDestroyed && t.IsInstanceOfType(x));
 				if (found != null) return found;
-				if (t.IsAbstract || depth >= FillDepth) return null;
+				if (t.IsAbstract || (depth >= FillDepth && !IsStub(t))) return null;
 			}
 			GameObject child = new GameObject(name);
 			child.transform.SetParent(owner.transform, false);
@@ -339,9 +340,11 @@ namespace UnityEngine
 			return r;
 		}
 
+		// as in Unity, an inactive object receives no message; a disabled script does
 		internal static bool Send(GameObject go, string name, object arg)
 		{
 			bool any = false;
+			if (!go.activeInHierarchy) return false;
 			foreach (Component c in go.mComps.ToList())
 			{
 				if (c.mDestroyed || !(c is MonoBehaviour)) continue;
