@@ -292,7 +292,7 @@ namespace UnityEngine
 		internal static T[] Typed<T>(IEnumerable<T> items, Type t)
 		{
 			List<T> l = items.ToList();
-			Array a = Array.CreateInstance(t, l.Count);
+			Array a = Array.CreateInstance(typeof(T).IsAssignableFrom(t) ? t : typeof(T), l.Count);
 			for (int i = 0; i < l.Count; i++) a.SetValue(l[i], i);
 			return (T[])a;
 		}

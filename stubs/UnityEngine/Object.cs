@@ -46,13 +46,7 @@ namespace UnityEngine
 
 		public static Object FindObjectOfType(Type t) { return Engine.Find(t).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object[] FindObjectsOfType(Type t)
-		{
-			var found = Engine.Find(t).ToList();
-			Array a = Array.CreateInstance(t, found.Count);
-			for (int i = 0; i < found.Count; i++) a.SetValue(found[i], i);
-			return (Object[])a;
-		}
+		public static Object[] FindObjectsOfType(Type t) { return Engine.Typed(Engine.Find(t), t); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
 	}
 }
