@@ -5,11 +5,11 @@
 //   Prefabs[path] = () => Create(...)         prefab table for Resources.Load (built as an inactive asset, then cloned)
 //   Create(name, params Type[])               root object with those scripts; inspector fields filled before Awake
 //                                             (game scripts FillDepth levels deep; engine/NGUI parts always)
-//   Values["Type.field"] = v, Sizes["Type.field"] = n   inspector values / array sizes used while filling
+//   Values["Type.field"] = v (or Func<object>), Sizes["Type.field"] = n   inspector values / array sizes for filling
 //   Step(), Run(seconds)                      one frame of 1/30 s, or frames for that long
 //   SetMouse(x, y), Touches, PressKey(k), PressMouse(button, down)    input
 //   Objects()                                 the active GameObjects; Errors: exceptions and errors logged
-//   Pause(bool), Verbose, QuitRequested, OpenedURLs
+//   Pause(bool), Verbose (Debug.Log to stderr), QuitRequested, OpenedURLs, Platform, Language, Reachability
 using System;
 using System.Collections;
 using System.Collections.Generic;
