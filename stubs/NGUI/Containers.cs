@@ -21,7 +21,7 @@ public class UIFont : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	// a disabled button takes no touches (UICamera skips it)
+	// a disabled button takes no touches (they fall through)
 	public bool isEnabled = true;
 }
 
