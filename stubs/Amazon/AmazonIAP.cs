@@ -1,4 +1,4 @@
-// Stands in for the Amazon In-App Purchasing plug-in (v1): the store sells what storePrices lists; purchases answer failed unless a test sets answerPaidForTest.
+// Stands in for the Amazon In-App Purchasing plug-in (v1): the store sells what storeItems lists; purchases answer failed unless a test sets answerPaidForTest.
 using System;
 using System.Collections.Generic;
 
@@ -45,8 +45,8 @@ public static class AmazonIAPManager
 
 public static class AmazonIAP
 {
-	// the store's price list (sku -> price text); a sku it lacks is unavailable
-	public static readonly Dictionary<string, string> storePrices = new Dictionary<string, string>();
+	// the store's catalogue (filled by the start program or a test); a sku it lacks is unavailable
+	public static readonly List<AmazonItem> storeItems = new List<AmazonItem>();
 	// set only by a test: purchases succeed
 	public static bool answerPaidForTest;
 	public static readonly List<string> log = new List<string>();
@@ -57,10 +57,9 @@ public static class AmazonIAP
 		List<AmazonItem> items = new List<AmazonItem>();
 		foreach (string sku in skus)
 		{
-			if (storePrices.ContainsKey(sku))
-				items.Add(new AmazonItem { sku = sku, price = storePrices[sku], title = sku, description = sku });
-			else
-				unavailable.Add(sku);
+			AmazonItem item = storeItems.Find(i => i.sku == sku);
+			if (item != null) items.Add(item);
+			else unavailable.Add(sku);
 		}
 		AmazonIAPManager.itemDataRequestFinished(unavailable, items);
 	}
