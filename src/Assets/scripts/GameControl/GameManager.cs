@@ -209,11 +209,11 @@ public class GameManager
 			pause = false;
 		}
 
-		int second = (int)mRemainTime;
+		int second = tickSecond;
 		mRemainTime = Mathf.Max(0f, mRemainTime - _delta);
-		if ((int)mRemainTime != second) {
+		if (tickSecond != second) {
 			foreach (IGameManager listener in listeners) {
-				listener.timeTicked((int)mRemainTime);
+				listener.timeTicked(tickSecond);
 			}
 		}
 		checkGameEnd();
@@ -419,8 +419,13 @@ public class GameManager
 	{
 		mRemainTime += _second;
 		foreach (IGameManager listener in listeners) {
-			listener.timeTicked((int)mRemainTime);
+			listener.timeTicked(tickSecond);
 		}
+	}
+
+	// timeTicked 로 보내는 값 (표시는 +1 : 남은 시간을 올림한 초)
+	private int tickSecond {
+		get { return Mathf.CeilToInt(mRemainTime) - 1; }
 	}
 
 	public int phaseCount {
@@ -740,7 +745,7 @@ public class GameManager
 		get { return mRewardMoney; }
 	}
 
-	// 결과 저장 : 최고 점수, 진행 상황, 경험치, 처음 클리어 보상
+	// 결과 저장 : 최고 점수, 진행 상황, 경험치, 처음 클리어 보상 (코인은 결과 팝업에서 받는다)
 	public void clearStageAfterGame()
 	{
 		mRewardMoney = 0;
@@ -750,7 +755,11 @@ public class GameManager
 		}
 
 		int index = mMapData.getIndex();
-		UserDataManager.Instance.addExp(mMapData.starCount(mScore));
+		// 경험치는 점수의 1/10. 레벨업하면 그 레벨의 보상 코인
+		int level = UserDataManager.Instance.currentLevel;
+		if (UserDataManager.Instance.addExp(mScore / 10)) {
+			mRewardMoney += GameDataManager.Instance.getExpData(level).moneyReward;
+		}
 
 		if (mMapData.getStageType() == EStageType.WickedStage) {
 			GameDataManager.Instance.saveWickedStageIndex(index, true);
