@@ -147,6 +147,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				}
 				else if (type != ETileType.Normal)
 				{
+					// 거미줄 밑의 블록은 줄이 끊어지면 드러난다.
+					t.saveTileType();
 					t.SetTileType(type);
 				}
 			}
