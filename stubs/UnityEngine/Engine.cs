@@ -3,6 +3,7 @@
 //   Reset()                                   drop every object, time, input, scene/prefab tables, inspector tables
 //   Scenes[name] = () => { Create(...); }     scene table; Load(name) builds one now, Application.LoadLevel at frame end
 //   Prefabs[path] = () => Create(...)         prefab table for Resources.Load (built as an inactive asset, then cloned)
+//   Asset(name, params Type[])                such an asset now (e.g. as an inspector value for a prefab field)
 //   Create(name, params Type[])               root object with those scripts; inspector fields filled before Awake
 //                                             (game scripts FillDepth levels deep; engine/NGUI parts always)
 //   Values["Type.field"] = v (or Func<object>), Sizes["Type.field"] = n   inspector values / array sizes for filling
@@ -115,6 +116,13 @@ namespace UnityEngine
 		{
 			if (sPrefabCache.TryGetValue(path, out GameObject cached)) return cached;
 			if (!Prefabs.TryGetValue(path, out Func<GameObject> build)) return null;
+			return sPrefabCache[path] = Asset(build);
+		}
+
+		// builds a prefab-like asset (not live; Instantiate makes live copies), e.g. for an inspector value
+		public static GameObject Asset(string name, params Type[] types) { return Asset(() => Create(name, types)); }
+		static GameObject Asset(Func<GameObject> build)
+		{
 			bool loading = sLoading, asset = sBuildingAsset;
 			List<Component> pending = sPending; List<GameObject> created = sCreated;
 			sPending = new List<Component>(); sCreated = new List<GameObject>();
@@ -123,7 +131,6 @@ namespace UnityEngine
 			foreach (GameObject g in sCreated.ToList())
 				foreach (Component c in g.mComps.ToList()) Fill(c, 0);
 			sLoading = loading; sBuildingAsset = asset; sPending = pending; sCreated = created;
-			sPrefabCache[path] = go;
 			return go;
 		}
 
@@ -175,23 +182,32 @@ namespace UnityEngine
 				|| (!t.IsAbstract && !t.IsGenericType && !typeof(Delegate).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false));
 		}
 
+		// a field named like a template (...Sample, ...Prefab) gets a prefab-like asset of its own, cloned live by Instantiate
 		static object Placeholder(Component owner, Type t, string name, int depth)
 		{
 			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return t.IsValueType ? Activator.CreateInstance(t) : null;
+			bool template = name.IndexOf("sample", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
 			if (typeof(Component).IsAssignableFrom(t))
 			{
 				IEnumerable<GameObject> scope = owner.mGo.mAsset ? owner.transform.root.gameObject.Tree(true) : sObjects.Where(g => !g.mDestroyed);
-				Component found = scope.SelectMany(g => g.mComps).FirstOrDefault(x => x.mRoot && !x.mDestroyed && t.IsInstanceOfType(x));
+				Component found = template ? null : scope.SelectMany(g => g.mComps).FirstOrDefault(x => x.mRoot && !x.mDestroyed && x != owner && t.IsInstanceOfType(x));
 				if (found != null) return found;
-				if (t.IsAbstract || (depth >= FillDepth && !IsStub(t))) return null;
+				if (t.IsAbstract || t.IsInstanceOfType(owner) || (depth >= FillDepth && !IsStub(t))) return null;
 			}
+			bool asset = sBuildingAsset;
+			sBuildingAsset |= template;
 			GameObject child = new GameObject(name);
-			child.transform.SetParent(owner.transform, false);
-			if (t == typeof(GameObject)) return child;
-			if (t == typeof(Transform)) return child.transform;
-			Component comp = child.AddComponent(t);
-			Fill(comp, depth + 1);
-			return comp;
+			if (!template) child.transform.SetParent(owner.transform, false);
+			object made = child;
+			if (t == typeof(Transform)) made = child.transform;
+			else if (t != typeof(GameObject))
+			{
+				Component comp = child.AddComponent(t);
+				Fill(comp, depth + 1);
+				made = comp;
+			}
+			sBuildingAsset = asset;
+			return made;
 		}
 
 		// ---- components and life cycle
