@@ -92,11 +92,7 @@ namespace UnityEngine
 				if (file != null) return new TextAsset { name = Path.GetFileName(path), mBytes = File.ReadAllBytes(file) };
 			}
 			if (typeof(Texture).IsAssignableFrom(type) || type == typeof(Sprite) || type == typeof(AudioClip) || type == typeof(Material))
-			{
-				Object art = type == typeof(Texture) ? new Texture2D(1, 1) : (Object)Activator.CreateInstance(type, true);
-				art.name = Path.GetFileName(path);
-				return art;
-			}
+				return Engine.Blank(type == typeof(Texture) ? typeof(Texture2D) : type, Path.GetFileName(path));
 			return null;
 		}
 		static string[] Dirs()

@@ -5,7 +5,7 @@
 //   Prefabs[path] = () => Create(...)         prefab table for Resources.Load (built as an inactive asset, then cloned)
 //   Asset(name, params Type[])                such an asset now (e.g. as an inspector value for a prefab field)
 //   Create(name, params Type[])               root object with those scripts; inspector fields filled before Awake
-//                                             (game scripts FillDepth levels deep; engine/NGUI parts always)
+//                                             (game scripts FillDepth levels deep; engine/NGUI parts and blank art always)
 //   Values["Type.field"] = v (or Func<object>), Sizes["Type.field"] = n   inspector values / array sizes for filling
 //   Step(), Run(seconds)                      one frame of 1/30 s, or frames for that long
 //   SetMouse(x, y), Touches, PressKey(k), PressMouse(button, down)    input
@@ -170,7 +170,7 @@ namespace UnityEngine
 					}
 					f.SetValue(c, list);
 				}
-				else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) f.SetValue(c, Placeholder(c, ft, f.Name, depth));
+				else if (typeof(Object).IsAssignableFrom(ft)) f.SetValue(c, Placeholder(c, ft, f.Name, depth));
 				else if (ft.IsClass && Serializable(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
 			}
 		}
@@ -185,7 +185,8 @@ namespace UnityEngine
 		// a field named like a template (...Sample, ...Prefab) gets a prefab-like asset of its own, cloned live by Instantiate
 		static object Placeholder(Component owner, Type t, string name, int depth)
 		{
-			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return t.IsValueType ? Activator.CreateInstance(t) : null;
+			if (!typeof(Object).IsAssignableFrom(t)) return t.IsValueType ? Activator.CreateInstance(t) : null;
+			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return t.IsAbstract ? null : Blank(t, name);
 			bool template = name.IndexOf("sample", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
 			if (typeof(Component).IsAssignableFrom(t))
 			{
@@ -208,6 +209,14 @@ namespace UnityEngine
 			}
 			sBuildingAsset = asset;
 			return made;
+		}
+
+		// blank art (texture, sprite, sound, material ...)
+		internal static Object Blank(Type t, string name)
+		{
+			Object o = (Object)Activator.CreateInstance(t, true);
+			o.name = name;
+			return o;
 		}
 
 		// ---- components and life cycle
