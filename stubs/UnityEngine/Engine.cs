@@ -30,7 +30,7 @@ namespace UnityEngine
 		public static List<string> OpenedURLs = new List<string>();
 		public static List<Touch> Touches = new List<Touch>();
 		public static bool Verbose, QuitRequested;
-		public const int FillDepth = 3;
+		public const int FillDepth = 4;
 
 		internal static List<GameObject> sObjects = new List<GameObject>();
 		internal static List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
