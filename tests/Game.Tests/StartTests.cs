@@ -28,6 +28,8 @@ public class StartTests
 		IntroSceneTransformManager intro = UnityEngine.Object.FindObjectOfType<IntroSceneTransformManager>();
 		Assert.Equal(0f, intro.darkness.alpha);
 		Assert.True(intro.effectAllowed);
+		MapSceneSound sound = UnityEngine.Object.FindObjectOfType<MapSceneSound>();
+		Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.clip == sound.defaultBGM && a.isPlaying);
 		Assert.Empty(Engine.Errors);
 	}
 
