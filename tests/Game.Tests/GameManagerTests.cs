@@ -43,6 +43,7 @@ public class GameManagerTests
 		Move(20);
 		Assert.True(gm.isGameOver);
 		Assert.False(gm.isGameSucceeded);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -60,6 +61,7 @@ public class GameManagerTests
 		Assert.Equal("0:00", time.text);
 		Assert.True(gm.isGameOver);
 		Assert.False(gm.isGameSucceeded);
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -81,6 +83,7 @@ public class GameManagerTests
 		Assert.True(gm.isGameOver);
 		Assert.True(gm.isGameSucceeded);
 		Assert.True(gm.getIsSucceeded(EGameSuccessType.ShootDwarf));
+		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
@@ -99,5 +102,6 @@ public class GameManagerTests
 		gm.readyItem(EItemType.InGame_Shuffle);
 		Assert.True(gm.useItem(EItemType.InGame_Shuffle));
 		Assert.False(gm.useItem(EItemType.InGame_Shuffle));
+		Assert.Empty(Engine.Errors);
 	}
 }
