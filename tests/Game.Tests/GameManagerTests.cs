@@ -43,7 +43,7 @@ public class GameManagerTests
 		Move(20);
 		Assert.True(gm.isGameOver);
 		Assert.False(gm.isGameSucceeded);
-		Assert.Empty(Engine.Errors);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
 	[Fact]
@@ -61,7 +61,7 @@ public class GameManagerTests
 		Assert.Equal("0:00", time.text);
 		Assert.True(gm.isGameOver);
 		Assert.False(gm.isGameSucceeded);
-		Assert.Empty(Engine.Errors);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
 	[Fact]
@@ -83,7 +83,7 @@ public class GameManagerTests
 		Assert.True(gm.isGameOver);
 		Assert.True(gm.isGameSucceeded);
 		Assert.True(gm.getIsSucceeded(EGameSuccessType.ShootDwarf));
-		Assert.Empty(Engine.Errors);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
 	[Fact]
@@ -102,6 +102,33 @@ public class GameManagerTests
 		gm.readyItem(EItemType.InGame_Shuffle);
 		Assert.True(gm.useItem(EItemType.InGame_Shuffle));
 		Assert.False(gm.useItem(EItemType.InGame_Shuffle));
-		Assert.Empty(Engine.Errors);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void ClearingTheLatestStageSavesScoreProgressAndItsMapRewardOnlyOnce()
+	{
+		GameManager gm = GameManager.Instance;
+		Start(1, 3);
+		gm.addScore(1500);
+		Move(22);
+		Assert.True(gm.isGameSucceeded);
+		gm.clearStageAfterGame();
+		Assert.Equal(EGameClearedStatus.ClearedNormal, gm.clearedStatus);
+		Assert.Equal(3, GameDataManager.Instance.maxReachedIndex);
+		Assert.Equal(1500, UserDataManager.Instance.maxScore(2));
+		Assert.True(gm.rewardMoney >= 200);
+		Assert.True(UserDataManager.Instance.isAlreadyGetReward(0, 2));
+
+		// a retry of the cleared stage keeps the progress and gives no map reward
+		gm.readyGame(false);
+		gm.startGame();
+		gm.addScore(1300);
+		Move(22);
+		gm.clearStageAfterGame();
+		Assert.Equal(EGameClearedStatus.Finished, gm.clearedStatus);
+		Assert.Equal(3, GameDataManager.Instance.maxReachedIndex);
+		Assert.Equal(1500, UserDataManager.Instance.maxScore(2));
+		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
