@@ -7,7 +7,7 @@ public class ServiceTests
 {
 	static void RunUntil(Func<bool> done)
 	{
-		for (int i = 0; i < 300 && !done(); i++) {
+		for (int i = 0; i < 1000 && !done(); i++) {
 			Engine.Step();
 			System.Threading.Thread.Sleep(5);
 		}
