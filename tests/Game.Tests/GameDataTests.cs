@@ -2,11 +2,13 @@ using System.Collections.Generic;
 using System.Xml;
 using Xunit;
 
+[Collection("game")]
 public class GameDataTests
 {
 	[Fact]
 	public void GameDataManagerLoadsTheShippedTablesAndAnswersAStage()
 	{
+		GameStart.Fresh();
 		GameDataManager data = GameDataManager.Instance;
 		Assert.True(data.isDataLoaded);
 		Assert.Equal(21, data.allDataSrcList.Count);

@@ -1,12 +1,13 @@
 using UnityEngine;
 using Xunit;
 
+[Collection("game")]
 public class GameManagerTests
 {
 	// a stage readied from the shipped table and started, with the game scene's moves/time label listening
 	static UILabel Start(int chapter, int level)
 	{
-		Engine.Reset();
+		GameStart.Fresh();
 		GameManager.Instance.readyGame(chapter, level, EGameEntranceType.LatestStageOnMap, false);
 		GameManager.Instance.startGame();
 		GameManager.Instance.gameStatus = EGameStatus.Stopped;
@@ -26,8 +27,8 @@ public class GameManagerTests
 	[Fact]
 	public void MoveLimitEndsAScoreStageInSuccessOnlyWithTheFirstStarScore()
 	{
-		GameManager gm = GameManager.Instance;
 		UILabel moves = Start(1, 1);
+		GameManager gm = GameManager.Instance;
 		Assert.Equal("20", moves.text);
 		Move(19);
 		Assert.Equal("1", moves.text);
@@ -49,8 +50,8 @@ public class GameManagerTests
 	[Fact]
 	public void TimeLimitTicksTheLabelAndFailsWhenItRunsOut()
 	{
-		GameManager gm = GameManager.Instance;
 		UILabel time = Start(1, 4);
+		GameManager gm = GameManager.Instance;
 		Assert.Equal("1:00", time.text);
 		gm.update(1.5f);
 		Assert.Equal("0:59", time.text);
@@ -67,8 +68,8 @@ public class GameManagerTests
 	[Fact]
 	public void DwarfGoalEndsTheGameWhenTheCounterReachesTheStageTarget()
 	{
-		GameManager gm = GameManager.Instance;
 		Start(1, 7);
+		GameManager gm = GameManager.Instance;
 		GameObject go = Engine.Create("Target", typeof(GameSceneTargetObject));
 		GameSceneTargetObject target = go.GetComponent<GameSceneTargetObject>();
 		target.successTargetType = EGameSuccessType.ShootDwarf;
@@ -89,8 +90,8 @@ public class GameManagerTests
 	[Fact]
 	public void StockedPreGameItemAddsMovesAtStartAndInGameItemIsUsedOnce()
 	{
+		GameStart.Fresh();
 		GameManager gm = GameManager.Instance;
-		Engine.Reset();
 		gm.readyGame(1, 1, EGameEntranceType.LatestStageOnMap, false);
 		gm.setItemTypeNStatus(EItemType.BGame_AddMoveCount, EItemStatus.Stocked);
 		gm.startGame();
@@ -108,8 +109,8 @@ public class GameManagerTests
 	[Fact]
 	public void ClearingTheLatestStageSavesScoreProgressAndItsMapRewardOnlyOnce()
 	{
-		GameManager gm = GameManager.Instance;
 		Start(1, 3);
+		GameManager gm = GameManager.Instance;
 		gm.addScore(1500);
 		Move(22);
 		Assert.True(gm.isGameSucceeded);

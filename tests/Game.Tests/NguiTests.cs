@@ -2,11 +2,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
+[Collection("game")]
 public class NguiTests
 {
 	[Fact]
 	public void SavedValuesListsAndDictionariesComeBackThroughNGUISaveAndLoad()
 	{
+		GameStart.Fresh();
 		Assert.True(Utility.saveValue<int>("test_value", 42));
 		Assert.Equal(42, Utility.loadValue<int>("test_value"));
 		Utility.saveValue<EItemType>("test_enum", EItemType.InGame_Shuffle);
@@ -32,10 +34,9 @@ public class NguiTests
 	[Fact]
 	public void PopupTweensReportToPopupManagerWhichBringsTheLowerPopupBack()
 	{
-		Engine.Reset();
-		Engine.Values["PopupBase.popupMain"] = Engine.Values["PopupManager.optButton"] = null;
-		GameObject panel = Engine.Create("UI Root", typeof(UIRoot), typeof(UIPanel), typeof(UIPanelFinder));
-		PopupManager manager = Engine.Create("PopupManager", typeof(PopupManager)).GetComponent<PopupManager>();
+		GameStart.Fresh();
+		GameObject panel = UIPanelFinder.Panel.gameObject;
+		PopupManager manager = PopupManager.sharedManager;
 		PopupBase first = Popup("First", panel);
 		Engine.Run(1f);
 		Assert.Equal(1f, first.darkness.alpha);

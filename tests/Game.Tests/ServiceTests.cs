@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
+[Collection("game")]
 public class ServiceTests
 {
 	static void RunUntil(Func<bool> done)
@@ -23,11 +24,8 @@ public class ServiceTests
 	[Fact]
 	public void GemPurchaseGivesCoinsOnlyWhenBillingAnswersPaid()
 	{
-		Engine.Reset();
-		Engine.Values["PopupBase.popupMain"] = Engine.Values["PopupManager.optButton"] = null;
-		Engine.Prefabs["Prefab/Common/GemBuyPopup"] = () => Engine.Create("GemBuyPopup", typeof(GemBuyPopup));
-		Engine.Create("UI Root", typeof(UIRoot), typeof(UIPanel), typeof(UIPanelFinder));
-		Engine.Create("Managers", typeof(IAPHelper), typeof(MoneyAniManager), typeof(PopupManager));
+		GameStart.Fresh();
+		Engine.Create("Billing", typeof(IAPHelper), typeof(MoneyAniManager));
 		GemBuyPopup popup = GemBuyPopup.MakeGemPopup();
 		GemButton button = popup.popupObject.GetComponentInChildren<GemButton>();
 		ItemGemData gem = GameDataManager.Instance.allGemData[0];
@@ -52,11 +50,8 @@ public class ServiceTests
 	[Fact]
 	public void FacebookProfileAccessesTheServerWhichThenHoldsTheLocalScores()
 	{
-		Engine.Reset();
-		TestEnv.Server();
-		Engine.Create("Singletons", typeof(NotificationCenter), typeof(NetworkHandler), typeof(BuddyManager), typeof(PushNotificationManager));
-		Engine.Create("GameStartManager", typeof(GameStartManager));
-		Engine.Step();
+		GameStart.Fresh();
+		Engine.Run(1f);
 		UserDataManager.Instance.saveScore(0, 1234);
 		FB.SignInForTest("fb-ann", "Ann", new Dictionary<string, string>());
 		try {
@@ -79,11 +74,9 @@ public class ServiceTests
 	[Fact]
 	public void CancelledFacebookLoginLeavesTheButtonOnConnect()
 	{
-		Engine.Reset();
-		Engine.Create("Singletons", typeof(NotificationCenter), typeof(BuddyManager));
+		GameStart.Fresh();
 		FacebookButton button = Engine.Create("FacebookButton", typeof(FacebookButton)).GetComponent<FacebookButton>();
-		FBManager.sharedManager.Init();
-		Engine.Step();
+		Engine.Run(1f);
 		button.SendMessage("OnClick");
 		Engine.Run(0.5f);
 		Assert.False(FBManager.sharedManager.IsLogin());
