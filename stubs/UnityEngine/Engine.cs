@@ -6,7 +6,7 @@
 //   Asset(name, params Type[])                such an asset now (e.g. as an inspector value for a prefab field)
 //   Create(name, params Type[])               root object with those scripts; inspector fields filled before Awake
 //                                             (game scripts FillDepth levels deep; engine/NGUI parts and blank art always)
-//   Values["Type.field"] = v (or Func<object>), Sizes["Type.field"] = n   inspector values / array sizes for filling
+//   Values["Type.field"] = v (or Func<object>, or Func<Component, object> given the owner), Sizes["Type.field"] = n   inspector values / array sizes for filling
 //   Step(), Run(seconds)                      one frame of 1/30 s, or frames for that long
 //   SetMouse(x, y), Touches, PressKey(k), PressMouse(button, down)    input
 //   Objects()                                 the active GameObjects; Errors: exceptions and errors logged
@@ -154,7 +154,7 @@ namespace UnityEngine
 				if (IsStub(f.DeclaringType) || !Serialized(f)) continue;
 				Type ft = f.FieldType;
 				string key = f.DeclaringType.Name + "." + f.Name;
-				if (Values.TryGetValue(key, out object v)) { f.SetValue(c, v is Func<object> fn ? fn() : v); continue; }
+				if (Values.TryGetValue(key, out object v)) { f.SetValue(c, v is Func<object> fn ? fn() : v is Func<Component, object> fc ? fc(c) : v); continue; }
 				object cur = f.GetValue(c);
 				if (cur is Object o ? o : cur != null) continue;
 				Type et = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
