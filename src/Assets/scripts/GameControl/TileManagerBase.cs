@@ -188,6 +188,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		{
 			useBeforeGameItem();
 			useMagicBrush();
+			tutorialManager.tutorialStart();
 		}
 		GameManager.Instance.gameStatus = EGameStatus.Starting;
 		tileMoveEnded();
