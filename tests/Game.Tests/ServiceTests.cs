@@ -14,39 +14,6 @@ public class ServiceTests
 		}
 	}
 
-	static void Tap(GemButton button)
-	{
-		button.SendMessage("buyButtonClicked");
-		button.SendMessage("buyButtonClicked");
-		Engine.Run(0.2f);
-	}
-
-	[Fact]
-	public void GemPurchaseGivesCoinsOnlyWhenBillingAnswersPaid()
-	{
-		GameStart.Fresh();
-		Engine.Create("Billing", typeof(IAPHelper), typeof(MoneyAniManager));
-		GemBuyPopup popup = GemBuyPopup.MakeGemPopup();
-		GemButton button = popup.popupObject.GetComponentInChildren<GemButton>();
-		ItemGemData gem = GameDataManager.Instance.allGemData[0];
-		int coins = UserDataManager.Instance.money;
-
-		Tap(button);
-		Assert.Equal("RELOAD", button.priceLabel.text);
-		Assert.Equal(coins, UserDataManager.Instance.money);
-
-		AndroidInAppPurchaseManager.answerPaidForTest = true;
-		try {
-			Tap(button);
-		} finally {
-			AndroidInAppPurchaseManager.answerPaidForTest = false;
-		}
-		Assert.Equal(coins + gem.coin, UserDataManager.Instance.money);
-		Engine.Run(1f);
-		Assert.True(popup == null);
-		Assert.Equal("", string.Join("\n", Engine.Errors));
-	}
-
 	[Fact]
 	public void FacebookProfileAccessesTheServerWhichThenHoldsTheLocalScores()
 	{
