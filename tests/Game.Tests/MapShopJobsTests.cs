@@ -78,4 +78,33 @@ public class MapShopJobsTests
 		Assert.NotNull(Find<GemBuyPopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J10_ReachedChapterTicketIsBoughtWithCoinsAndShowsItsStory()
+	{
+		GameStart.Fresh();
+		Play("wait 6");
+		GameDataManager.Instance.saveIndex(14, true);
+		Play("call IntroSceneManager startGame; wait 3; click ticketButtonSample(Clone)");
+		TicketData ticket = GameDataManager.Instance.getTicketData(14);
+		TicketBuyPopup buy = Find<TicketBuyPopup>();
+		Assert.Contains("chapter 2", buy.episodeLabel.text);
+		Assert.Contains(ticket.price.ToString(), buy.episodeLabel.text);
+
+		// too few coins: the gem shop opens, the ticket stays locked
+		Play("call TicketBuyPopup buyButtonClicked; wait 1");
+		Assert.NotNull(Find<GemBuyPopup>());
+		Assert.False(ProcessSaveManager.sharedManager.isTicketUnlocked(ticket));
+		Assert.Equal(1000, UserDataManager.Instance.money);
+
+		Play("click CoinAddButton; click CoinAddButton; call TicketBuyPopup buyButtonClicked");
+		Assert.True(ProcessSaveManager.sharedManager.isTicketUnlocked(ticket));
+		Assert.Equal(3000 - ticket.price, UserDataManager.Instance.money);
+		Assert.StartsWith("Chapter 2 is unlocked!", Find<TicketUnlockedPopup>().episodeLabel.text);
+		Play("call TicketUnlockedPopup okButtonClicked; wait 9");
+		MapTicketButton button = Find<MapTicketButton>();
+		Assert.True(button.isUnlocked);
+		Assert.Equal(ticket.quote, button.storyLabel.text);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
