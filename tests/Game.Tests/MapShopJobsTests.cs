@@ -107,4 +107,38 @@ public class MapShopJobsTests
 		Assert.Equal(ticket.quote, button.storyLabel.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J11_DailyBonusGivesTodaysRewardAdvancesTheDayThenCountsDown()
+	{
+		Map();
+		DailyBonusCell[] cells = Find<DailyBonusPopup>().popupObject.GetComponentsInChildren<DailyBonusCell>();
+		Assert.Equal(7, cells.Length);
+		Assert.Equal(new[] { "Day 1", "100 Coins" }, new[] { cells[0].dayLabel.text, cells[0].nameLabel.text });
+		Assert.Equal("Line Bomb", cells[2].nameLabel.text);
+		Assert.True(cells[0].getButton.gameObject.activeSelf);
+		Assert.False(cells[1].getButton.gameObject.activeSelf);
+
+		Play("call dbCellSample(Clone) getButtonClicked; wait 3");
+		Assert.Equal(1100, UserDataManager.Instance.money);
+		Assert.Equal("1100", Find<CoinManager>().labelCoin.text);
+		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
+		Assert.False(UserDataManager.Instance.canDailyBonusGet);
+		Assert.Null(Find<DailyBonusPopup>());
+
+		// back from the background the button counts down to tomorrow
+		Engine.Pause(true);
+		Engine.Pause(false);
+		DailyBonusManager manager = Find<DailyBonusManager>();
+		Assert.Equal("item_locked", manager.buttonBGSprite.spriteName);
+		int shown = manager.timerLabel.text.Split(':').Aggregate(0, (t, n) => t * 60 + int.Parse(n));
+		Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds - shown, -1, 3);
+
+		// tapping it now opens the popup with nothing to get
+		Play("call DailyBonusManager dbGetButtonClicked; wait 2");
+		Assert.Empty(Find<DailyBonusPopup>().popupObject.GetComponentsInChildren<DailyBonusCell>());
+		Assert.Equal(1100, UserDataManager.Instance.money);
+		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }

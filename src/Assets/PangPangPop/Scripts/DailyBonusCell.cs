@@ -73,7 +73,7 @@ public class DailyBonusCell : MonoBehaviour
             ItemMetaData data = GameDataManager.Instance.getItemData(this.dbData.rewardItemType);
             if (data != null)
             {
-                nameLabel.text = data.name;
+                nameLabel.text = Localization.Get(data.name);
                 itemSprite.spriteName = ItemButton.itemIconSrc(this.dbData.rewardItemType);
             }
             else
