@@ -141,4 +141,36 @@ public class MapShopJobsTests
 		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J12_WickedStageStartsOnlyOnceEveryFriendSlotIsInvited()
+	{
+		GameStart.Fresh();
+		Play("wait 6");
+		GameDataManager.Instance.saveIndex(4, true);
+		Play("call IntroSceneManager startGame; wait 3");
+		WickedStageSelectButton select = Find<WickedStageSelectButton>();
+		Assert.Equal("1", select.nLabel.text);
+		Assert.Equal(0, select.mapData.getIndex());
+
+		// not signed in: start blinks the description, the invite finds nobody
+		Play("click WickedStageSelectButton; wait 1; call WickedStageGameStartPopup startGame; call listInviteButtons0 onClickInviteButton; wait 1");
+		WickedStageGameStartPopup popup = Find<WickedStageGameStartPopup>();
+		Assert.Equal(new Color(1f, 0f, 0f), popup.descriptionLabel.color);
+		Assert.DoesNotContain(popup.listInviteButtons, b => b.IsSendInvitation());
+		Assert.Equal("map", Application.loadedLevelName);
+
+		FB.SignInForTest("fb-me", "Me", new System.Collections.Generic.Dictionary<string, string> { { "fb-ann", "Ann" }, { "fb-bob", "Bob" }, { "fb-cid", "Cid" } });
+		try {
+			Play("call listInviteButtons0 onClickInviteButton; wait 1");
+		} finally {
+			FB.SignOutForTest();
+		}
+		Assert.Equal(new[] { "fb-ann", "fb-bob", "fb-cid" }, popup.listInviteButtons.Select(b => b.getInvitationId()));
+		Assert.Equal(Localization.Get("wickedstage_ready"), popup.descriptionLabel.text);
+		Play("call WickedStageGameStartPopup startGame; wait 3");
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.Equal(EStageType.WickedStage, GameManager.mapData.getStageType());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
