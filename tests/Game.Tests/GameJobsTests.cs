@@ -16,16 +16,21 @@ public class GameJobsTests
 	static void Play(int stage, params EItemType[] stocked)
 	{
 		GameStart.Fresh();
-		Run("wait 6\ncall IntroSceneManager startGame\nwait 2\ncall MapSceneManager mapSceneSelected " + stage + "\nwait 1");
+		Run("wait 3\ncall IntroSceneManager startGame\nwait 1.5\ncall MapSceneManager mapSceneSelected " + stage + "\nwait 0.5");
 		foreach (EItemType t in stocked) Gm.setItemTypeNStatus(t, EItemStatus.Stocked);
-		Run("call GameStartPopup startGame\nwait 5");
+		Run("call GameStartPopup startGame\nwait 2");
 		Settle();
 	}
 
-	// frames until the board waits for the player (or the game ended)
-	static void Settle()
+	// frames until the board waits for the player (or the game ended); bomb tips are closed with OK unless asked
+	static void Settle(bool keepTips = false)
 	{
-		for (int i = 0; i < 600 && Gm.gameStatus != EGameStatus.Stopped && Gm.endingStatus == EGameEndingStatus.NotEnded; i++) Engine.Step();
+		for (int i = 0; i < 900 && Gm.gameStatus != EGameStatus.Stopped && Gm.endingStatus == EGameEndingStatus.NotEnded; i++)
+		{
+			if (GameScenePopupManager.sharedManager.tipPopupLoaded && keepTips) break;
+			if (GameScenePopupManager.sharedManager.tipPopupLoaded) Run("wait 2\nclick okButton");
+			else Engine.Step();
+		}
 	}
 
 	// the screen point of a tile's centre, as `show` prints it
@@ -35,10 +40,15 @@ public class GameJobsTests
 		return Mathf.Round((p.x / w.x + 0.5f) * Screen.width) + " " + Mathf.Round((p.y / w.y + 0.5f) * Screen.height);
 	}
 
-	static void Swap(Tile a, Tile b)
+	// swaps two tiles by dragging: the first score the swap added (0 if none)
+	static int Swap(Tile a, Tile b, bool keepTips = false)
 	{
+		int score = Gm.getScore();
 		Run("press TileManager " + At(a) + "\ndrag TileManager " + At(b) + "\nrelease TileManager " + At(b));
-		Settle();
+		for (int i = 0; i < 300 && Gm.getScore() == score && Gm.gameStatus != EGameStatus.Stopped; i++) Engine.Step();
+		score = Gm.getScore() - score;
+		Settle(keepTips);
+		return score;
 	}
 
 	static Tile T(int row, int col) { return Board.getTile(row, col); }
@@ -97,6 +107,102 @@ public class GameJobsTests
 		// the stocked line bomb is used and lies on the board, with its tip queued once
 		Assert.Equal(new[] { EItemType.BGame_M4 }, Gm.getItemsByStatus(EItemStatus.Used));
 		Assert.Single(Board.getAllTile(), t => t.getTileType() == ETileType.Bomb_M4);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J18_SwapMatchesAndScoresFromTheTableFourMakeABombWithItsTipAndNoMatchGoesBack()
+	{
+		Play(1);
+		UILabel moves = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		Tile[] pair = FindSwap(0);
+		int row = pair[0].row, col = pair[0].col;
+		Assert.Equal(0, Swap(pair[0], pair[1]));
+		Assert.Same(pair[0], T(row, col));
+		Assert.Equal("20", moves.text);
+		Assert.Equal(0, Gm.getScore());
+
+		// a match of three: the score table's match3, then what falls in matches on
+		pair = FindSwap(3);
+		Assert.Equal(60, Swap(pair[0], pair[1]));
+		Assert.Equal("19", moves.text);
+
+		// four in a row: a line bomb stays on the board, and its tip pops up until OK
+		pair = FindSwap(4);
+		Assert.Equal(120, Swap(pair[0], pair[1], true));
+		Assert.Equal("18", moves.text);
+		Assert.Contains(Board.getAllTile(), t => t.getTileType() == ETileType.Bomb_M4);
+		List<string> tips = new List<string>();
+		while (GameScenePopupManager.sharedManager.tipPopupLoaded)
+		{
+			Assert.Equal(EGameStatus.Animating, Gm.gameStatus);
+			tips.Add(GameScenePopupManager.sharedManager.tipPopup.descSprite.spriteName);
+			Run("wait 2\nclick okButton\nwait 0.1");
+		}
+		Assert.Contains("tutorial_m4", tips);
+		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	// press a bomb and move the finger so the crosshair (above the finger) lies on the target: the tiles it aims at
+	static List<Tile> Aim(Tile bomb, Tile target)
+	{
+		float up = Object.FindObjectOfType<Crosshair>().upperHeight * Screen.height / Utility.WindowSize.y;
+		string[] p = At(target).Split(' ');
+		Run("press TileManager " + At(bomb) + "\ndrag TileManager " + p[0] + " " + (float.Parse(p[1]) - up));
+		return Board.getAllTile().Where(t => t.isAimed).ToList();
+	}
+
+	static IEnumerable<Tile> Around(Tile t, int size, bool corners)
+	{
+		for (int r = t.row - size; r <= t.row + size; r++)
+			for (int c = t.col - size; c <= t.col + size; c++)
+				if (T(r, c) != null && (corners || Mathf.Abs(r - t.row) + Mathf.Abs(c - t.col) <= size)) yield return T(r, c);
+	}
+
+	// a bomb of a type, and a normal neighbour to fire at whose 3x3 holds no other bomb
+	static Tile[] BombAndTarget(ETileType type)
+	{
+		Tile bomb = Board.getAllTile().First(t => t.getTileType() == type);
+		Tile target = Around(bomb, 1, false).First(n => n != bomb && Around(n, 1, true).All(x => x == bomb || x.getTileType() == ETileType.Normal));
+		return new[] { bomb, target };
+	}
+
+	// fires a bomb at a neighbour: the tiles aimed at, the score it added; true if the screen shook
+	static bool Fire(ETileType type, out List<Tile> aimed, out List<Tile> expected, out int score)
+	{
+		Tile[] bt = BombAndTarget(type);
+		expected = type == ETileType.Bomb_M5 ? Board.getAllTile().Where(t => t.getTileType() == ETileType.Normal && t.getTileColor() == bt[1].getTileColor()).ToList()
+			: Around(bt[1], 1, type == ETileType.Bomb_M6).ToList();
+		score = Gm.getScore();
+		aimed = Aim(bt[0], bt[1]);
+		Run("release TileManager " + At(bt[1]).Split(' ')[0] + " " + (float.Parse(At(bt[1]).Split(' ')[1]) - Object.FindObjectOfType<Crosshair>().upperHeight * Screen.height / Utility.WindowSize.y));
+		Transform camera = Object.FindObjectOfType<ImageShaker>().transform;
+		bool shaken = false;
+		for (int i = 0; i < 30; i++, Engine.Step()) shaken |= camera.localPosition != Vector3.zero;
+		Settle();
+		score = Gm.getScore() - score;
+		return shaken;
+	}
+
+	[Fact]
+	public void J19_EachBombAimsItsShapeAndFiringRemovesItScoresAndShakesTheScreen()
+	{
+		Play(2, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
+		// let go on the bomb itself: no shot, no move
+		Tile m4 = Board.getAllTile().First(t => t.getTileType() == ETileType.Bomb_M4);
+		Run("press TileManager " + At(m4) + "\nrelease TileManager " + At(m4));
+		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
+		Assert.Equal(ETileType.Bomb_M4, m4.getTileType());
+		foreach (ETileType type in new[] { ETileType.Bomb_M4, ETileType.Bomb_M6, ETileType.Bomb_M5 })
+		{
+			Assert.True(Fire(type, out List<Tile> aimed, out List<Tile> expected, out int score));
+			Assert.Equal(expected.OrderBy(t => t.name), aimed.OrderBy(t => t.name));
+			Assert.True(score >= expected.Count * 20);
+			// the line bomb's shot: the table's m4shoot and a bomb_hit for each of its five tiles
+			if (type == ETileType.Bomb_M4) Assert.Equal(100 + 5 * 20, score);
+		}
+		Assert.Equal("19", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }

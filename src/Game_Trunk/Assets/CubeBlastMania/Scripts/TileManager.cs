@@ -840,6 +840,9 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
                     }
 					//
 					GameManager.Instance.endPhase();
+					// 이번 턴에 만든 폭탄 팁 (마지막 팁이 닫히면 Stopped)
+					Tile tipTile = GameManager.Instance.isGameOver ? null : ProcessSaveManager.sharedManager.popTipShowQueue();
+					if (tipTile != null && GameScenePopupManager.sharedManager.makeBombMakeTipPopup(tipTile) != null) GameManager.Instance.gameStatus = EGameStatus.Animating;
 					//
 					if (tutorialManager.tutorialStatus == ETutorialStatus.Processing)
 					{
