@@ -1,0 +1,72 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("game")]
+public class ItemJobsTests
+{
+	static void Run(string commands) { Program.Run(new StringReader(commands.Replace(";", "\n")), TextWriter.Null); }
+
+	// a fresh save whose progress reached the stage (the game's save API), then the map's stage button
+	static void SelectStage(int index, string button)
+	{
+		GameStart.Fresh();
+		Engine.Run(6f);
+		GameDataManager.Instance.saveIndex(index, true);
+		Run("call IntroSceneManager startGame;wait 2;click " + button + ";wait 2");
+	}
+
+	static string Oks(int n) { return string.Concat(Enumerable.Repeat("click okButton;wait 1.8;", n)); }
+
+	[Fact]
+	public void J23_InGameItemsOfTheTableAreReadiedUsedAndTheirCountsSaved()
+	{
+		SelectStage(5, "INDEX:5/1-6");
+		// each newly unlocked item pops up once and gives one free: four on the map, four in the game
+		Run(Oks(4) + "call GameStartPopup startGame;wait 6;" + Oks(4) + "wait 1");
+		GameManager gm = GameManager.Instance;
+		TileManager tm = TileManager.Instance;
+		ItemButton[] buttons = Object.FindObjectsOfType<ItemButton>();
+		Assert.Equal(new[] { EItemType.InGame_RemoveOneArea, EItemType.InGame_Shuffle, EItemType.InGame_RemoveAreas, EItemType.InGame_M5 }, buttons.Select(b => b.itemData.itemType));
+		Assert.Equal("1", buttons[0].countLabel.text);
+
+		// pickaxe: aim at tile (4,4), confirm on the bar: that tile is removed, the count is spent and saved
+		Run("click buttonSample(Clone);press TileManager 240 400;release TileManager 240 400");
+		Assert.Equal(EGameStatus.TouchItemUsing, gm.gameStatus);
+		Tile aimed = tm.getTile(4, 4);
+		Run("call GameSceneItemUsingUIManager okButtonClicked;wait 3");
+		Assert.NotSame(aimed, tm.getTile(4, 4));
+		Assert.Equal(EGameStatus.Stopped, gm.gameStatus);
+		Assert.Equal(0, UserDataManager.Instance.getItemCount(EItemType.InGame_RemoveOneArea));
+		Assert.False(Utility.loadDictionary<EItemType, int>("dkdlxpavkdlfdlfma").ContainsKey(EItemType.InGame_RemoveOneArea));
+		// none left: the tap opens the buy panel instead
+		Run("click buttonSample(Clone)");
+		Assert.True(buttons[0].buyComponent.visible);
+		Assert.Equal(EGameStatus.Stopped, gm.gameStatus);
+		Assert.Equal("Pickaxe", buttons[0].buyComponent.nameLabel.text);
+		buttons[0].buyComponent.visible = false;
+
+		// shuffle, hammer (confirm bar) and cross bomb
+		UICamera.Click(buttons[1].gameObject);
+		Engine.Step();
+		Assert.Equal(EGameStatus.Shuffling, gm.gameStatus);
+		Engine.Run(4f);
+		int score = gm.getScore();
+		UICamera.Click(buttons[2].gameObject);
+		Run("call GameSceneItemUsingUIManager okButtonClicked;wait 5");
+		Assert.True(gm.getScore() > score);
+		int bombs = tm.getAllTile().Count(t => t.getTileType() == ETileType.Bomb_M5);
+		UICamera.Click(buttons[3].gameObject);
+		Engine.Step();
+		Assert.Equal(bombs + 1, tm.getAllTile().Count(t => t.getTileType() == ETileType.Bomb_M5));
+		Engine.Run(2f);
+
+		// add range, deactivate virus, freeze gravity: readied by their buttons
+		Run("click ItemUseButton_InGame_AddRange;click ItemUseButton_InGame_DeactivateVirus;click ItemUseButton_InGame_FreezeGravity");
+		Assert.Subset(gm.getItemsByStatus(EItemStatus.Used).ToHashSet(), new[] { EItemType.InGame_Shuffle, EItemType.InGame_RemoveAreas, EItemType.InGame_M5,
+			EItemType.InGame_AddRange, EItemType.InGame_DeactivateVirus, EItemType.InGame_FreezeGravity }.ToHashSet());
+		Assert.Equal(0, UserDataManager.Instance.getItemCount(EItemType.InGame_Shuffle) + UserDataManager.Instance.getItemCount(EItemType.InGame_M5));
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+}
