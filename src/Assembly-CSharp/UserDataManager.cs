@@ -661,6 +661,7 @@ public class UserDataManager
 		}
 		
 		Utility.saveDictionary<int, int> (scoreDicFileName, maxScoreDic);
+		AchievementExManager.sharedManager.setValue(AchievementExManager.ACHIV_CATEGORY_STAR, totalStarCount);
 
 		return returnBool;
 	}

@@ -75,4 +75,37 @@ public class OptionJobsTests
 		Assert.Equal(4, UserDataManager.Instance.currentHeart);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J15_AchievementsShowProgressAndGiveAClearedStepsRewardOnce()
+	{
+		GameStart.Fresh();
+		Engine.Run(5f);
+		// four stages cleared with three stars: 12 of the 10 stars of the first star step
+		for (int i = 0; i < 4; i++) UserDataManager.Instance.saveScore(i, 100000);
+		int coins = UserDataManager.Instance.money;
+		Run("click OptionButton", "wait 1", "call OptionButton achieveButtonClicked", "wait 1");
+		AchievementItemCell[] cells = Object.FindObjectsOfType<AchievementItemCell>();
+		AchievementItemCell star = cells.First(c => c.spriteIcon.spriteName == "achievement_cat_star"), dwarf = cells.First(c => c.spriteIcon.spriteName == "achievement_cat_dwarf");
+		Assert.Equal("12/10", star.labelGoalStatus.text);
+		Assert.Equal("0/5", dwarf.labelGoalStatus.text);
+		Assert.False(dwarf.objectRewardButton.activeSelf);
+		Assert.True(star.objectRewardButton.activeSelf);
+		star.SendMessage("onRewardButtonClicked");
+		Run("wait 2");
+		Assert.Equal(coins + 300, UserDataManager.Instance.money);
+		Assert.Equal("12/30", star.labelGoalStatus.text);
+		Assert.Equal(Localization.Get("achievement_star_2"), star.labelName.text);
+		Assert.False(star.objectRewardButton.activeSelf);
+		Assert.Equal("1/9", Find<AchievementPopup>().labelClearStatus.text);
+
+		// the platform's list opens once the player signs in
+		UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform platform = (UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform)Social.Active;
+		Run("call AchievementPopup onGameCenterButtonClicked");
+		Assert.Equal(0, platform.shownUI);
+		platform.user.mayAuthenticate = new UnityEngine.SocialPlatforms.UserProfile();
+		Run("call AchievementPopup onGameCenterButtonClicked");
+		Assert.Equal(1, platform.shownUI);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
