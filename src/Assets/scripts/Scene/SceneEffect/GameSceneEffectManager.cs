@@ -293,6 +293,7 @@ public class GameSceneEffectManager : SceneEffectManager {
 			effect = targetMissionGet;
 			break;
 
+		case EGameSuccessType.GatherMarble :
 		case EGameSuccessType.BreakMirror :
 			effect = targetMissionGet;
 			break;
