@@ -105,6 +105,12 @@ public class MapShopJobsTests
 		MapTicketButton button = Find<MapTicketButton>();
 		Assert.True(button.isUnlocked);
 		Assert.Equal(ticket.quote, button.storyLabel.text);
+
+		// the map goes on to stage 2-1; its game shows chapter 2's background
+		Play("wait 3; call GameStartPopup startGame; wait 3");
+		Assert.Equal("game", Application.loadedLevelName);
+		BackgroundManager background = Find<BackgroundManager>();
+		Assert.Same(background.textures[1], background.GetComponent<UITexture>().mainTexture);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -171,6 +177,66 @@ public class MapShopJobsTests
 		Play("call WickedStageGameStartPopup startGame; wait 3");
 		Assert.Equal("game", Application.loadedLevelName);
 		Assert.Equal(EStageType.WickedStage, GameManager.mapData.getStageType());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	// the latest stage won through the game's own counters, then back to the map as the result popup goes
+	static void Win(int chapter, int level, Action<GameManager> win)
+	{
+		GameManager gm = GameManager.Instance;
+		GameDataManager.Instance.saveIndex(GameDataManager.Instance.getMapData(chapter, level).getIndex(), true);
+		gm.readyGame(chapter, level, EGameEntranceType.LatestStageOnMap, false);
+		gm.startGame();
+		win(gm);
+		gm.clearStageAfterGame();
+		SceneTransformManager.moveScene("map");
+		Play("wait 4");
+	}
+
+	[Fact]
+	public void J13_ReviewAndEventPopupsOnTheWayNoticesAndHuds()
+	{
+		Map();
+		Play("call dbCellSample(Clone) getButtonClicked; wait 2");
+		LevelManager level = Find<LevelManager>();
+		Assert.Equal(new[] { "1", "0 / 100" }, new[] { level.levelLabel.text, level.expLabel.text });
+		Play("click LevelManager");
+		Assert.Equal(1f, level.expLabel.alpha);
+
+		// the notices panel pages through its two notices
+		Play("click NotificationButton; wait 1");
+		NotificationPopup notices = Find<NotificationPopup>();
+		Assert.Equal("1/2", notices.notiCountLabel.text);
+		Play("call NotificationPopup nextButtonClicked");
+		Assert.Equal("2/2", notices.notiCountLabel.text);
+		Play("call NotificationPopup closeButtonClicked; wait 1");
+		Assert.True(notices == null);
+
+		// stage 3 won: exp and coins on the HUDs, the way to stage 4 asks for a review; "no" is remembered
+		Win(1, 3, gm => { gm.addScore(1500); while (!gm.isGameOver) { gm.stockMoveCount(); gm.releaseStockedMoveCount(); } });
+		level = Find<LevelManager>();
+		Assert.Equal(UserDataManager.Instance.currentLevel.ToString(), level.levelLabel.text);
+		Assert.Equal(UserDataManager.Instance.currentExp + " / " + UserDataManager.Instance.currentMaxExp, level.expLabel.text);
+		Assert.Equal(UserDataManager.Instance.money.ToString(), Find<CoinManager>().labelCoin.text);
+		Assert.NotNull(Find<ReviewPopup>());
+		Play("call ReviewPopup noButtonClicked; wait 2");
+		Assert.True(UserDataManager.Instance.isNotShowReview());
+		Assert.Equal("Reach 1500 points", Find<GameStartPopup>().goalLabel.text);
+
+		// stage 7 won: the battle story in the mirror, then one move on to stage 8
+		Win(1, 7, gm => gm.addDwarfRemovedCount(3));
+		SceneTransformManager scene = Find<SceneTransformManager>();
+		Assert.Equal("The Huntsman blocks the way!", scene.labels[0].text);
+		Play("call SceneTransformManager nextButtonClicked; wait 6");
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<GameStartPopup>());
+
+		// stage 10 won (its marbles gathered): the wicked stage notice; OK is remembered and opens the wicked stage
+		Win(1, 10, gm => { for (int i = 0; i < 100 && !gm.isGameOver; i++) gm.addMarbleHaveCount(-1, 1); });
+		NotiEventPopup notice = Find<NotiEventPopup>();
+		Assert.Equal("Wicked Stage", notice.labelTitle.text);
+		Play("call NotiEventPopup okButtonClicked; wait 2");
+		Assert.True(UserDataManager.Instance.isConfirmedEventPopup(GameDataManager.Instance.getStageEventData(10).index));
+		Assert.NotNull(Find<WickedStageGameStartPopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }

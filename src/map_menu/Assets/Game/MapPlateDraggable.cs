@@ -269,7 +269,7 @@ public class MapPlateDraggable : MonoBehaviour
 
                 StageEventData eData = GameDataManager.Instance.getStageEventData(nextEnableIndex + 1);
                 if (eData == null
-                    || eData.eventType != EStageEventType.EventReviewPopup)
+                    || eData.eventType != EStageEventType.EventBattle)
                 {
                     MapData mData = GameDataManager.Instance.getMapData(nextEnableIndex);
                     if (mData.bossID < 0)
