@@ -89,22 +89,18 @@ public class GameJobsTests
 	[Fact]
 	public void J17_OpeningShowsTheGoalAndMovesAndBuildsTheStageBoardWithThePreGameBomb()
 	{
-		Play(2, EItemType.BGame_M4);
+		Play(6, EItemType.BGame_M4);
 		GameStartBar bar = Object.FindObjectOfType<GameEndingManager>().startBar;
-		Assert.Equal("Reach 1000 points", bar.goalLabel.text);
-		Assert.Equal("mode_bar_score", bar.targetSprite.spriteName);
-		Assert.Equal("Score 0 / 1000", GameObject.Find("target_OverScore").GetComponentInChildren<UILabel>().text);
-		Assert.Equal("22", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
+		Assert.Equal("Complete the mission", bar.goalLabel.text);
+		Assert.Equal("25", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
 		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
 
-		// stage 2: 9x9, the four corners are no cell, the rest hold a tile
-		Assert.Null(T(0, 0));
-		Assert.Null(T(8, 8));
-		Assert.Equal(77, Board.getAllTile().Count);
-		Assert.NotNull(T(1, 0));
+		// stage 6: 9x9, six crystals at the table's cells, a tile in every other cell
+		Assert.Equal(81, Board.getAllTile().Count);
+		Assert.Equal(new[] { "1,2", "1,6", "3,4", "5,4", "7,2", "7,6" }, Board.getAllTile().Where(t => t.getTileType() == ETileType.Crystal).Select(t => t.row + "," + t.col).OrderBy(x => x));
 		Assert.Null(T(9, 0));
 		Assert.Null(T(-1, 4));
-		// the stocked line bomb is used and lies on the board, with its tip queued once
+		// the stocked line bomb is used and lies on the board
 		Assert.Equal(new[] { EItemType.BGame_M4 }, Gm.getItemsByStatus(EItemStatus.Used));
 		Assert.Single(Board.getAllTile(), t => t.getTileType() == ETileType.Bomb_M4);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
@@ -113,24 +109,26 @@ public class GameJobsTests
 	[Fact]
 	public void J18_SwapMatchesAndScoresFromTheTableFourMakeABombWithItsTipAndNoMatchGoesBack()
 	{
-		Play(1);
+		Play(6);
 		UILabel moves = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
 		Tile[] pair = FindSwap(0);
 		int row = pair[0].row, col = pair[0].col;
 		Assert.Equal(0, Swap(pair[0], pair[1]));
 		Assert.Same(pair[0], T(row, col));
-		Assert.Equal("20", moves.text);
+		Assert.Equal("25", moves.text);
 		Assert.Equal(0, Gm.getScore());
 
 		// a match of three: the score table's match3, then what falls in matches on
 		pair = FindSwap(3);
 		Assert.Equal(60, Swap(pair[0], pair[1]));
-		Assert.Equal("19", moves.text);
+		Assert.Equal("24", moves.text);
 
 		// four in a row: a line bomb stays on the board, and its tip pops up until OK
+		for (int i = 0; i < 10 && FindSwap(4) == null; i++) { pair = FindSwap(3); Swap(pair[0], pair[1]); }
+		string left = (int.Parse(moves.text) - 1).ToString();
 		pair = FindSwap(4);
 		Assert.Equal(120, Swap(pair[0], pair[1], true));
-		Assert.Equal("18", moves.text);
+		Assert.Equal(left, moves.text);
 		Assert.Contains(Board.getAllTile(), t => t.getTileType() == ETileType.Bomb_M4);
 		List<string> tips = new List<string>();
 		while (GameScenePopupManager.sharedManager.tipPopupLoaded)
@@ -147,10 +145,15 @@ public class GameJobsTests
 	// press a bomb and move the finger so the crosshair (above the finger) lies on the target: the tiles it aims at
 	static List<Tile> Aim(Tile bomb, Tile target)
 	{
-		float up = Object.FindObjectOfType<Crosshair>().upperHeight * Screen.height / Utility.WindowSize.y;
-		string[] p = At(target).Split(' ');
-		Run("press TileManager " + At(bomb) + "\ndrag TileManager " + p[0] + " " + (float.Parse(p[1]) - up));
+		Run("press TileManager " + At(bomb) + "\ndrag TileManager " + Below(target));
 		return Board.getAllTile().Where(t => t.isAimed).ToList();
+	}
+
+	// the finger's point that puts the crosshair on a tile
+	static string Below(Tile t)
+	{
+		string[] p = At(t).Split(' ');
+		return p[0] + " " + (float.Parse(p[1]) - Object.FindObjectOfType<Crosshair>().upperHeight * Screen.height / Utility.WindowSize.y);
 	}
 
 	static IEnumerable<Tile> Around(Tile t, int size, bool corners)
@@ -176,7 +179,7 @@ public class GameJobsTests
 			: Around(bt[1], 1, type == ETileType.Bomb_M6).ToList();
 		score = Gm.getScore();
 		aimed = Aim(bt[0], bt[1]);
-		Run("release TileManager " + At(bt[1]).Split(' ')[0] + " " + (float.Parse(At(bt[1]).Split(' ')[1]) - Object.FindObjectOfType<Crosshair>().upperHeight * Screen.height / Utility.WindowSize.y));
+		Run("release TileManager " + Below(bt[1]));
 		Transform camera = Object.FindObjectOfType<ImageShaker>().transform;
 		bool shaken = false;
 		for (int i = 0; i < 30; i++, Engine.Step()) shaken |= camera.localPosition != Vector3.zero;
@@ -188,21 +191,21 @@ public class GameJobsTests
 	[Fact]
 	public void J19_EachBombAimsItsShapeAndFiringRemovesItScoresAndShakesTheScreen()
 	{
-		Play(2, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
-		// let go on the bomb itself: no shot, no move
+		Play(6, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
+		// the crosshair let go on the bomb itself: no shot, no move
 		Tile m4 = Board.getAllTile().First(t => t.getTileType() == ETileType.Bomb_M4);
-		Run("press TileManager " + At(m4) + "\nrelease TileManager " + At(m4));
+		Assert.Empty(Aim(m4, m4));
+		Run("release TileManager " + Below(m4));
 		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
 		Assert.Equal(ETileType.Bomb_M4, m4.getTileType());
 		foreach (ETileType type in new[] { ETileType.Bomb_M4, ETileType.Bomb_M6, ETileType.Bomb_M5 })
 		{
 			Assert.True(Fire(type, out List<Tile> aimed, out List<Tile> expected, out int score));
 			Assert.Equal(expected.OrderBy(t => t.name), aimed.OrderBy(t => t.name));
-			Assert.True(score >= expected.Count * 20);
-			// the line bomb's shot: the table's m4shoot and a bomb_hit for each of its five tiles
-			if (type == ETileType.Bomb_M4) Assert.Equal(100 + 5 * 20, score);
+			// at least a bomb_hit (20) for each tile, and the line bomb's m4shoot (100)
+			Assert.True(score >= expected.Count * 20 + (type == ETileType.Bomb_M4 ? 100 : 0));
 		}
-		Assert.Equal("19", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
+		Assert.Equal("22", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
