@@ -90,9 +90,14 @@ namespace UnityEngine
 
 		static void Settle()
 		{
-			foreach (GameObject go in sCreated.ToList())
-				foreach (Component c in go.mComps.ToList()) Fill(c, 0);
-			sCreated.Clear();
+			// objects made while filling (an inspector value built on demand) are filled too
+			while (sCreated.Count > 0)
+			{
+				List<GameObject> created = sCreated.ToList();
+				sCreated.Clear();
+				foreach (GameObject go in created)
+					foreach (Component c in go.mComps.ToList()) Fill(c, 0);
+			}
 			sLoading = false;
 			List<Component> pending = sPending.ToList();
 			sPending.Clear();

@@ -10,11 +10,6 @@ public class OptionJobsTests
 	static void Run(params string[] lines) { Program.Run(new StringReader(string.Join("\n", lines)), TextWriter.Null); }
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-	// from the intro to stage 1 of the map, started
-	static void ToGame()
-	{
-		Run("call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected 1", "wait 1", "call GameStartPopup startGame", "wait 4");
-	}
 
 	// a move the board offers, swiped on the screen as a finger would
 	static void PlayOneMove()
@@ -60,13 +55,14 @@ public class OptionJobsTests
 		Run("call DailyBonusCell getButtonClicked", "wait 2", "call OptionButton exitButtonClicked", "wait 2");
 		Assert.Equal("intro", Application.loadedLevelName);
 
-		// leaving an untouched stage gives the heart back; after a move it asks first
-		ToGame();
+		// leaving an untouched stage gives the heart back; after a move it asks first (stage 4 has no tutorial)
+		GameDataManager.Instance.saveIndex(3, true);
+		Run("call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected 4", "wait 1", "call GameStartPopup startGame", "wait 4");
 		Assert.Equal(4, UserDataManager.Instance.currentHeart);
 		Run("call OptionButton exitButtonClicked", "wait 2");
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.Equal(5, UserDataManager.Instance.currentHeart);
-		Run("call MapSceneManager mapSceneSelected 1", "wait 1", "call GameStartPopup startGame", "wait 4");
+		Run("call MapSceneManager mapSceneSelected 4", "wait 1", "call GameStartPopup startGame", "wait 4");
 		PlayOneMove();
 		Assert.True(GameManager.Instance.isGamePlayed);
 		Run("call OptionButton exitButtonClicked", "wait 1", "call OutGamePopup popupRetryClicked", "wait 1");
@@ -106,6 +102,35 @@ public class OptionJobsTests
 		platform.user.mayAuthenticate = new UnityEngine.SocialPlatforms.UserProfile();
 		Run("call AchievementPopup onGameCenterButtonClicked");
 		Assert.Equal(1, platform.shownUI);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	// the leaderboard's rows, top down: "rank name stars"
+	static string Rows()
+	{
+		return string.Join(", ", Object.FindObjectsOfType<RankItemCell>().Select(c => c.labelRank.text + " " + c.labelName.text + " " + c.labelScore.text).OrderBy(r => r));
+	}
+
+	[Fact]
+	public void J16_LeaderboardSortsFriendsByStarsAndIsRebuiltOnLoginAndLogout()
+	{
+		GameStart.Fresh();
+		Engine.Run(5f);
+		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
+		// two friends played on this device before: Ann with 3 stars, Bob with 9
+		UserDataManager.Instance.saveScore(0, 100000);
+		Run("facebook f1:Ann,me:Me", "click FacebookButton", "wait 3", "click FacebookButton", "wait 1");
+		UserDataManager.Instance.saveScore(1, 100000);
+		UserDataManager.Instance.saveScore(2, 100000);
+		Run("facebook f2:Bob,me:Me", "click FacebookButton", "wait 3", "click FacebookButton", "wait 1");
+		UserDataManager.Instance.saveScore(3, 100000);
+
+		Run("facebook me:Me,f1:Ann,f2:Bob", "click OptionButton", "wait 1", "call OptionButton leaderBoardButtonClicked", "wait 1");
+		Assert.Equal("", Rows());
+		Run("click FacebookButton", "wait 3");
+		Assert.Equal("1. Me 12, 2. Bob 9, 3. Ann 3", Rows());
+		Run("click FacebookButton", "wait 1");
+		Assert.Equal("", Rows());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
