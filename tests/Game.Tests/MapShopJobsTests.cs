@@ -107,4 +107,70 @@ public class MapShopJobsTests
 		Assert.Equal(ticket.quote, button.storyLabel.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J11_DailyBonusGivesTodaysRewardAdvancesTheDayThenCountsDown()
+	{
+		Map();
+		DailyBonusCell[] cells = Find<DailyBonusPopup>().popupObject.GetComponentsInChildren<DailyBonusCell>();
+		Assert.Equal(7, cells.Length);
+		Assert.Equal(new[] { "Day 1", "100 Coins" }, new[] { cells[0].dayLabel.text, cells[0].nameLabel.text });
+		Assert.Equal("Line Bomb", cells[2].nameLabel.text);
+		Assert.True(cells[0].getButton.gameObject.activeSelf);
+		Assert.False(cells[1].getButton.gameObject.activeSelf);
+
+		Play("call dbCellSample(Clone) getButtonClicked; wait 3");
+		Assert.Equal(1100, UserDataManager.Instance.money);
+		Assert.Equal("1100", Find<CoinManager>().labelCoin.text);
+		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
+		Assert.False(UserDataManager.Instance.canDailyBonusGet);
+		Assert.Null(Find<DailyBonusPopup>());
+
+		// back from the background the button counts down to tomorrow
+		Engine.Pause(true);
+		Engine.Pause(false);
+		DailyBonusManager manager = Find<DailyBonusManager>();
+		Assert.Equal("item_locked", manager.buttonBGSprite.spriteName);
+		int shown = manager.timerLabel.text.Split(':').Aggregate(0, (t, n) => t * 60 + int.Parse(n));
+		Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds - shown, -1, 3);
+
+		// tapping it now opens the popup with nothing to get
+		Play("call DailyBonusManager dbGetButtonClicked; wait 2");
+		Assert.Empty(Find<DailyBonusPopup>().popupObject.GetComponentsInChildren<DailyBonusCell>());
+		Assert.Equal(1100, UserDataManager.Instance.money);
+		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J12_WickedStageStartsOnlyOnceEveryFriendSlotIsInvited()
+	{
+		GameStart.Fresh();
+		Play("wait 6");
+		GameDataManager.Instance.saveIndex(4, true);
+		Play("call IntroSceneManager startGame; wait 3");
+		WickedStageSelectButton select = Find<WickedStageSelectButton>();
+		Assert.Equal("1", select.nLabel.text);
+		Assert.Equal(0, select.mapData.getIndex());
+
+		// not signed in: start blinks the description, the invite finds nobody
+		Play("click WickedStageSelectButton; wait 1; call WickedStageGameStartPopup startGame; call listInviteButtons0 onClickInviteButton; wait 1");
+		WickedStageGameStartPopup popup = Find<WickedStageGameStartPopup>();
+		Assert.Equal(new Color(1f, 0f, 0f), popup.descriptionLabel.color);
+		Assert.DoesNotContain(popup.listInviteButtons, b => b.IsSendInvitation());
+		Assert.Equal("map", Application.loadedLevelName);
+
+		FB.SignInForTest("fb-me", "Me", new System.Collections.Generic.Dictionary<string, string> { { "fb-ann", "Ann" }, { "fb-bob", "Bob" }, { "fb-cid", "Cid" } });
+		try {
+			Play("call listInviteButtons0 onClickInviteButton; wait 1");
+		} finally {
+			FB.SignOutForTest();
+		}
+		Assert.Equal(new[] { "fb-ann", "fb-bob", "fb-cid" }, popup.listInviteButtons.Select(b => b.getInvitationId()));
+		Assert.Equal(Localization.Get("wickedstage_ready"), popup.descriptionLabel.text);
+		Play("call WickedStageGameStartPopup startGame; wait 3");
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.Equal(EStageType.WickedStage, GameManager.mapData.getStageType());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
