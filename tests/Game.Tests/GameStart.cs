@@ -15,6 +15,12 @@ public static class GameStart
 	public static void Fresh()
 	{
 		foreach (string f in Directory.GetFiles(sDir)) File.Delete(f);
+		Restart();
+	}
+
+	// quits and starts again on the same save folder
+	public static void Restart()
+	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", sDir);
 		foreach (Type t in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))

@@ -133,4 +133,39 @@ public class OptionJobsTests
 		Assert.Equal("", Rows());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J31_EverythingSavedIsBackAfterARestartWithTheHeartsChargedMeanwhile()
+	{
+		GameStart.Fresh();
+		Engine.Run(5f);
+		Run("click OptionButton", "wait 1", "call OptionButton optionButtonClicked", "call OptionPopup bgmButtonClicked", "call OptionPopup closeButtonClicked", "wait 1");
+		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
+		UserDataManager user = UserDataManager.Instance;
+		user.buyItem(EItemType.BGame_M5, false);
+		user.saveScore(0, 5000);
+		GameDataManager.Instance.saveIndex(1, true);
+		ProcessSaveManager.sharedManager.setTicketUnlocked(0);
+		AchievementExManager.sharedManager.addValue(AchievementExManager.ACHIV_CATEGORY_DWARF, 2);
+		Run("call MapSceneManager mapSceneSelected 2", "wait 1", "call GameStartPopup startGame", "wait 2");
+		string saved = string.Join(" ", user.currentHeart, user.money, user.getItemCount(EItemType.BGame_M5), user.getMaxScoreDic()[0], user.dailyBonusCount, user.dailyBonusPhase);
+		Assert.Equal("4", saved.Split(' ')[0]);
+
+		// quit in the game; back after one charge time and ten seconds
+		string seconds = "afB()E%(^TYdfh3a547tuyjSFHGHADf";
+		Utility.saveValue<double>(seconds, Utility.loadValue<double>(seconds) - user.heartChargeTime - 10);
+		GameStart.Restart();
+		Engine.Run(5f);
+		user = UserDataManager.Instance;
+		Assert.Equal("5" + saved.Substring(1), string.Join(" ", user.currentHeart, user.money, user.getItemCount(EItemType.BGame_M5), user.getMaxScoreDic()[0], user.dailyBonusCount, user.dailyBonusPhase));
+		Assert.Equal(1, GameDataManager.Instance.maxReachedIndex);
+		Assert.Equal(0, ProcessSaveManager.sharedManager.getLastUnlockedTicketIndex());
+		Assert.Equal(2, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_DWARF));
+		Assert.False(OptionManager.sharedManager.bgm);
+		Assert.True(OptionManager.sharedManager.sfx);
+		Run("call IntroSceneManager startGame", "wait 2");
+		Assert.Null(Find<DailyBonusPopup>());
+		Assert.Equal(user.money.ToString(), Find<CoinManager>().labelCoin.text);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
