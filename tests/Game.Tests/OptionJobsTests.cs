@@ -168,4 +168,53 @@ public class OptionJobsTests
 		Assert.Equal(user.money.ToString(), Find<CoinManager>().labelCoin.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J32_DebugButtonsResetAndRefreshWhatTheySay()
+	{
+		GameStart.Fresh();
+		Engine.Run(5f);
+		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
+		UserDataManager user = UserDataManager.Instance;
+		CoinManager coins = Find<CoinManager>();
+		LevelManager level = Find<LevelManager>();
+		Run("click CoinAddButton");
+		Assert.Equal("2100", coins.labelCoin.text);
+		Run("click GemResetButton");
+		Assert.Equal("0", coins.labelCoin.text);
+		user.addExp(150);
+		user.currentHeart = 2;
+		Assert.Equal("2", level.levelLabel.text);
+		Run("click LevelResetButton", "click StaminaResetButton");
+		Assert.Equal("1", level.levelLabel.text);
+		Assert.Equal(5, user.currentHeart);
+
+		// progress, best scores and tickets back to the start, the map redrawn
+		user.saveScore(0, 5000);
+		GameDataManager.Instance.saveIndex(2, true);
+		ProcessSaveManager.sharedManager.setTicketUnlocked(0);
+		Run("click ProcessResetButton");
+		Assert.Equal(0, GameDataManager.Instance.maxReachedIndex);
+		Assert.Empty(user.getMaxScoreDic());
+		Assert.Equal(-1, ProcessSaveManager.sharedManager.getLastUnlockedTicketIndex());
+		user.addExp(150);
+		GameDataManager.Instance.saveIndex(2, true);
+		Run("click ResetButton", "click ResetLogButton", "click StatusDebugButton");
+		Assert.Equal(0, GameDataManager.Instance.maxReachedIndex);
+		Assert.Equal("1", level.levelLabel.text);
+
+		Run("click TestModeButton", "click TestModeToggleButton", "wait 1");
+		Assert.Equal("TEST ON !", Find<TestModeButton>().label.text);
+		Assert.True(user.isTestVersion);
+		Assert.Equal(200f, Find<TestModeToggleButton>().console.transform.localPosition.x);
+
+		// the tables downloaded again from the data server, the achievements' progress dropped
+		AchievementExManager.sharedManager.addValue(AchievementExManager.ACHIV_CATEGORY_DWARF, 2);
+		Assert.False(File.Exists(GameStart.SaveFile("mapdata-table")));
+		Run("click RefreshButton", "wait 2");
+		Assert.StartsWith("<?xml", File.ReadAllText(GameStart.SaveFile("mapdata-table")));
+		Assert.Equal(0f, Find<DataLoaderComponent>().darkness.alpha);
+		Assert.Equal(0, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_DWARF));
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
