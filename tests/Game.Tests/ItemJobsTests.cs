@@ -69,4 +69,57 @@ public class ItemJobsTests
 		Assert.Equal(0, UserDataManager.Instance.getItemCount(EItemType.InGame_Shuffle) + UserDataManager.Instance.getItemCount(EItemType.InGame_M5));
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	// the screen point of a tile's centre, as show prints it
+	static string At(Tile t)
+	{
+		Vector2 p = t.transform.localPosition, w = Utility.WindowSize;
+		return Mathf.Round((p.x / w.x + 0.5f) * Screen.width) + " " + Mathf.Round((p.y / w.y + 0.5f) * Screen.height);
+	}
+
+	[Fact]
+	public void J26_TutorialLayersInOrderAndTheGuidedMoveOnlyAllowsTheShownTiles()
+	{
+		// stage 1-1 on a new save: dialogue (game paused), the guide with its dialogue, the last dialogue
+		GameStart.Fresh();
+		Engine.Run(6f);
+		Run("call IntroSceneManager startGame;wait 2;click INDEX:0/1-1;wait 1;call GameStartPopup startGame;wait 5");
+		TileTutorialManager tut = Object.FindObjectOfType<TileTutorialManager>();
+		Assert.Equal(ETutorialStatus.Paused, tut.tutorialStatus);
+		Assert.Equal(0f, Time.timeScale);
+		TutorialDialogueLayer dialogue = Object.FindObjectOfType<TutorialDialogueLayer>();
+		Assert.Equal("Welcome! The Wicked Queen\nhas cursed the forest.", dialogue.label.text);
+		Assert.Equal("Next", dialogue.buttonLabel.text);
+		Run("call TutorialDialogueLayer okButtonClicked;wait 5");
+		Assert.NotNull(Object.FindObjectOfType<TutorialGuideLayer>());
+		Assert.Equal("Swap two tiles to line up\n3 of the same colour.", Object.FindObjectOfType<TutorialDialogueLayer>().label.text);
+		Run("call TutorialGuideLayer okButtonClicked;wait 1");
+		Assert.Equal("Great! Reach the target score\nbefore you run out of moves.", Object.FindObjectOfType<TutorialDialogueLayer>().label.text);
+		Run("call TutorialDialogueLayer okButtonClicked;wait 1");
+		Assert.Equal(ETutorialStatus.Completed, tut.tutorialStatus);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Null(Object.FindObjectOfType<TutorialLayer>());
+
+		// stage 1-2: after the dialogue only the shown pair may be swapped; the bomb made shows its tip
+		SelectStage(1, "INDEX:1/1-2");
+		Run("call GameStartPopup startGame;wait 5;call TutorialDialogueLayer okButtonClicked;wait 1");
+		tut = Object.FindObjectOfType<TileTutorialManager>();
+		TileManager tm = TileManager.Instance;
+		Tile held = tut.holdedTile, target = tut.targetTile;
+		Tile other = tm.getTile(2 * held.getRow() - target.getRow(), 2 * held.getCol() - target.getCol());
+		Run("press TileManager " + At(held) + ";drag TileManager " + At(other) + ";release TileManager " + At(other) + ";wait 1");
+		Assert.Equal(EGameStatus.Stopped, GameManager.Instance.gameStatus);
+		Assert.Same(held, tm.getTile(2, 3));
+		Assert.Equal(ETutorialDataType.BombMake, Object.FindObjectOfType<TutorialBombShootLayer>().dataType);
+		Run("press TileManager " + At(held) + ";drag TileManager " + At(target) + ";release TileManager " + At(target) + ";wait 3");
+		Assert.Equal(ETutorialDataType.BombShoot, Object.FindObjectOfType<TutorialBombShootLayer>().dataType);
+		TutorialTipPopup tip = GameScenePopupManager.sharedManager.tipPopup;
+		Assert.Equal("tutorial_m6", tip.descSprite.spriteName);
+		Assert.Equal(EGameStatus.Animating, GameManager.Instance.gameStatus);
+		Engine.Run(1.5f);
+		UICamera.Click(tip.okButton.gameObject);
+		Engine.Step();
+		Assert.Equal(EGameStatus.Stopped, GameManager.Instance.gameStatus);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }

@@ -13,7 +13,7 @@ public class OptionJobsTests
 	// from the intro to stage 1 of the map, started
 	static void ToGame()
 	{
-		Run("call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected 1", "wait 1", "call GameStartPopup startGame", "wait 4");
+		Run("call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected 4", "wait 1", "call GameStartPopup startGame", "wait 4");
 	}
 
 	// a move the board offers, swiped on the screen as a finger would
@@ -66,7 +66,7 @@ public class OptionJobsTests
 		Run("call OptionButton exitButtonClicked", "wait 2");
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.Equal(5, UserDataManager.Instance.currentHeart);
-		Run("call MapSceneManager mapSceneSelected 1", "wait 1", "call GameStartPopup startGame", "wait 4");
+		Run("call MapSceneManager mapSceneSelected 4", "wait 1", "call GameStartPopup startGame", "wait 4");
 		PlayOneMove();
 		Assert.True(GameManager.Instance.isGamePlayed);
 		Run("call OptionButton exitButtonClicked", "wait 1", "call OutGamePopup popupRetryClicked", "wait 1");

@@ -432,6 +432,16 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	void comboAnimationEnd()
 	{
 		TweenAlpha.Begin(uiManager.comboLabel.gameObject, 0.3f, 0f);
+		// 새로 만든 폭탄의 팁 : 팝업이 닫힐 때 다음 팁, 마지막이면 Stopped (GameScenePopupManager)
+		if (GameManager.Instance.gameStatus == EGameStatus.Stopped && GameManager.Instance.endingStatus == EGameEndingStatus.NotEnded)
+		{
+			Tile tipTile = ProcessSaveManager.sharedManager.popTipShowQueue();
+			if (tipTile != null)
+			{
+				GameManager.Instance.gameStatus = EGameStatus.Animating;
+				GameScenePopupManager.sharedManager.makeBombMakeTipPopup(tipTile);
+			}
+		}
 	}
 
 	// 데미지 배수는 이 버전에 없다.
