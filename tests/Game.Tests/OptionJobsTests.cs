@@ -10,11 +10,6 @@ public class OptionJobsTests
 	static void Run(params string[] lines) { Program.Run(new StringReader(string.Join("\n", lines)), TextWriter.Null); }
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-	// from the intro to stage 1 of the map, started
-	static void ToGame()
-	{
-		Run("call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected 1", "wait 1", "call GameStartPopup startGame", "wait 4");
-	}
 
 	// a move the board offers, swiped on the screen as a finger would
 	static void PlayOneMove()
@@ -60,13 +55,14 @@ public class OptionJobsTests
 		Run("call DailyBonusCell getButtonClicked", "wait 2", "call OptionButton exitButtonClicked", "wait 2");
 		Assert.Equal("intro", Application.loadedLevelName);
 
-		// leaving an untouched stage gives the heart back; after a move it asks first
-		ToGame();
+		// leaving an untouched stage gives the heart back; after a move it asks first (stage 4 has no tutorial)
+		GameDataManager.Instance.saveIndex(3, true);
+		Run("call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected 4", "wait 1", "call GameStartPopup startGame", "wait 4");
 		Assert.Equal(4, UserDataManager.Instance.currentHeart);
 		Run("call OptionButton exitButtonClicked", "wait 2");
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.Equal(5, UserDataManager.Instance.currentHeart);
-		Run("call MapSceneManager mapSceneSelected 1", "wait 1", "call GameStartPopup startGame", "wait 4");
+		Run("call MapSceneManager mapSceneSelected 4", "wait 1", "call GameStartPopup startGame", "wait 4");
 		PlayOneMove();
 		Assert.True(GameManager.Instance.isGamePlayed);
 		Run("call OptionButton exitButtonClicked", "wait 1", "call OutGamePopup popupRetryClicked", "wait 1");
@@ -106,6 +102,119 @@ public class OptionJobsTests
 		platform.user.mayAuthenticate = new UnityEngine.SocialPlatforms.UserProfile();
 		Run("call AchievementPopup onGameCenterButtonClicked");
 		Assert.Equal(1, platform.shownUI);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	// the leaderboard's rows, top down: "rank name stars"
+	static string Rows()
+	{
+		return string.Join(", ", Object.FindObjectsOfType<RankItemCell>().Select(c => c.labelRank.text + " " + c.labelName.text + " " + c.labelScore.text).OrderBy(r => r));
+	}
+
+	[Fact]
+	public void J16_LeaderboardSortsFriendsByStarsAndIsRebuiltOnLoginAndLogout()
+	{
+		GameStart.Fresh();
+		Engine.Run(5f);
+		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
+		// two friends played on this device before: Ann with 3 stars, Bob with 9
+		UserDataManager.Instance.saveScore(0, 100000);
+		Run("facebook f1:Ann,me:Me", "click FacebookButton", "wait 3", "click FacebookButton", "wait 1");
+		UserDataManager.Instance.saveScore(1, 100000);
+		UserDataManager.Instance.saveScore(2, 100000);
+		Run("facebook f2:Bob,me:Me", "click FacebookButton", "wait 3", "click FacebookButton", "wait 1");
+		UserDataManager.Instance.saveScore(3, 100000);
+
+		Run("facebook me:Me,f1:Ann,f2:Bob", "click OptionButton", "wait 1", "call OptionButton leaderBoardButtonClicked", "wait 1");
+		Assert.Equal("", Rows());
+		Run("click FacebookButton", "wait 3");
+		Assert.Equal("1. Me 12, 2. Bob 9, 3. Ann 3", Rows());
+		Run("click FacebookButton", "wait 1");
+		Assert.Equal("", Rows());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J31_EverythingSavedIsBackAfterARestartWithTheHeartsChargedMeanwhile()
+	{
+		GameStart.Fresh();
+		Engine.Run(5f);
+		Run("click OptionButton", "wait 1", "call OptionButton optionButtonClicked", "call OptionPopup bgmButtonClicked", "call OptionPopup closeButtonClicked", "wait 1");
+		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
+		UserDataManager user = UserDataManager.Instance;
+		user.buyItem(EItemType.BGame_M5, false);
+		user.saveScore(0, 5000);
+		GameDataManager.Instance.saveIndex(1, true);
+		ProcessSaveManager.sharedManager.setTicketUnlocked(0);
+		AchievementExManager.sharedManager.addValue(AchievementExManager.ACHIV_CATEGORY_DWARF, 2);
+		Run("call MapSceneManager mapSceneSelected 2", "wait 1", "call GameStartPopup startGame", "wait 2");
+		string saved = string.Join(" ", user.currentHeart, user.money, user.getItemCount(EItemType.BGame_M5), user.getMaxScoreDic()[0], user.dailyBonusCount, user.dailyBonusPhase);
+		Assert.Equal("4", saved.Split(' ')[0]);
+
+		// quit in the game; back after one charge time and ten seconds
+		string seconds = "afB()E%(^TYdfh3a547tuyjSFHGHADf";
+		Utility.saveValue<double>(seconds, Utility.loadValue<double>(seconds) - user.heartChargeTime - 10);
+		GameStart.Restart();
+		Engine.Run(5f);
+		user = UserDataManager.Instance;
+		Assert.Equal("5" + saved.Substring(1), string.Join(" ", user.currentHeart, user.money, user.getItemCount(EItemType.BGame_M5), user.getMaxScoreDic()[0], user.dailyBonusCount, user.dailyBonusPhase));
+		Assert.Equal(1, GameDataManager.Instance.maxReachedIndex);
+		Assert.Equal(0, ProcessSaveManager.sharedManager.getLastUnlockedTicketIndex());
+		Assert.Equal(2, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_DWARF));
+		Assert.False(OptionManager.sharedManager.bgm);
+		Assert.True(OptionManager.sharedManager.sfx);
+		Run("call IntroSceneManager startGame", "wait 2");
+		Assert.Null(Find<DailyBonusPopup>());
+		Assert.Equal(user.money.ToString(), Find<CoinManager>().labelCoin.text);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J32_DebugButtonsResetAndRefreshWhatTheySay()
+	{
+		GameStart.Fresh();
+		Engine.Run(5f);
+		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
+		UserDataManager user = UserDataManager.Instance;
+		CoinManager coins = Find<CoinManager>();
+		LevelManager level = Find<LevelManager>();
+		Run("click CoinAddButton");
+		Assert.Equal("2100", coins.labelCoin.text);
+		Run("click GemResetButton");
+		Assert.Equal("0", coins.labelCoin.text);
+		user.addExp(150);
+		user.currentHeart = 2;
+		Assert.Equal("2", level.levelLabel.text);
+		Run("click LevelResetButton", "click StaminaResetButton");
+		Assert.Equal("1", level.levelLabel.text);
+		Assert.Equal(5, user.currentHeart);
+
+		// progress, best scores and tickets back to the start, the map redrawn
+		user.saveScore(0, 5000);
+		GameDataManager.Instance.saveIndex(2, true);
+		ProcessSaveManager.sharedManager.setTicketUnlocked(0);
+		Run("click ProcessResetButton");
+		Assert.Equal(0, GameDataManager.Instance.maxReachedIndex);
+		Assert.Empty(user.getMaxScoreDic());
+		Assert.Equal(-1, ProcessSaveManager.sharedManager.getLastUnlockedTicketIndex());
+		user.addExp(150);
+		GameDataManager.Instance.saveIndex(2, true);
+		Run("click ResetButton", "click ResetLogButton", "click StatusDebugButton");
+		Assert.Equal(0, GameDataManager.Instance.maxReachedIndex);
+		Assert.Equal("1", level.levelLabel.text);
+
+		Run("click TestModeButton", "click TestModeToggleButton", "wait 1");
+		Assert.Equal("TEST ON !", Find<TestModeButton>().label.text);
+		Assert.True(user.isTestVersion);
+		Assert.Equal(200f, Find<TestModeToggleButton>().console.transform.localPosition.x);
+
+		// the tables downloaded again from the data server, the achievements' progress dropped
+		AchievementExManager.sharedManager.addValue(AchievementExManager.ACHIV_CATEGORY_DWARF, 2);
+		Assert.False(File.Exists(GameStart.SaveFile("mapdata-table")));
+		Run("click RefreshButton", "wait 2");
+		Assert.StartsWith("<?xml", File.ReadAllText(GameStart.SaveFile("mapdata-table")));
+		Assert.Equal(0f, Find<DataLoaderComponent>().darkness.alpha);
+		Assert.Equal(0, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_DWARF));
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
