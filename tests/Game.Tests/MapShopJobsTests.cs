@@ -46,6 +46,7 @@ public class MapShopJobsTests
 		}
 		Assert.Equal(1000 + GameDataManager.Instance.allGemData[0].coin, UserDataManager.Instance.money);
 		Play("wait 1");
+		Assert.Equal(UserDataManager.Instance.money.ToString(), Find<CoinManager>().labelCoin.text);
 		Assert.True(popup == null);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
