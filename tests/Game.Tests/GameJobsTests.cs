@@ -208,4 +208,39 @@ public class GameJobsTests
 		Assert.Equal("22", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J25_GoalReachedFiresTheEndingBombsAndTheResultSavesBestScoreProgressAndCoins()
+	{
+		Play(18);
+		int coins = UserDataManager.Instance.money;
+		Tile[] pair = FindSwap(3);
+		Swap(pair[0], pair[1]);
+		// the last of the stage's four dwarfs freed: the goal is reached with 29 moves left, each an ending bomb
+		Gm.addDwarfRemovedCount(4);
+		Engine.Step();
+		Assert.Equal(EGameEndingStatus.Succeeded_Explosive, Gm.endingStatus);
+		Assert.Equal(29, Board.getAllTile().Count(t => t.isTileExplosive));
+		for (int i = 0; i < 40 && Object.FindObjectOfType<ResultPopup>() == null; i++) Run("wait 1");
+		Assert.Equal(0, Board.getAllTile().Count(t => t.isTileExplosive));
+
+		ResultPopup result = Object.FindObjectOfType<ResultPopup>();
+		int score = Gm.getScore();
+		Assert.True(score >= GameManager.mapData.getScoreLimit(3));
+		Assert.Equal("Stage 18", result.stageLabel.text);
+		Assert.Equal(score.ToString(), result.successScoreLabel.text);
+		Assert.Equal(3, result.starSprites.Count(x => x.alpha == 1f));
+		Assert.True(Object.FindObjectOfType<GameEndingManager>().startBar.successObject.activeSelf);
+		Assert.Equal(EGameClearedStatus.ClearedNormal, Gm.clearedStatus);
+		Assert.Equal(score, UserDataManager.Instance.maxScore(17));
+		Assert.Equal(18, GameDataManager.Instance.maxReachedIndex);
+		Assert.True(Gm.rewardMoney > 0);
+
+		Run("call ResultPopup collectButtonTouched\nwait 3");
+		Assert.Equal("+" + Gm.rewardMoney, result.moneyLabel.text);
+		Assert.Equal(coins + Gm.rewardMoney, UserDataManager.Instance.money);
+		Run("call ResultPopup nextButtonTouched\nwait 3");
+		Assert.Equal("map", Application.loadedLevelName);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
