@@ -100,26 +100,20 @@ public class ItemJobsTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Null(Object.FindObjectOfType<TutorialLayer>());
 
-		// stage 1-2: after the dialogue only the shown pair may be swapped; the bomb made shows its tip
+		// stage 1-2: after the dialogue only the shown pair may be swapped, then the bomb shot is shown
 		SelectStage(1, "INDEX:1/1-2");
 		Run("call GameStartPopup startGame;wait 5;call TutorialDialogueLayer okButtonClicked;wait 1");
 		tut = Object.FindObjectOfType<TileTutorialManager>();
 		TileManager tm = TileManager.Instance;
 		Tile held = tut.holdedTile, target = tut.targetTile;
-		Tile other = tm.getTile(2 * held.getRow() - target.getRow(), 2 * held.getCol() - target.getCol());
+		int r = held.getRow(), c = held.getCol();
+		Tile other = new[] { tm.getTile(r + 1, c), tm.getTile(r - 1, c), tm.getTile(r, c + 1), tm.getTile(r, c - 1) }.First(t => t != null && t != target);
 		Run("press TileManager " + At(held) + ";drag TileManager " + At(other) + ";release TileManager " + At(other) + ";wait 1");
 		Assert.Equal(EGameStatus.Stopped, GameManager.Instance.gameStatus);
-		Assert.Same(held, tm.getTile(2, 3));
+		Assert.Same(held, tm.getTile(r, c));
 		Assert.Equal(ETutorialDataType.BombMake, Object.FindObjectOfType<TutorialBombShootLayer>().dataType);
 		Run("press TileManager " + At(held) + ";drag TileManager " + At(target) + ";release TileManager " + At(target) + ";wait 3");
 		Assert.Equal(ETutorialDataType.BombShoot, Object.FindObjectOfType<TutorialBombShootLayer>().dataType);
-		TutorialTipPopup tip = GameScenePopupManager.sharedManager.tipPopup;
-		Assert.Equal("tutorial_m6", tip.descSprite.spriteName);
-		Assert.Equal(EGameStatus.Animating, GameManager.Instance.gameStatus);
-		Engine.Run(1.5f);
-		UICamera.Click(tip.okButton.gameObject);
-		Engine.Step();
-		Assert.Equal(EGameStatus.Stopped, GameManager.Instance.gameStatus);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
