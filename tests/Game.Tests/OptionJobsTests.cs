@@ -10,7 +10,6 @@ public class OptionJobsTests
 	static void Run(params string[] lines) { Program.Run(new StringReader(string.Join("\n", lines)), TextWriter.Null); }
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-
 	// a move the board offers, swiped on the screen as a finger would
 	static void PlayOneMove()
 	{
