@@ -243,4 +243,25 @@ public class GameJobsTests
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J22_TheLastMoveOnTheBoardWithTheMissionUndoneFailsTheStage()
+	{
+		Play(6);
+		Assert.Equal(EGameSuccessType.AchieveMission, GameManager.mapData.firstSuccessType);
+		for (int i = 0; i < 24; i++) { Gm.stockMoveCount(); Gm.releaseStockedMoveCount(); }
+		UILabel moves = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		Assert.Equal("1", moves.text);
+		Assert.False(Gm.isGameOver);
+		Tile[] pair = FindSwap(3);
+		Swap(pair[0], pair[1]);
+		Run("wait 1");
+		Assert.Equal("0", moves.text);
+		Assert.True(Gm.isGameOver);
+		Assert.False(Gm.isGameSucceeded);
+		Assert.False(Gm.getIsSucceeded(EGameSuccessType.AchieveMission));
+		Assert.Equal(EGameEndingStatus.Failed, Gm.endingStatus);
+		Assert.NotNull(Object.FindObjectOfType<BuyMoreChancePopup>());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
