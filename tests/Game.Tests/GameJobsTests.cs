@@ -264,4 +264,24 @@ public class GameJobsTests
 		Assert.NotNull(Object.FindObjectOfType<BuyMoreChancePopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J20_IdleBoardHintsAPossibleMatch()
+	{
+		Play(6);
+		GameObject sample = GameSceneEffectManager.Instance.hintEffect.gameObject;
+		List<Vector3> hints = new List<Vector3>();
+		int frames = 0;
+		for (; frames < 120 && hints.Count == 0; frames++)
+		{
+			Engine.Step();
+			hints = Engine.Objects().Where(g => g.name == "hintEffect" && g != sample).Select(g => g.transform.localPosition).ToList();
+		}
+		// after 2.7 s idle the hint plays on the tiles of a possible match, all of one colour
+		Assert.InRange(frames, 80, 90);
+		List<Tile> hinted = hints.Select(p => Board.getAllTile().Single(t => t.transform.localPosition == p)).ToList();
+		Assert.True(hinted.Count >= 2);
+		Assert.Single(hinted.Select(t => t.getTileColor()).Distinct());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
