@@ -1,0 +1,166 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[Collection("game")]
+public class MechanicsTests
+{
+	static TileManager Board { get { return UnityEngine.Object.FindObjectOfType<TileManager>(); } }
+	static GameManager Gm { get { return GameManager.Instance; } }
+
+	static void Run(params string[] lines) { Program.Run(new StringReader(string.Join("\n", lines)), TextWriter.Null); }
+
+	// a stage chosen on the map and started from its popup, the opening played
+	static void Play(int stage)
+	{
+		GameStart.Fresh();
+		Run("wait 6", "call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected " + stage, "wait 1", "call GameStartPopup startGame", "wait 6");
+		Assert.Equal(stage - 1, GameManager.mapData.getIndex());
+		// the stage's tutorial dialogue (it names the mechanic) is closed with its OK button
+		if (UnityEngine.Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked", "wait 1");
+	}
+
+	static int Count(params ETileType[] types) { return Board.getAllTile().Count(t => types.Contains(t.getTileType())); }
+
+	static string Label(EGameSuccessType type)
+	{
+		return UnityEngine.Object.FindObjectsOfType<GameSceneTargetObject>().First(t => t.successTargetType == type).targetLabel.text;
+	}
+
+	// the tile's screen point, or the point under it where the finger puts the crosshair on it
+	static string At(Tile t, float below = 0f)
+	{
+		Vector2 p = t.transform.localPosition, w = Utility.WindowSize;
+		return Mathf.Round((p.x / w.x + 0.5f) * Screen.width) + " " + Mathf.Round(((p.y - below) / w.y + 0.5f) * Screen.height);
+	}
+
+	static void Touch(Tile from, Tile to, float below)
+	{
+		Run("press TileManager " + At(from), "drag TileManager " + At(to, below), "release TileManager " + At(to, below), "wait 0.5");
+		for (int i = 0; i < 150 && Gm.gameStatus != EGameStatus.Stopped && !Gm.isGameOver; i++) Engine.Step();
+	}
+
+	// the swap the hint would show
+	static void Move()
+	{
+		var hint = Board.tilesCanBeMatched(false);
+		Touch(hint[0], hint[1], 0f);
+	}
+
+	static void Shoot(Tile bomb, Tile target) { Touch(bomb, target, UnityEngine.Object.FindObjectOfType<Crosshair>().upperHeight); }
+
+	static void MoveUntil(Func<bool> done, int moves)
+	{
+		for (int i = 0; i < moves && !done(); i++) Move();
+		Assert.True(done());
+	}
+
+	// a swap of neighbours after which the tile at a wanted cell is in a line of three
+	static Tile[] SwapMatching(Func<Tile, bool> wanted)
+	{
+		foreach (Tile a in Board.getAllTile())
+			foreach (Tile b in new[] { Board.getTile(a.row + 1, a.col), Board.getTile(a.row, a.col + 1) })
+			{
+				if (b == null || !a.IsTileCanBeMatched || !b.IsTileCanBeMatched) continue;
+				Func<int, int, Tile> at = (r, c) => r == a.row && c == a.col ? b : r == b.row && c == b.col ? a : Board.getTile(r, c);
+				foreach (Tile w in Board.getAllTile().Where(wanted))
+				{
+					Tile x = at(w.row, w.col);
+					Func<int, int, int> line = (dr, dc) => { int n = 1; for (Tile y; (y = at(w.row + dr * n, w.col + dc * n)) != null && y.IsTileCanBeMatched && y.getTileColor() == x.getTileColor(); n++) { } return n - 1; };
+					if (x.IsTileCanBeMatched && (line(1, 0) + line(-1, 0) >= 2 || line(0, 1) + line(0, -1) >= 2)) return new[] { a, b };
+				}
+			}
+		return null;
+	}
+
+	[Fact]
+	public void J21_MatchesNextToObstaclesBreakWireRockCrystalShadowsAndOpenChests()
+	{
+		Play(3);
+		Assert.Equal(7, Count(ETileType.Wire));
+		MoveUntil(() => Count(ETileType.Wire) < 7, 4);
+
+		Play(4);
+		Assert.Equal(5, Count(ETileType.Rock));
+		MoveUntil(() => Count(ETileType.Rock) < 5, 3);
+
+		Play(6);
+		Assert.Equal(6, Count(ETileType.Crystal));
+		MoveUntil(() => Count(ETileType.Crystal) < 6, 3);
+
+		Play(5);
+		Assert.Equal("5", Label(EGameSuccessType.KillEveryMonster));
+		MoveUntil(() => Label(EGameSuccessType.KillEveryMonster) != "5", 6);
+
+		// a chest stays and turns another tile into a reward from its table (here: explosives)
+		Play(9);
+		MoveUntil(() => Count(ETileType.Explosive_Hor, ETileType.Explosive_Ver, ETileType.Explosive_Chess) > 0, 4);
+		Assert.Equal(5, Count(ETileType.Treasure));
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J21_AtTurnEndVirusSpreadsAndTimeBombsCountDownToGameOver()
+	{
+		Play(8);
+		Assert.Equal(5, Count(ETileType.Virus, ETileType.WeakVirus));
+		MoveUntil(() => Count(ETileType.Virus, ETileType.WeakVirus) > 5, 5);
+
+		// new time bombs start at the table's countdown, one less each move; at 0 the game is lost
+		Play(11);
+		MoveUntil(() => Count(ETileType.TimeBomb) > 0, 4);
+		Tile bomb = Board.getAllTile().First(t => t.TimeBombID > 0);
+		Assert.Equal(11, bomb.TimeBombCountdown); // 12 in the table, less the move that brought it
+		MoveUntil(() => Gm.isGameOver, 20);
+		Assert.Equal(EGameFailType.TimeBombCountdownEnded, Gm.getGameFailType());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J21_GravityTurnsAfterMovesPortalsPassTilesAndBasketsCollectMarbles()
+	{
+		Play(12);
+		GravityManager gravity = UnityEngine.Object.FindObjectOfType<GravityManager>();
+		System.Reflection.FieldInfo dir = typeof(GravityManager).GetField("mCurrentDirection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		object start = dir.GetValue(gravity);
+		MoveUntil(() => !dir.GetValue(gravity).Equals(start), 6);
+
+		// stage 2-1: a wall across the board, tiles reach the lower half through the portals
+		Play(15);
+		Assert.Equal(72, Board.getAllTile().Count);
+		Tile[] upper = Board.getAllTile().Where(t => t.col > 4).ToArray();
+		MoveUntil(() => upper.Any(t => t.col < 4), 6);
+		Assert.Equal(72, Board.getAllTile().Count);
+
+		// marbles fall as the tiles under them are matched away, into the baskets of the bottom line
+		Play(10);
+		for (int i = 0; i < 14 && Gm.gatheredMarbleCount(0) + Gm.gatheredMarbleCount(1) == 0; i++)
+		{
+			Tile[] marbles = Board.getAllTile().Where(t => t.getTileType() == ETileType.BLOCK && GameManager.mapData.allBasketPosition.Any(p => p.row == t.row)).ToArray();
+			Tile[] swap = SwapMatching(t => marbles.Any(m => m.row == t.row && m.col > t.col));
+			if (swap != null) Touch(swap[0], swap[1], 0f); else Move();
+		}
+		Assert.Equal(1, Gm.gatheredMarbleCount(0) + Gm.gatheredMarbleCount(1));
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J21_MirrorsBreakAndMoveAndTheBossDecaysBlocks()
+	{
+		Play(13);
+		Assert.Equal("6", Label(EGameSuccessType.BreakMirror));
+		Assert.Equal(2, Count(ETileType.Mirror_Target));
+		MoveUntil(() => Label(EGameSuccessType.BreakMirror) != "6", 4);
+		Assert.Equal(2, Count(ETileType.Mirror_Target));
+
+		// the boss's arm decays blocks at the start and after moves; play goes on
+		Play(14);
+		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
+		Tile[] decayed = Board.getAllTile().Where(t => t.decayed).ToArray();
+		Assert.NotEmpty(decayed);
+		MoveUntil(() => !Board.getAllTile().Where(t => t.decayed).SequenceEqual(decayed), 3);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+}
