@@ -46,6 +46,7 @@ public class MapShopJobsTests
 		}
 		Assert.Equal(1000 + GameDataManager.Instance.allGemData[0].coin, UserDataManager.Instance.money);
 		Play("wait 1");
+		Assert.Equal(UserDataManager.Instance.money.ToString(), Find<CoinManager>().labelCoin.text);
 		Assert.True(popup == null);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
@@ -105,6 +106,138 @@ public class MapShopJobsTests
 		MapTicketButton button = Find<MapTicketButton>();
 		Assert.True(button.isUnlocked);
 		Assert.Equal(ticket.quote, button.storyLabel.text);
+
+		// the map goes on to stage 2-1; its game shows chapter 2's background
+		Play("wait 3; call GameStartPopup startGame; wait 3");
+		Assert.Equal("game", Application.loadedLevelName);
+		BackgroundManager background = Find<BackgroundManager>();
+		Assert.Same(background.textures[1], background.GetComponent<UITexture>().mainTexture);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J11_DailyBonusGivesTodaysRewardAdvancesTheDayThenCountsDown()
+	{
+		Map();
+		DailyBonusCell[] cells = Find<DailyBonusPopup>().popupObject.GetComponentsInChildren<DailyBonusCell>();
+		Assert.Equal(7, cells.Length);
+		Assert.Equal(new[] { "Day 1", "100 Coins" }, new[] { cells[0].dayLabel.text, cells[0].nameLabel.text });
+		Assert.Equal("Line Bomb", cells[2].nameLabel.text);
+		Assert.True(cells[0].getButton.gameObject.activeSelf);
+		Assert.False(cells[1].getButton.gameObject.activeSelf);
+
+		Play("call dbCellSample(Clone) getButtonClicked; wait 3");
+		Assert.Equal(1100, UserDataManager.Instance.money);
+		Assert.Equal("1100", Find<CoinManager>().labelCoin.text);
+		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
+		Assert.False(UserDataManager.Instance.canDailyBonusGet);
+		Assert.Null(Find<DailyBonusPopup>());
+
+		// back from the background the button counts down to tomorrow
+		Engine.Pause(true);
+		Engine.Pause(false);
+		DailyBonusManager manager = Find<DailyBonusManager>();
+		Assert.Equal("item_locked", manager.buttonBGSprite.spriteName);
+		int shown = manager.timerLabel.text.Split(':').Aggregate(0, (t, n) => t * 60 + int.Parse(n));
+		Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds - shown, -1, 3);
+
+		// tapping it now opens the popup with nothing to get
+		Play("call DailyBonusManager dbGetButtonClicked; wait 2");
+		Assert.Empty(Find<DailyBonusPopup>().popupObject.GetComponentsInChildren<DailyBonusCell>());
+		Assert.Equal(1100, UserDataManager.Instance.money);
+		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J12_WickedStageStartsOnlyOnceEveryFriendSlotIsInvited()
+	{
+		GameStart.Fresh();
+		Play("wait 6");
+		GameDataManager.Instance.saveIndex(4, true);
+		Play("call IntroSceneManager startGame; wait 3");
+		WickedStageSelectButton select = Find<WickedStageSelectButton>();
+		Assert.Equal("1", select.nLabel.text);
+		Assert.Equal(0, select.mapData.getIndex());
+
+		// not signed in: start blinks the description, the invite finds nobody
+		Play("click WickedStageSelectButton; wait 1; call WickedStageGameStartPopup startGame; call listInviteButtons0 onClickInviteButton; wait 1");
+		WickedStageGameStartPopup popup = Find<WickedStageGameStartPopup>();
+		Assert.Equal(new Color(1f, 0f, 0f), popup.descriptionLabel.color);
+		Assert.DoesNotContain(popup.listInviteButtons, b => b.IsSendInvitation());
+		Assert.Equal("map", Application.loadedLevelName);
+
+		FB.SignInForTest("fb-me", "Me", new System.Collections.Generic.Dictionary<string, string> { { "fb-ann", "Ann" }, { "fb-bob", "Bob" }, { "fb-cid", "Cid" } });
+		try {
+			Play("call listInviteButtons0 onClickInviteButton; wait 1");
+		} finally {
+			FB.SignOutForTest();
+		}
+		Assert.Equal(new[] { "fb-ann", "fb-bob", "fb-cid" }, popup.listInviteButtons.Select(b => b.getInvitationId()));
+		Assert.Equal(Localization.Get("wickedstage_ready"), popup.descriptionLabel.text);
+		Play("call WickedStageGameStartPopup startGame; wait 3");
+		Assert.Equal("game", Application.loadedLevelName);
+		Assert.Equal(EStageType.WickedStage, GameManager.mapData.getStageType());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	// the latest stage won through the game's own counters, then back to the map as the result popup goes
+	static void Win(int chapter, int level, Action<GameManager> win)
+	{
+		GameManager gm = GameManager.Instance;
+		GameDataManager.Instance.saveIndex(GameDataManager.Instance.getMapData(chapter, level).getIndex(), true);
+		gm.readyGame(chapter, level, EGameEntranceType.LatestStageOnMap, false);
+		gm.startGame();
+		win(gm);
+		gm.clearStageAfterGame();
+		SceneTransformManager.moveScene("map");
+		Play("wait 4");
+	}
+
+	[Fact]
+	public void J13_ReviewAndEventPopupsOnTheWayNoticesAndHuds()
+	{
+		Map();
+		Play("call dbCellSample(Clone) getButtonClicked; wait 2");
+		LevelManager level = Find<LevelManager>();
+		Assert.Equal(new[] { "1", "0 / 100" }, new[] { level.levelLabel.text, level.expLabel.text });
+		Play("click LevelManager");
+		Assert.Equal(1f, level.expLabel.alpha);
+
+		// the notices panel pages through its two notices
+		Play("click NotificationButton; wait 1");
+		NotificationPopup notices = Find<NotificationPopup>();
+		Assert.Equal("1/2", notices.notiCountLabel.text);
+		Play("call NotificationPopup nextButtonClicked");
+		Assert.Equal("2/2", notices.notiCountLabel.text);
+		Play("call NotificationPopup closeButtonClicked; wait 1");
+		Assert.True(notices == null);
+
+		// stage 3 won: exp and coins on the HUDs, the way to stage 4 asks for a review; "no" is remembered
+		Win(1, 3, gm => { gm.addScore(1500); while (!gm.isGameOver) { gm.stockMoveCount(); gm.releaseStockedMoveCount(); } });
+		level = Find<LevelManager>();
+		Assert.Equal(UserDataManager.Instance.currentLevel.ToString(), level.levelLabel.text);
+		Assert.Equal(UserDataManager.Instance.currentExp + " / " + UserDataManager.Instance.currentMaxExp, level.expLabel.text);
+		Assert.Equal(UserDataManager.Instance.money.ToString(), Find<CoinManager>().labelCoin.text);
+		Assert.NotNull(Find<ReviewPopup>());
+		Play("call ReviewPopup noButtonClicked; wait 2");
+		Assert.True(UserDataManager.Instance.isNotShowReview());
+		Assert.Equal("Reach 1500 points", Find<GameStartPopup>().goalLabel.text);
+
+		// stage 7 won: the battle story in the mirror, then one move on to stage 8
+		Win(1, 7, gm => gm.addDwarfRemovedCount(3));
+		SceneTransformManager scene = Find<SceneTransformManager>();
+		Assert.Equal("The Huntsman blocks the way!", scene.labels[0].text);
+		Play("call SceneTransformManager nextButtonClicked; wait 6");
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<GameStartPopup>());
+
+		// stage 10 won (its marbles gathered): the wicked stage notice; OK is remembered and opens the wicked stage
+		Win(1, 10, gm => { for (int i = 0; i < 100 && !gm.isGameOver; i++) gm.addMarbleHaveCount(-1, 1); });
+		NotiEventPopup notice = Find<NotiEventPopup>();
+		Assert.Equal("Wicked Stage", notice.labelTitle.text);
+		Play("call NotiEventPopup okButtonClicked; wait 2");
+		Assert.True(UserDataManager.Instance.isConfirmedEventPopup(GameDataManager.Instance.getStageEventData(10).index));
+		Assert.NotNull(Find<WickedStageGameStartPopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
