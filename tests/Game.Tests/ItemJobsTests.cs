@@ -116,4 +116,48 @@ public class ItemJobsTests
 		Assert.Equal(ETutorialDataType.BombShoot, Object.FindObjectOfType<TutorialBombShootLayer>().dataType);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J24_ContinueOfferCountsDownPaidContinuesWithTimeAndBonusBombUnpaidFails()
+	{
+		// stage 1-9 has 90 seconds; its clock runs out
+		SelectStage(8, "INDEX:8/1-9");
+		Run("call GameStartPopup startGame;wait 6");
+		GameManager gm = GameManager.Instance;
+		UILabel limit = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		gm.update(90f);
+		Run("wait 2");
+		BuyMoreChancePopup offer = Object.FindObjectOfType<BuyMoreChancePopup>();
+		Assert.Equal("Get 15 more seconds/and keep playing!", offer.descLabel.text);
+		Assert.Equal("boss_me_bomb_4_0", offer.bonusSprite.spriteName);
+		Run("wait 1");
+		Assert.Equal("3 : 00", offer.timerLabel.text);
+
+		// a test's paid answer: the first tap asks the price, the second buys; play goes on with 15 s and a line bomb
+		AndroidInAppPurchaseManager.answerPaidForTest = true;
+		try {
+			Run("call BuyMoreChancePopup itemBought;wait 0.2");
+			Assert.Equal("$0.99", offer.buyBtnLabel.text);
+			Run("call BuyMoreChancePopup itemBought;wait 2");
+		} finally {
+			AndroidInAppPurchaseManager.answerPaidForTest = false;
+		}
+		Assert.True(offer == null);
+		Assert.Equal(EGameEndingStatus.NotEnded, gm.endingStatus);
+		Assert.Equal("0:14", limit.text);
+		Assert.Contains(TileManager.Instance.getAllTile(), t => t.getTileType() == ETileType.Bomb_M4);
+
+		// out of time again: billing answers unpaid, the countdown runs out and the game fails
+		gm.update(15f);
+		Run("wait 2;call BuyMoreChancePopup itemBought;wait 0.2;call BuyMoreChancePopup itemBought;wait 0.2");
+		offer = Object.FindObjectOfType<BuyMoreChancePopup>();
+		Assert.Equal("Play on", offer.buyBtnLabel.text);
+		Run("wait 8");
+		Assert.True(offer == null);
+		Assert.Equal(EGameEndingStatus.Failed, gm.endingStatus);
+		Assert.False(gm.isGameSucceeded);
+		Run("wait 7");
+		Assert.NotNull(Object.FindObjectOfType<ResultPopup>());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
