@@ -160,4 +160,33 @@ public class ItemJobsTests
 		Assert.NotNull(Object.FindObjectOfType<ResultPopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
+
+	[Fact]
+	public void J27_BackKeyClosesTheTopPopupThenTakesTheOptionMenusExit()
+	{
+		GameStart.Fresh();
+		Engine.Run(6f);
+		Run("call IntroSceneManager startGame;wait 2;call DailyBonusCell getButtonClicked;wait 2;click INDEX:0/1-1;wait 2");
+		// the newly unlocked item popups on the start popup: the back key takes each one's OK (one free item)
+		Assert.Equal("Line Bomb", Object.FindObjectOfType<ItemUnlockPopup>().itemNameLabel.text);
+		Run("key escape;wait 2");
+		Assert.Equal(1, UserDataManager.Instance.getItemCount(EItemType.BGame_M4));
+		Assert.Equal("Cross Bomb", Object.FindObjectOfType<ItemUnlockPopup>().itemNameLabel.text);
+		Run("key escape;wait 2");
+		Assert.Null(Object.FindObjectOfType<ItemUnlockPopup>());
+		// an empty slot tapped by mistake opens the buy panel: the back key closes only that
+		ItemButton empty = Object.FindObjectsOfType<ItemButton>()[2];
+		UICamera.Click(empty.gameObject);
+		Assert.True(empty.buyComponent.visible);
+		Run("key escape;wait 1");
+		Assert.False(empty.buyComponent.visible);
+		Assert.NotNull(Object.FindObjectOfType<GameStartPopup>());
+		// then the start popup, then the option menu's exit: the map goes back to the intro
+		Run("key escape;wait 2");
+		Assert.Null(Object.FindObjectOfType<GameStartPopup>());
+		Assert.Equal("map", Application.loadedLevelName);
+		Run("key escape;wait 3");
+		Assert.Equal("intro", Application.loadedLevelName);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
 }
