@@ -12,11 +12,13 @@ public class MechanicsTests
 
 	static void Run(params string[] lines) { Program.Run(new StringReader(string.Join("\n", lines)), TextWriter.Null); }
 
-	// a stage chosen on the map and started from its popup, the opening played
-	static void Play(int stage)
+	// a stage chosen on the map and started from its popup (with these pre-game items stocked), the opening played
+	static void Play(int stage, params EItemType[] stocked)
 	{
 		GameStart.Fresh();
-		Run("wait 6", "call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected " + stage, "wait 1", "call GameStartPopup startGame", "wait 6");
+		Run("wait 6", "call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected " + stage, "wait 1");
+		foreach (EItemType t in stocked) Gm.setItemTypeNStatus(t, EItemStatus.Stocked);
+		Run("call GameStartPopup startGame", "wait 6");
 		Assert.Equal(stage - 1, GameManager.mapData.getIndex());
 		// the stage's tutorial dialogue (it names the mechanic) is closed with its OK button
 		if (UnityEngine.Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked", "wait 1");
@@ -39,7 +41,11 @@ public class MechanicsTests
 	static void Touch(Tile from, Tile to, float below)
 	{
 		Run("press TileManager " + At(from), "drag TileManager " + At(to, below), "release TileManager " + At(to, below), "wait 0.5");
-		for (int i = 0; i < 150 && Gm.gameStatus != EGameStatus.Stopped && !Gm.isGameOver; i++) Engine.Step();
+		for (int i = 0; i < 150 && Gm.gameStatus != EGameStatus.Stopped && !Gm.isGameOver; i++)
+		{
+			if (GameScenePopupManager.sharedManager.tipPopupLoaded) Run("wait 2", "click okButton"); // a new bomb's tip, closed with OK
+			Engine.Step();
+		}
 	}
 
 	// the swap the hint would show
@@ -76,7 +82,7 @@ public class MechanicsTests
 	}
 
 	[Fact]
-	public void J21_MatchesNextToObstaclesBreakWireRockCrystalShadowsAndOpenChests()
+	public void J21_MatchesBreakWireRockCrystalShadowsShotsFreeDwarfsChestsOpen()
 	{
 		Play(3);
 		Assert.Equal(7, Count(ETileType.Wire));
@@ -93,6 +99,16 @@ public class MechanicsTests
 		Play(5);
 		Assert.Equal("5", Label(EGameSuccessType.KillEveryMonster));
 		MoveUntil(() => Label(EGameSuccessType.KillEveryMonster) != "5", 6);
+
+		// ice dwarfs are freed by bomb shots only (the stocked pre-game bombs)
+		Play(7, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
+		Assert.Equal("3", Label(EGameSuccessType.ShootDwarf));
+		Assert.Equal(3, Count(ETileType.DWARF));
+		Tile bomb = Board.getAllTile().First(t => t.isTileBombCanShoot(true));
+		Tile dwarf = Board.getAllTile().First(t => t.getTileType() == ETileType.DWARF && Math.Abs(t.row - bomb.row) + Math.Abs(t.col - bomb.col) <= 3);
+		Shoot(bomb, dwarf);
+		Assert.Equal("2", Label(EGameSuccessType.ShootDwarf));
+		Assert.Equal(2, Count(ETileType.DWARF));
 
 		// a chest stays and turns another tile into a reward from its table (here: explosives)
 		Play(9);
