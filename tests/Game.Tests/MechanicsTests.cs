@@ -110,6 +110,14 @@ public class MechanicsTests
 		Assert.Equal("2", Label(EGameSuccessType.ShootDwarf));
 		Assert.Equal(2, Count(ETileType.DWARF));
 
+		// the swamp in its corners can't be aimed at: the shot is refused, the bomb stays
+		Play(7, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
+		Shoot(Board.getTile(3, 4), Board.getTile(3, 2));
+		bomb = Board.getTile(3, 1);
+		Shoot(bomb, Board.getTile(1, 0));
+		Assert.Equal(ETileType.Bomb_M4, Board.getTile(3, 1).getTileType());
+		Assert.Same(bomb, Board.getTile(3, 1));
+
 		// a chest stays and turns another tile into a reward from its table (here: explosives)
 		Play(9);
 		MoveUntil(() => Count(ETileType.Explosive_Hor, ETileType.Explosive_Ver, ETileType.Explosive_Chess) > 0, 4);
@@ -142,6 +150,29 @@ public class MechanicsTests
 		System.Reflection.FieldInfo dir = typeof(GravityManager).GetField("mCurrentDirection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		object start = dir.GetValue(gravity);
 		MoveUntil(() => !dir.GetValue(gravity).Equals(start), 6);
+
+		// stage 2-3: gravity turns after three bomb shots
+		Play(17, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
+		gravity = UnityEngine.Object.FindObjectOfType<GravityManager>();
+		start = dir.GetValue(gravity);
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(start, dir.GetValue(gravity));
+			Tile bomb = Board.getAllTile().First(t => t.isTileBombCanShoot(true));
+			Shoot(bomb, Board.getAllTile().First(t => t != bomb && Math.Abs(t.row - bomb.row) + Math.Abs(t.col - bomb.col) == 2));
+		}
+		Assert.NotEqual(start, dir.GetValue(gravity));
+
+		// stage 2-2: two gravity blocks count the moves down; when one pops, gravity turns its way
+		Play(16);
+		gravity = UnityEngine.Object.FindObjectOfType<GravityManager>();
+		Tile[] blocks = Board.getAllTile().Where(t => t.gravityDirection != EGravityDirection.Invalid).ToArray();
+		Assert.Equal(2, blocks.Length);
+		Assert.Equal("4", blocks[0].GetComponentInChildren<UILabel>().text);
+		EGravityDirection turn = blocks[0].gravityDirection;
+		MoveUntil(() => dir.GetValue(gravity).Equals(turn), 5);
+		// new blocks come with the refill
+		Assert.Equal(new[] { "4", "4" }, Board.getAllTile().Where(t => t.gravityDirection != EGravityDirection.Invalid).Select(t => t.GetComponentInChildren<UILabel>().text));
 
 		// stage 2-1: a wall across the board, tiles reach the lower half through the portals
 		Play(15);
