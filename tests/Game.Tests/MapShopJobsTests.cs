@@ -112,6 +112,17 @@ public class MapShopJobsTests
 		Assert.Equal("game", Application.loadedLevelName);
 		BackgroundManager background = Find<BackgroundManager>();
 		Assert.Same(background.textures[1], background.GetComponent<UITexture>().mainTexture);
+
+		// past the last stage, the last chapter's ticket sells nothing: its popup only tells of more to come
+		GameStart.Fresh();
+		Play("wait 6");
+		GameDataManager.Instance.saveIndex(18, true);
+		Play("call IntroSceneManager startGame; wait 3; click ticketButtonSample(Clone)#2; wait 1");
+		Assert.NotNull(Find<LastTicketPopup>());
+		Assert.Null(Find<TicketBuyPopup>());
+		Play("call LastTicketPopup okButtonClicked; wait 2");
+		Assert.Null(Find<LastTicketPopup>());
+		Assert.Equal(18, GameDataManager.Instance.maxReachedIndex);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 

@@ -61,7 +61,7 @@ public class GameDataManager
 	private string currentIndexFileName;
 	private string maxIndexFileName;
 
-	public static int MAX_CHAPTER_INDEX = 8;
+	public static int MAX_CHAPTER_INDEX = 2;
 	#endregion
 
 	#region Wicked Stage
