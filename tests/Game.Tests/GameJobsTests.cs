@@ -266,7 +266,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J20_IdleBoardHintsAPossibleMatch()
+	public void J20_IdleBoardHintsAPossibleMatchNoMoveLeftShufflesFiveShufflesEndTheGame()
 	{
 		Play(6);
 		GameObject sample = GameSceneEffectManager.Instance.hintEffect.gameObject;
@@ -282,6 +282,24 @@ public class GameJobsTests
 		List<Tile> hinted = hints.Select(p => Board.getAllTile().Single(t => t.transform.localPosition == p)).ToList();
 		Assert.True(hinted.Count >= 2);
 		Assert.Single(hinted.Select(t => t.getTileColor()).Distinct());
+
+		// no move left (four colours, each two cells apart): a swap goes back, then the board is shuffled
+		System.Action paint = () => { foreach (Tile t in Board.getAllTile().Where(t => t.IsTileCanBeMatched)) t.SetTileColor((ETileColor)(t.row % 2 * 2 + t.col % 2)); };
+		paint();
+		Assert.Empty(Board.tilesCanBeMatched(true));
+		Swap(T(4, 0), T(4, 1));
+		Assert.Equal("shuffle_font", Board.shuffleAnimationObject.textSprite.spriteName);
+		Assert.NotEmpty(Board.tilesCanBeMatched(true));
+		Assert.All(Board.getAllTile(), t => Assert.True(Line(t.row, t.col, null, null, 1, 0) < 3 && Line(t.row, t.col, null, null, 0, 1) < 3));
+		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
+
+		// a board left without a move after each shuffle: the fifth in a row ends the game, with no continue offer
+		paint();
+		Run("press TileManager " + At(T(4, 0)) + "\ndrag TileManager " + At(T(4, 1)) + "\nrelease TileManager " + At(T(4, 1)));
+		for (int i = 0; i < 900 && Object.FindObjectOfType<ResultPopup>() == null; i++, Engine.Step()) if (Gm.gameStatus == EGameStatus.Shuffling) paint();
+		Assert.Equal(EGameFailType.OverShuffled, Gm.getGameFailType());
+		Assert.Null(Object.FindObjectOfType<BuyMoreChancePopup>());
+		Assert.True(Object.FindObjectOfType<ResultPopup>().failObject.activeSelf);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
