@@ -266,6 +266,42 @@ public class GameJobsTests
 	}
 
 	[Fact]
+	public void J22_EachGoalReachedWinsAtOnceAndATimeStageRunningOutFails()
+	{
+		// the goal counters as the board moves them (MechanicsTests): the last shadow, mission tile, marble or mirror ends the game won
+		Dictionary<int, System.Action> goals = new Dictionary<int, System.Action> {
+			{ 5, () => Gm.setAlienKilled(Gm.getAlienCount()) },
+			{ 6, () => { foreach (GameMissionChecker c in Gm.allMissionCheckers) while (c.checkMissionAdded()) { } Gm.addAllCheckedMission(); } },
+			{ 10, () => { while (!Gm.getIsSucceeded(EGameSuccessType.GatherMarble)) Gm.addMarbleHaveCount(-1, 1); } },
+			{ 13, () => { Gm.storeMirrorCount(Gm.maxMirrorCount); Gm.releaseStoredMirrorCount(); } } };
+		foreach (KeyValuePair<int, System.Action> goal in goals)
+		{
+			Play(goal.Key);
+			if (Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked\nwait 1");
+			EGameSuccessType type = GameManager.mapData.firstSuccessType;
+			Assert.False(Gm.getIsSucceeded(type));
+			goal.Value();
+			Assert.True(Gm.isGameOver);
+			Assert.True(Gm.isGameSucceeded);
+			Assert.Equal(EGameEndingStatus.Succeeded_Explosive, Gm.endingStatus);
+		}
+
+		// stage 16: two minutes to gather the marbles; the clock runs out with the frames
+		Play(16);
+		if (Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked\nwait 1");
+		UILabel time = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		Gm.update(115f);
+		Assert.False(Gm.isGameOver);
+		Run("wait 6");
+		Assert.Equal("0:00", time.text);
+		Assert.True(Gm.isGameOver);
+		Assert.False(Gm.isGameSucceeded);
+		Assert.Equal(EGameEndingStatus.Failed, Gm.endingStatus);
+		Assert.NotNull(Object.FindObjectOfType<BuyMoreChancePopup>());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
 	public void J20_IdleBoardHintsAPossibleMatchNoMoveLeftShufflesFiveShufflesEndTheGame()
 	{
 		Play(6);
