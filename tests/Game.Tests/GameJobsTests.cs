@@ -235,12 +235,43 @@ public class GameJobsTests
 		Assert.Equal(score, UserDataManager.Instance.maxScore(17));
 		Assert.Equal(18, GameDataManager.Instance.maxReachedIndex);
 		Assert.True(Gm.rewardMoney > 0);
+		// a tenth of the score as exp: up from the first level (100); the star and level achievement counters saved
+		Assert.Equal(2, UserDataManager.Instance.currentLevel);
+		Assert.Equal(score / 10 - 100, UserDataManager.Instance.currentExp);
+		Assert.Equal(3, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_STAR));
+		Dictionary<EAchievementType, int> counters = Utility.loadDictionary<EAchievementType, int>("a8g3kd92jfh4ag7xq1");
+		Assert.Equal(2, counters[EAchievementType.LevelUp]);
+		Assert.True(counters[EAchievementType.BlockBust] >= 3);
 
 		Run("call ResultPopup collectButtonTouched\nwait 3");
 		Assert.Equal("+" + Gm.rewardMoney, result.moneyLabel.text);
 		Assert.Equal(coins + Gm.rewardMoney, UserDataManager.Instance.money);
 		Run("call ResultPopup nextButtonTouched\nwait 3");
 		Assert.Equal("map", Application.loadedLevelName);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J25_FailedResultsRetryOpensTheStartAndRankPopupsForANewGameAndTheMapButtonLeaves()
+	{
+		Play(6);
+		int hearts = UserDataManager.Instance.currentHeart;
+		Gm.forceGameOver(EGameFailType.OverShuffled);
+		Run("wait 7\ncall ResultPopup retryWhenFailButtonTouched\nwait 2");
+		Assert.Null(Object.FindObjectOfType<ResultPopup>());
+		Assert.Equal("Stage 6", Object.FindObjectOfType<GameStartPopup>().stageLabelLocal.GetComponent<UILabel>().text);
+		Assert.NotNull(Object.FindObjectOfType<StageRankPopup>());
+		Run("call GameStartPopup startGame\nwait 2");
+		Settle();
+		Assert.Equal(hearts - 1, UserDataManager.Instance.currentHeart);
+		Assert.Equal(EGameEndingStatus.NotEnded, Gm.endingStatus);
+		Assert.Equal("25", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
+
+		int coins = UserDataManager.Instance.money;
+		Gm.forceGameOver(EGameFailType.OverShuffled);
+		Run("wait 7\ncall ResultPopup closeButtonTouched\nwait 3");
+		Assert.Equal("map", Application.loadedLevelName);
+		Assert.Equal(coins, UserDataManager.Instance.money);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
