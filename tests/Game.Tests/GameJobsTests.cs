@@ -252,7 +252,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J25_FailedResultsRetryOpensTheStartAndRankPopupsForANewGameAndTheMapButtonLeaves()
+	public void J25_FailedResultsRetryStartsANewGameAndAWonResultsMapButtonGivesTheUncollectedCoins()
 	{
 		Play(6);
 		int hearts = UserDataManager.Instance.currentHeart;
@@ -267,11 +267,16 @@ public class GameJobsTests
 		Assert.Equal(EGameEndingStatus.NotEnded, Gm.endingStatus);
 		Assert.Equal("25", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
 
+		// won on the last move: the map button without collecting still gives the coins
 		int coins = UserDataManager.Instance.money;
-		Gm.forceGameOver(EGameFailType.OverShuffled);
-		Run("wait 7\ncall ResultPopup closeButtonTouched\nwait 3");
+		for (int i = 0; i < 24; i++) { Gm.stockMoveCount(); Gm.releaseStockedMoveCount(); }
+		foreach (GameMissionChecker c in Gm.allMissionCheckers) while (c.checkMissionAdded()) { }
+		Gm.addAllCheckedMission();
+		for (int i = 0; i < 20 && Object.FindObjectOfType<ResultPopup>() == null; i++) Run("wait 1");
+		Run("wait 1\ncall ResultPopup closeButtonTouched\nwait 3");
 		Assert.Equal("map", Application.loadedLevelName);
-		Assert.Equal(coins, UserDataManager.Instance.money);
+		Assert.True(Gm.rewardMoney > 0);
+		Assert.Equal(coins + Gm.rewardMoney, UserDataManager.Instance.money);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
