@@ -235,12 +235,48 @@ public class GameJobsTests
 		Assert.Equal(score, UserDataManager.Instance.maxScore(17));
 		Assert.Equal(18, GameDataManager.Instance.maxReachedIndex);
 		Assert.True(Gm.rewardMoney > 0);
+		// a tenth of the score as exp: up from the first level (100); the star and level achievement counters saved
+		Assert.Equal(2, UserDataManager.Instance.currentLevel);
+		Assert.Equal(score / 10 - 100, UserDataManager.Instance.currentExp);
+		Assert.Equal(3, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_STAR));
+		Dictionary<EAchievementType, int> counters = Utility.loadDictionary<EAchievementType, int>("a8g3kd92jfh4ag7xq1");
+		Assert.Equal(2, counters[EAchievementType.LevelUp]);
+		Assert.True(counters[EAchievementType.BlockBust] >= 3);
 
 		Run("call ResultPopup collectButtonTouched\nwait 3");
 		Assert.Equal("+" + Gm.rewardMoney, result.moneyLabel.text);
 		Assert.Equal(coins + Gm.rewardMoney, UserDataManager.Instance.money);
 		Run("call ResultPopup nextButtonTouched\nwait 3");
 		Assert.Equal("map", Application.loadedLevelName);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J25_FailedResultsRetryStartsANewGameAndAWonResultsMapButtonGivesTheUncollectedCoins()
+	{
+		Play(6);
+		int hearts = UserDataManager.Instance.currentHeart;
+		Gm.forceGameOver(EGameFailType.OverShuffled);
+		Run("wait 7\ncall ResultPopup retryWhenFailButtonTouched\nwait 2");
+		Assert.Null(Object.FindObjectOfType<ResultPopup>());
+		Assert.Equal("Stage 6", Object.FindObjectOfType<GameStartPopup>().stageLabelLocal.GetComponent<UILabel>().text);
+		Assert.NotNull(Object.FindObjectOfType<StageRankPopup>());
+		Run("call GameStartPopup startGame\nwait 2");
+		Settle();
+		Assert.Equal(hearts - 1, UserDataManager.Instance.currentHeart);
+		Assert.Equal(EGameEndingStatus.NotEnded, Gm.endingStatus);
+		Assert.Equal("25", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
+
+		// won on the last move: the map button without collecting still gives the coins
+		int coins = UserDataManager.Instance.money;
+		for (int i = 0; i < 24; i++) { Gm.stockMoveCount(); Gm.releaseStockedMoveCount(); }
+		foreach (GameMissionChecker c in Gm.allMissionCheckers) while (c.checkMissionAdded()) { }
+		Gm.addAllCheckedMission();
+		for (int i = 0; i < 20 && Object.FindObjectOfType<ResultPopup>() == null; i++) Run("wait 1");
+		Run("wait 1\ncall ResultPopup closeButtonTouched\nwait 3");
+		Assert.Equal("map", Application.loadedLevelName);
+		Assert.True(Gm.rewardMoney > 0);
+		Assert.Equal(coins + Gm.rewardMoney, UserDataManager.Instance.money);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -266,7 +302,43 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J20_IdleBoardHintsAPossibleMatch()
+	public void J22_EachGoalReachedWinsAtOnceAndATimeStageRunningOutFails()
+	{
+		// the goal counters as the board moves them (MechanicsTests): the last shadow, mission tile, marble or mirror ends the game won
+		Dictionary<int, System.Action> goals = new Dictionary<int, System.Action> {
+			{ 5, () => Gm.setAlienKilled(Gm.getAlienCount()) },
+			{ 6, () => { foreach (GameMissionChecker c in Gm.allMissionCheckers) while (c.checkMissionAdded()) { } Gm.addAllCheckedMission(); } },
+			{ 10, () => { while (!Gm.getIsSucceeded(EGameSuccessType.GatherMarble)) Gm.addMarbleHaveCount(-1, 1); } },
+			{ 13, () => { Gm.storeMirrorCount(Gm.maxMirrorCount); Gm.releaseStoredMirrorCount(); } } };
+		foreach (KeyValuePair<int, System.Action> goal in goals)
+		{
+			Play(goal.Key);
+			if (Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked\nwait 1");
+			EGameSuccessType type = GameManager.mapData.firstSuccessType;
+			Assert.False(Gm.getIsSucceeded(type));
+			goal.Value();
+			Assert.True(Gm.isGameOver);
+			Assert.True(Gm.isGameSucceeded);
+			Assert.Equal(EGameEndingStatus.Succeeded_Explosive, Gm.endingStatus);
+		}
+
+		// stage 16: two minutes to gather the marbles; the clock runs out with the frames
+		Play(16);
+		if (Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked\nwait 1");
+		UILabel time = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		Gm.update(115f);
+		Assert.False(Gm.isGameOver);
+		Run("wait 6");
+		Assert.Equal("0:00", time.text);
+		Assert.True(Gm.isGameOver);
+		Assert.False(Gm.isGameSucceeded);
+		Assert.Equal(EGameEndingStatus.Failed, Gm.endingStatus);
+		Assert.NotNull(Object.FindObjectOfType<BuyMoreChancePopup>());
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
+	public void J20_IdleBoardHintsAPossibleMatchNoMoveLeftShufflesFiveShufflesEndTheGame()
 	{
 		Play(6);
 		GameObject sample = GameSceneEffectManager.Instance.hintEffect.gameObject;
@@ -282,6 +354,24 @@ public class GameJobsTests
 		List<Tile> hinted = hints.Select(p => Board.getAllTile().Single(t => t.transform.localPosition == p)).ToList();
 		Assert.True(hinted.Count >= 2);
 		Assert.Single(hinted.Select(t => t.getTileColor()).Distinct());
+
+		// no move left (four colours, each two cells apart): a swap goes back, then the board is shuffled
+		System.Action paint = () => { foreach (Tile t in Board.getAllTile().Where(t => t.IsTileCanBeMatched)) t.SetTileColor((ETileColor)(t.row % 2 * 2 + t.col % 2)); };
+		paint();
+		Assert.Empty(Board.tilesCanBeMatched(true));
+		Swap(T(4, 0), T(4, 1));
+		Assert.Equal("shuffle_font", Board.shuffleAnimationObject.textSprite.spriteName);
+		Assert.NotEmpty(Board.tilesCanBeMatched(true));
+		Assert.All(Board.getAllTile(), t => Assert.True(Line(t.row, t.col, null, null, 1, 0) < 3 && Line(t.row, t.col, null, null, 0, 1) < 3));
+		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
+
+		// a board left without a move after each shuffle: the fifth in a row ends the game, with no continue offer
+		paint();
+		Run("press TileManager " + At(T(4, 0)) + "\ndrag TileManager " + At(T(4, 1)) + "\nrelease TileManager " + At(T(4, 1)));
+		for (int i = 0; i < 900 && Object.FindObjectOfType<ResultPopup>() == null; i++, Engine.Step()) if (Gm.gameStatus == EGameStatus.Shuffling) paint();
+		Assert.Equal(EGameFailType.OverShuffled, Gm.getGameFailType());
+		Assert.Null(Object.FindObjectOfType<BuyMoreChancePopup>());
+		Assert.True(Object.FindObjectOfType<ResultPopup>().failObject.activeSelf);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
