@@ -31,11 +31,6 @@ namespace UnionAssets.FLE
 			add(eventName, handler);
 		}
 
-		public void removeEventListener(string eventName, Action handler)
-		{
-			remove(eventName, handler);
-		}
-
 		public void removeEventListener(string eventName, Action<CEvent> handler)
 		{
 			remove(eventName, handler);

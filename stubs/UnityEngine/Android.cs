@@ -9,12 +9,10 @@ namespace UnityEngine
 		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 		public void Call(string method, params object[] args) { }
 		public T Call<T>(string method, params object[] args) { return default(T); }
-		public void CallStatic(string method, params object[] args) { }
 		public T CallStatic<T>(string method, params object[] args) { return default(T); }
 		public T Get<T>(string field) { return default(T); }
 		public void Set<T>(string field, T value) { }
 		public T GetStatic<T>(string field) { return default(T); }
-		public void SetStatic<T>(string field, T value) { }
 		public void Dispose() { }
 	}
 

@@ -22,13 +22,9 @@ namespace UnityEngine
 		internal static string sLevel = "";
 		public static string loadedLevelName { get { return sLevel; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return Engine.Platform; } }
 		public static SystemLanguage systemLanguage { get { return Engine.Language; } }
 		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
-		public static string version { get { return "1.0"; } }
-		public static int targetFrameRate = 30;
-		public static bool runInBackground;
 		public static string persistentDataPath
 		{
 			get
@@ -39,8 +35,6 @@ namespace UnityEngine
 				return dir;
 			}
 		}
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string temporaryCachePath { get { return persistentDataPath; } }
 
 		public static void LoadLevel(string name) { Engine.sLoadName = name; }
 		public static AsyncOperation LoadLevelAsync(string name)
@@ -57,28 +51,22 @@ namespace UnityEngine
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
 
 	public static partial class Screen
 	{
 		public static int width { get { return 480; } }
 		public static int height { get { return 800; } }
-		public static float dpi { get { return 240f; } }
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
-		public static ScreenOrientation orientation = ScreenOrientation.Portrait;
 	}
 
 	public static partial class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get { return "device-" + Environment.MachineName.ToLowerInvariant(); } }
-		public static string deviceModel { get { return "Stand-in"; } }
-		public static string operatingSystem { get { return "Android OS (stand-in)"; } }
 	}
 
 	public static partial class Handheld
 	{
 		public static void ClearShaderCache() { }
-		public static void Vibrate() { }
 	}
 
 	public static partial class PlayerPrefs
@@ -104,12 +92,5 @@ namespace UnityEngine
 		public static void Save() { File.WriteAllLines(FilePath, Data.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value))); }
 		public static int GetInt(string key, int def = 0) { return Data.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : def; }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static float GetFloat(string key, float def = 0) { return Data.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : def; }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-		public static string GetString(string key, string def = "") { return Data.TryGetValue(key, out string v) ? v : def; }
-		public static void SetString(string key, string value) { Set(key, value); }
-		public static bool HasKey(string key) { return Data.ContainsKey(key); }
-		public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-		public static void DeleteAll() { Data.Clear(); Save(); }
 	}
 }

@@ -12,20 +12,11 @@ namespace UnityEngine
 		public Transform transform { get { return mGo.transform; } }
 		public override string name { get { return mGo.name; } set { mGo.name = value; } }
 		public string tag { get { return mGo.tag; } set { mGo.tag = value; } }
-		public bool CompareTag(string t) { return mGo.CompareTag(t); }
 
-		public Component GetComponent(Type t) { return mGo.GetComponent(t); }
 		public T GetComponent<T>() { return mGo.GetComponent<T>(); }
-		public Component GetComponent(string type) { return mGo.GetComponent(type); }
-		public Component[] GetComponents(Type t) { return mGo.GetComponents(t); }
 		public T[] GetComponents<T>() { return mGo.GetComponents<T>(); }
-		public Component GetComponentInChildren(Type t) { return mGo.GetComponentInChildren(t); }
 		public T GetComponentInChildren<T>() { return mGo.GetComponentInChildren<T>(); }
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return mGo.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGo.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type t) { return mGo.GetComponentInParent(t); }
-		public T GetComponentInParent<T>() { return mGo.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return mGo.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string method) { mGo.SendMessage(method); }
 		public void SendMessage(string method, object value) { mGo.SendMessage(method, value); }
@@ -38,12 +29,6 @@ namespace UnityEngine
 		public void SendMessageUpwards(string method) { mGo.SendMessageUpwards(method); }
 		public void SendMessageUpwards(string method, object value) { mGo.SendMessageUpwards(method, value); }
 		public void SendMessageUpwards(string method, object value, SendMessageOptions options) { mGo.SendMessageUpwards(method, value, options); }
-
-		public Renderer renderer { get { return mGo.renderer; } }
-		public AudioSource audio { get { return mGo.audio; } }
-		public Collider collider { get { return mGo.collider; } }
-		public ParticleSystem particleSystem { get { return mGo.particleSystem; } }
-		public Camera camera { get { return mGo.camera; } }
 	}
 
 	public partial class Behaviour : Component

@@ -8,7 +8,7 @@
 //                                             (game scripts FillDepth levels deep; engine/NGUI parts and blank art always)
 //   Values["Type.field"] = v (or Func<object>, or Func<Component, object> given the owner), Sizes["Type.field"] = n   inspector values / array sizes for filling
 //   Step(), Run(seconds)                      one frame of 1/30 s, or frames for that long
-//   SetMouse(x, y), Touches, PressKey(k), PressMouse(button, down)    input
+//   SetMouse(x, y), Touches, PressKey(k)      input
 //   Objects()                                 the active GameObjects; Errors: exceptions and errors logged
 //   Pause(bool), Verbose (Debug.Log to stderr), QuitRequested, OpenedURLs, Platform, Language, Reachability
 using System;
@@ -66,7 +66,6 @@ namespace UnityEngine
 
 		public static void SetMouse(float x, float y) { Input.sMouse = new Vector3(x, y, 0); }
 		public static void PressKey(KeyCode k) { Input.sKeysDown.Add(k); }
-		public static void PressMouse(int button, bool down) { (down ? Input.sButtonsDown : Input.sButtonsUp).Add(button); if (down) Input.sButtons.Add(button); else Input.sButtons.Remove(button); }
 
 		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
 		internal static void Broadcast(string method, object arg)
@@ -109,7 +108,6 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in sObjects.Where(g => !g.mDestroyed && g.transform.parent == null && !g.mKeep).ToList()) DestroyNow(g);
 			Application.sLevel = scene;
-			Time.sLevelStart = Time.sTime;
 			if (!Scenes.TryGetValue(scene, out Action build)) { Debug.LogError("no scene " + scene); return; }
 			sLoading = true;
 			try { build(); }

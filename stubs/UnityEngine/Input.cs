@@ -9,31 +9,24 @@ namespace UnityEngine
 
 	public partial struct Touch
 	{
-		public int fingerId;
 		public Vector2 position, deltaPosition;
 		public TouchPhase phase;
 		public int tapCount;
-		public float deltaTime;
 	}
 
 	public static partial class Input
 	{
 		internal static Vector3 sMouse;
 		internal static HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>(), sKeysUp = new HashSet<KeyCode>();
-		internal static HashSet<int> sButtons = new HashSet<int>(), sButtonsDown = new HashSet<int>(), sButtonsUp = new HashSet<int>();
-		public static bool multiTouchEnabled = true;
+		internal static HashSet<int> sButtonsDown = new HashSet<int>(), sButtonsUp = new HashSet<int>();
 
 		public static Vector3 mousePosition { get { return sMouse; } }
 		public static int touchCount { get { return Engine.Touches.Count; } }
 		public static Touch GetTouch(int i) { return Engine.Touches[i]; }
-		public static Touch[] touches { get { return Engine.Touches.ToArray(); } }
 		public static bool GetKeyDown(KeyCode k) { return sKeysDown.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return sKeysUp.Contains(k); }
-		public static bool GetKey(KeyCode k) { return sKeysDown.Contains(k); }
 		public static bool GetMouseButtonDown(int b) { return sButtonsDown.Contains(b); }
 		public static bool GetMouseButtonUp(int b) { return sButtonsUp.Contains(b); }
-		public static bool GetMouseButton(int b) { return sButtons.Contains(b); }
-		public static bool anyKeyDown { get { return sKeysDown.Count > 0 || sButtonsDown.Count > 0; } }
 
 		// a key pressed for one frame is released the next
 		internal static void EndFrame()
@@ -43,6 +36,6 @@ namespace UnityEngine
 			sButtonsDown.Clear();
 			sButtonsUp.Clear();
 		}
-		internal static void Reset() { sMouse = Vector3.zero; sKeysDown.Clear(); sKeysUp.Clear(); sButtons.Clear(); sButtonsDown.Clear(); sButtonsUp.Clear(); }
+		internal static void Reset() { sMouse = Vector3.zero; sKeysDown.Clear(); sKeysUp.Clear(); sButtonsDown.Clear(); sButtonsUp.Clear(); }
 	}
 }

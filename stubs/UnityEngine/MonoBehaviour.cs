@@ -10,9 +10,6 @@ namespace UnityEngine
 	{
 		internal List<Coroutine> mRoutines = new List<Coroutine>();
 		internal List<Engine.Invocation> mInvokes = new List<Engine.Invocation>();
-		public bool useGUILayout = true;
-
-		public static void print(object message) { Debug.Log(message); }
 
 		public void Invoke(string method, float time) { InvokeRepeating(method, time, -1f); }
 		public void InvokeRepeating(string method, float time, float repeatRate)
@@ -22,7 +19,6 @@ namespace UnityEngine
 		}
 		public void CancelInvoke() { mInvokes.Clear(); }
 		public void CancelInvoke(string method) { mInvokes.RemoveAll(i => i.method == method); }
-		public bool IsInvoking() { return mInvokes.Count > 0; }
 		public bool IsInvoking(string method) { return mInvokes.Any(i => i.method == method); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.Start(this, routine, null); }
@@ -32,10 +28,7 @@ namespace UnityEngine
 			IEnumerator e = Engine.CallMethod(this, method, value, true) as IEnumerator;
 			return e == null ? null : Engine.Start(this, e, method);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 		public void StopCoroutine(string method) { foreach (Coroutine c in mRoutines.Where(c => c.method == method).ToList()) c.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in mRoutines.Where(c => c.routine == routine).ToList()) c.Stop(); }
-		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
 		public void StopAllCoroutines() { foreach (Coroutine c in mRoutines.ToList()) c.Stop(); }
 	}
 
@@ -52,9 +45,6 @@ namespace UnityEngine
 	{
 		internal bool mDone;
 		public bool isDone { get { return mDone; } }
-		public float progress { get { return mDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 	}
 
 	public sealed partial class Coroutine : YieldInstruction

@@ -33,14 +33,12 @@ namespace UnityEngine
 		public static void Destroy(Object o) { Destroy(o, 0f); }
 		public static void Destroy(Object o, float t) { if (!IsNull(o)) Engine.QueueDestroy(o, t); }
 		public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
-		public static void DestroyImmediate(Object o, bool allowAssets) { DestroyImmediate(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
 			GameObject go = o as GameObject ?? (o as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.mKeep = true;
 		}
 
-		public static Object Instantiate(Object o) { return Engine.Clone(o, null, null); }
 		public static Object Instantiate(Object o, Vector3 pos, Quaternion rot) { return Engine.Clone(o, pos, rot); }
 		public static T Instantiate<T>(T o) where T : Object { return (T)Engine.Clone(o, null, null); }
 

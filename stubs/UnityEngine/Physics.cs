@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-		public Vector3 GetPoint(float d) { return origin + direction * d; }
 	}
 
 	public partial struct RaycastHit
@@ -15,12 +14,11 @@ namespace UnityEngine
 		public Collider collider;
 		public Vector3 point;
 		public float distance;
-		public Transform transform { get { return collider?.transform; } }
 	}
 
 	public partial class Collider : Component
 	{
-		public bool enabled = true, isTrigger;
+		public bool enabled = true;
 	}
 
 	public partial class BoxCollider : Collider
@@ -44,15 +42,11 @@ namespace UnityEngine
 			hit.distance = box == null ? 0 : hit.point.z - ray.origin.z;
 			return box != null;
 		}
-		public static bool Raycast(Ray ray, float distance = float.PositiveInfinity) { return Raycast(ray, out RaycastHit h, distance); }
 	}
 
 	public partial class Camera : Behaviour
 	{
-		public bool orthographic = true;
-		public float orthographicSize = 1f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-		public Color backgroundColor = Color.black;
-		public int cullingMask = -1;
+		public float orthographicSize = 1f;
 
 		public static Camera main
 		{
@@ -67,13 +61,7 @@ namespace UnityEngine
 		{
 			return transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) * Unit, (p.y - Screen.height / 2f) * Unit, p.z));
 		}
-		public Vector3 WorldToScreenPoint(Vector3 p)
-		{
-			Vector3 l = transform.InverseTransformPoint(p);
-			return new Vector3(l.x / Unit + Screen.width / 2f, l.y / Unit + Screen.height / 2f, l.z);
-		}
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
 		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward); }
 	}
 }

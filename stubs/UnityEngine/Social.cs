@@ -7,42 +7,23 @@ using UnityEngine.SocialPlatforms.GameCenter;
 
 namespace UnityEngine.SocialPlatforms
 {
-	public enum UserState { Online, OnlineAndAway, OnlineAndBusy, Offline, Playing }
-
 	public interface IUserProfile
 	{
 		string id { get; }
 		string userName { get; }
-		bool isFriend { get; }
-		UserState state { get; }
 		Texture2D image { get; }
 	}
 
 	public interface ILocalUser : IUserProfile
 	{
 		bool authenticated { get; }
-		bool underage { get; }
-		IUserProfile[] friends { get; }
 		void Authenticate(Action<bool> callback);
 	}
 
 	public interface IScore
 	{
-		string leaderboardID { get; set; }
-		long value { get; set; }
 		string userID { get; }
 		string formattedValue { get; }
-		DateTime date { get; }
-		int rank { get; }
-		void ReportScore(Action<bool> callback);
-	}
-
-	public interface IAchievement
-	{
-		string id { get; set; }
-		double percentCompleted { get; set; }
-		bool completed { get; }
-		void ReportProgress(Action<bool> callback);
 	}
 
 	public interface ISocialPlatform
@@ -60,8 +41,6 @@ namespace UnityEngine.SocialPlatforms
 	{
 		public string id { get; set; } = "0";
 		public string userName { get; set; } = "";
-		public bool isFriend { get; set; }
-		public UserState state { get; set; } = UserState.Offline;
 		public Texture2D image { get; set; }
 	}
 
@@ -70,11 +49,9 @@ namespace UnityEngine.SocialPlatforms
 	{
 		public UserProfile mayAuthenticate;
 		public bool authenticated { get; set; }
-		public bool underage { get { return false; } }
-		public IUserProfile[] friends { get; set; } = new IUserProfile[0];
 		public void Authenticate(Action<bool> callback)
 		{
-			if (mayAuthenticate != null) { id = mayAuthenticate.id; userName = mayAuthenticate.userName; authenticated = true; state = UserState.Online; }
+			if (mayAuthenticate != null) { id = mayAuthenticate.id; userName = mayAuthenticate.userName; authenticated = true; }
 			callback?.Invoke(authenticated);
 		}
 	}
@@ -85,9 +62,6 @@ namespace UnityEngine.SocialPlatforms
 		public long value { get; set; }
 		public string userID { get; set; }
 		public string formattedValue { get { return value.ToString(); } }
-		public DateTime date { get; set; } = DateTime.Now;
-		public int rank { get; set; }
-		public void ReportScore(Action<bool> callback) { Social.ReportScore(value, leaderboardID, callback); }
 	}
 }
 
