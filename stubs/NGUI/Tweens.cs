@@ -177,14 +177,9 @@ public class TweenWidth : UITweener
 	public int from = 100;
 	public int to = 100;
 
-	public UIWidget cachedWidget
-	{
-		get { return GetComponent<UIWidget>(); }
-	}
-
 	protected override void OnUpdate(float f)
 	{
-		cachedWidget.width = Mathf.RoundToInt(Lerp(from, to, f));
+		GetComponent<UIWidget>().width = Mathf.RoundToInt(Lerp(from, to, f));
 	}
 
 	public static TweenWidth Begin(UIWidget widget, float duration, int width)
@@ -201,14 +196,9 @@ public class TweenHeight : UITweener
 	public int from = 100;
 	public int to = 100;
 
-	public UIWidget cachedWidget
-	{
-		get { return GetComponent<UIWidget>(); }
-	}
-
 	protected override void OnUpdate(float f)
 	{
-		cachedWidget.height = Mathf.RoundToInt(Lerp(from, to, f));
+		GetComponent<UIWidget>().height = Mathf.RoundToInt(Lerp(from, to, f));
 	}
 
 	public static TweenHeight Begin(UIWidget widget, float duration, int height)

@@ -10,8 +10,6 @@ namespace UnityEngine
 		public void Call(string method, params object[] args) { }
 		public T Call<T>(string method, params object[] args) { return default(T); }
 		public T CallStatic<T>(string method, params object[] args) { return default(T); }
-		public T Get<T>(string field) { return default(T); }
-		public void Set<T>(string field, T value) { }
 		public T GetStatic<T>(string field) { return default(T); }
 		public void Dispose() { }
 	}

@@ -43,11 +43,7 @@ namespace UnityEngine
 			return Engine.sLoadOp = new AsyncOperation();
 		}
 		public static void OpenURL(string url) { Engine.OpenedURLs.Add(url); }
-		public static void Quit()
-		{
-			Engine.QuitRequested = true;
-			Engine.Broadcast("OnApplicationQuit", null);
-		}
+		public static void Quit() { Engine.QuitRequested = true; }
 	}
 
 	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }

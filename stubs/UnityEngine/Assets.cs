@@ -64,7 +64,6 @@ namespace UnityEngine
 	{
 		// a file under Resources/ (path without extension), a prefab from the start's table, or blank art
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
 			if (type.IsAssignableFrom(typeof(GameObject)) && Engine.Prefabs.ContainsKey(path)) return Engine.LoadPrefab(path);
@@ -112,7 +111,6 @@ namespace UnityEngine
 			mPaused = false;
 			if (withChildren) foreach (ParticleSystem p in Children()) p.Play(false);
 		}
-		public void Pause() { mPaused = true; }
 		ParticleSystem[] Children() { return GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this).ToArray(); }
 	}
 
@@ -125,9 +123,7 @@ namespace UnityEngine
 		public bool isPlaying { get { return mStart >= 0 && clip != null && (loop || Time.unscaledTime - mStart < clip.length / Math.Max(Math.Abs(pitch), 0.01f)); } }
 		void OnEnable() { if (playOnAwake && clip != null) Play(); }
 		public void Play() { mStart = Time.unscaledTime; }
-		public void Play(ulong delay) { Play(); }
 		public void Stop() { mStart = -1f; }
-		public void Pause() { mStart = -1f; }
 	}
 
 	public static partial class GUI

@@ -20,15 +20,7 @@ namespace UnityEngine
 
 		public void SendMessage(string method) { mGo.SendMessage(method); }
 		public void SendMessage(string method, object value) { mGo.SendMessage(method, value); }
-		public void SendMessage(string method, SendMessageOptions options) { mGo.SendMessage(method, options); }
 		public void SendMessage(string method, object value, SendMessageOptions options) { mGo.SendMessage(method, value, options); }
-		public void BroadcastMessage(string method) { mGo.BroadcastMessage(method); }
-		public void BroadcastMessage(string method, object value) { mGo.BroadcastMessage(method, value); }
-		public void BroadcastMessage(string method, SendMessageOptions options) { mGo.BroadcastMessage(method, options); }
-		public void BroadcastMessage(string method, object value, SendMessageOptions options) { mGo.BroadcastMessage(method, value, options); }
-		public void SendMessageUpwards(string method) { mGo.SendMessageUpwards(method); }
-		public void SendMessageUpwards(string method, object value) { mGo.SendMessageUpwards(method, value); }
-		public void SendMessageUpwards(string method, object value, SendMessageOptions options) { mGo.SendMessageUpwards(method, value, options); }
 	}
 
 	public partial class Behaviour : Component

@@ -67,11 +67,10 @@ namespace UnityEngine
 		public static void SetMouse(float x, float y) { Input.sMouse = new Vector3(x, y, 0); }
 		public static void PressKey(KeyCode k) { Input.sKeysDown.Add(k); }
 
-		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
-		internal static void Broadcast(string method, object arg)
+		public static void Pause(bool paused)
 		{
 			foreach (MonoBehaviour b in sBehaviours.ToList())
-				if (!b.mDestroyed && b.mGo.activeInHierarchy) CallMethod(b, method, arg, false);
+				if (!b.mDestroyed && b.mGo.activeInHierarchy) CallMethod(b, "OnApplicationPause", paused, false);
 		}
 
 		// ---- creation, placeholders, scenes and prefabs
@@ -413,7 +412,6 @@ namespace UnityEngine
 			Time.Advance(FrameTime);
 			foreach (MonoBehaviour b in sBehaviours.ToList())
 				if (!b.mDestroyed && !b.mStarted && b.mAwoken && b.isActiveAndEnabled) { b.mStarted = true; Call(b, "Start"); }
-			Each("FixedUpdate");
 			Each("Update");
 			RunInvokes();
 			RunRoutines(false);

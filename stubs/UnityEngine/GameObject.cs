@@ -70,24 +70,6 @@ namespace UnityEngine
 			if (!Engine.Send(this, method, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver! (" + name + ")");
 		}
-		public void BroadcastMessage(string method) { BroadcastMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, object value) { BroadcastMessage(method, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, SendMessageOptions options) { BroadcastMessage(method, null, options); }
-		public void BroadcastMessage(string method, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			foreach (GameObject g in Tree(false).ToList()) any |= Engine.Send(g, method, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + method + " has no receiver! (" + name + ")");
-		}
-		public void SendMessageUpwards(string method) { SendMessageUpwards(method, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, object value) { SendMessageUpwards(method, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string method, SendMessageOptions options) { SendMessageUpwards(method, null, options); }
-		public void SendMessageUpwards(string method, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform p = mTransform; p != null; p = p.parent) any |= Engine.Send(p.gameObject, method, value);
-			if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + method + " has no receiver! (" + name + ")");
-		}
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 	}

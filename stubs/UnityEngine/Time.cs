@@ -36,6 +36,5 @@ namespace UnityEngine
 		public static void Log(object message) { if (Engine.Verbose) System.Console.Error.WriteLine(message); }
 		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Engine.Errors.Add("" + message); Log(message); }
-		public static void Break() { }
 	}
 }
