@@ -1,5 +1,4 @@
 // Stands in for UnityEngine.Component and Behaviour: the parts every script reaches through its GameObject.
-using System;
 
 namespace UnityEngine
 {

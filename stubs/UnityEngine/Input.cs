@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.Input: mouse, touches and keys as the host program sets them.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {

@@ -1,9 +1,6 @@
 // Stands in for UnityEngine.Object: name, fake null, Destroy, Instantiate (deep copy), FindObjectOfType.
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
