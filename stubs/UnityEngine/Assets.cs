@@ -1,5 +1,5 @@
 // Stands in for Unity's assets and their components: blank art (Texture2D, Sprite, AudioClip, Material), TextAsset,
-// Resources.Load, Renderer/TrailRenderer, ParticleSystem (plays for its duration), AudioSource, AudioListener, GUI.
+// Resources.Load, Renderer/TrailRenderer, ParticleSystem (plays for its duration), AudioSource, GUI.
 using System;
 using System.IO;
 using System.Linq;

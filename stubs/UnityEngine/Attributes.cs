@@ -1,4 +1,4 @@
-// Stands in for Unity's script attributes (SerializeField, AddComponentMenu, RequireComponent ...): markers only.
+// Stands in for Unity's script attributes (SerializeField, HideInInspector, AddComponentMenu ...): markers only.
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stands in for Unity's math types: Vector2/3/4, Quaternion, Color, Color32, Rect, Mathf.
+// Stands in for Unity's math types: Vector2/3/4, Quaternion, Color, Rect, Mathf.
 using System;
 
 namespace UnityEngine
