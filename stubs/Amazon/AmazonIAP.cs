@@ -49,7 +49,6 @@ public static class AmazonIAP
 	public static readonly List<AmazonItem> storeItems = new List<AmazonItem>();
 	// set only by a test: purchases succeed
 	public static bool answerPaidForTest;
-	public static readonly List<string> log = new List<string>();
 
 	public static void initiateItemDataRequest(string[] skus)
 	{
@@ -72,13 +71,7 @@ public static class AmazonIAP
 			AmazonIAPManager.purchaseFailed("FAILED: purchase cancelled");
 	}
 
-	public static void Log(string message)
-	{
-		log.Add(message);
-	}
+	public static void Log(string message) { }
 
-	public static void LogWarning(string message)
-	{
-		log.Add(message);
-	}
+	public static void LogWarning(string message) { }
 }

@@ -1,4 +1,4 @@
-// Stands in for Stan's Assets AndroidNative dialogs, local notifications, cloud messaging and Google Play scores: dialogs and notifications are recorded; no push service; not signed in.
+// Stands in for Stan's Assets AndroidNative dialogs, local notifications, cloud messaging and Google Play scores: notifications are recorded, dialogs never answered; no push service; not signed in.
 using System;
 using System.Collections.Generic;
 
@@ -6,18 +6,11 @@ public enum AndroidDialogResult { YES, NO }
 
 public class AndroidDialog
 {
-	// dialogs shown so far
-	public static readonly List<AndroidDialog> shown = new List<AndroidDialog>();
-
-	public string title;
-	public string message;
 	public event Action<AndroidDialogResult> OnComplete;
 
 	public static AndroidDialog Create(string title, string message, string yes, string no)
 	{
-		AndroidDialog dialog = new AndroidDialog { title = title, message = message };
-		shown.Add(dialog);
-		return dialog;
+		return new AndroidDialog();
 	}
 }
 

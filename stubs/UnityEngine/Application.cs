@@ -10,21 +10,14 @@ namespace UnityEngine
 	public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, Unknown = 42 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
-	public static partial class Engine
-	{
-		public static RuntimePlatform Platform = RuntimePlatform.Android;
-		public static SystemLanguage Language = SystemLanguage.English;
-		public static NetworkReachability Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-	}
-
 	public static partial class Application
 	{
 		internal static string sLevel = "";
 		public static string loadedLevelName { get { return sLevel; } }
 		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return Engine.Platform; } }
-		public static SystemLanguage systemLanguage { get { return Engine.Language; } }
-		public static NetworkReachability internetReachability { get { return Engine.Reachability; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+		public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static string persistentDataPath
 		{
 			get
@@ -42,7 +35,7 @@ namespace UnityEngine
 			Engine.sLoadName = name;
 			return Engine.sLoadOp = new AsyncOperation();
 		}
-		public static void OpenURL(string url) { Engine.OpenedURLs.Add(url); }
+		public static void OpenURL(string url) { }
 		public static void Quit() { Engine.QuitRequested = true; }
 	}
 

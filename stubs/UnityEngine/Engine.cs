@@ -10,7 +10,7 @@
 //   Step(), Run(seconds)                      one frame of 1/30 s, or frames for that long
 //   SetMouse(x, y), Touches, PressKey(k)      input
 //   Objects()                                 the active GameObjects; Errors: exceptions and errors logged
-//   Pause(bool), Verbose (Debug.Log to stderr), QuitRequested, OpenedURLs, Platform, Language, Reachability
+//   Pause(bool), Verbose (Debug.Log to stderr), QuitRequested
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -27,7 +27,6 @@ namespace UnityEngine
 		public static Dictionary<string, object> Values = new Dictionary<string, object>();
 		public static Dictionary<string, int> Sizes = new Dictionary<string, int>();
 		public static List<string> Errors = new List<string>();
-		public static List<string> OpenedURLs = new List<string>();
 		public static List<Touch> Touches = new List<Touch>();
 		public static bool Verbose, QuitRequested;
 		public const int FillDepth = 4;
@@ -56,7 +55,7 @@ namespace UnityEngine
 				}
 			sObjects.Clear(); sBehaviours.Clear(); sInvokers.Clear(); sRoutines.Clear(); sDestroys.Clear(); sPrefabCache.Clear();
 			sPending.Clear(); sCreated.Clear(); sBuildingAsset = sLoading = false; sLoadName = null; sLoadOp = null;
-			Scenes.Clear(); Prefabs.Clear(); Values.Clear(); Sizes.Clear(); Errors.Clear(); OpenedURLs.Clear(); Touches.Clear();
+			Scenes.Clear(); Prefabs.Clear(); Values.Clear(); Sizes.Clear(); Errors.Clear(); Touches.Clear();
 			QuitRequested = false;
 			Social.Active = new UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform();
 			Time.Reset(); Input.Reset(); Application.sLevel = ""; PlayerPrefs.sData = null; Random.seed = 0;

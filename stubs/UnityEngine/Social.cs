@@ -71,9 +71,7 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 	{
 		public LocalUser user = new LocalUser();
 		public List<Score> scores = new List<Score>();
-		public Dictionary<string, double> progress = new Dictionary<string, double>();
 		public int shownUI;
-		public static bool completionBanner;
 
 		public ILocalUser localUser { get { return user; } }
 		public void ReportScore(long score, string board, Action<bool> callback)
@@ -81,11 +79,7 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 			if (user.authenticated) scores.Add(new Score { leaderboardID = board, value = score, userID = user.id });
 			callback?.Invoke(user.authenticated);
 		}
-		public void ReportProgress(string achievementID, double value, Action<bool> callback)
-		{
-			if (user.authenticated) progress[achievementID] = value;
-			callback?.Invoke(user.authenticated);
-		}
+		public void ReportProgress(string achievementID, double value, Action<bool> callback) { callback?.Invoke(user.authenticated); }
 		public void LoadScores(string leaderboardID, Action<IScore[]> callback)
 		{
 			callback?.Invoke(user.authenticated ? scores.FindAll(s => s.leaderboardID == leaderboardID).ToArray() : new IScore[0]);
@@ -93,7 +87,7 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 		public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) { callback?.Invoke(new IUserProfile[0]); }
 		public void ShowAchievementsUI() { if (user.authenticated) shownUI++; }
 		public void ShowLeaderboardUI() { if (user.authenticated) shownUI++; }
-		public static void ShowDefaultAchievementCompletionBanner(bool value) { completionBanner = value; }
+		public static void ShowDefaultAchievementCompletionBanner(bool value) { }
 	}
 }
 
