@@ -68,7 +68,7 @@ public class UICamera : MonoBehaviour
 		Engine.SetMouse(mTouch.pos.x, mTouch.pos.y);
 		// the finger stays on the screen (Input's touches) from press to release
 		Engine.Touches.Clear();
-		if (message == "OnDrag" || (message == "OnPress" && (bool)arg)) Engine.Touches.Add(new Touch { position = mTouch.pos, deltaPosition = mTouch.delta, phase = message == "OnDrag" ? TouchPhase.Moved : TouchPhase.Began, tapCount = 1 });
+		if (message == "OnDrag" || (message == "OnPress" && (bool)arg)) Engine.Touches.Add(new Touch { position = mTouch.pos, phase = message == "OnDrag" ? TouchPhase.Moved : TouchPhase.Began });
 		UICamera cam = (UICamera)FindObjectOfType(typeof(UICamera));
 		if (go == null || (cam != null && !cam.useTouch)) return;
 		currentTouch = mTouch;

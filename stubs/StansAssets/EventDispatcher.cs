@@ -7,13 +7,11 @@ namespace UnionAssets.FLE
 {
 	public class CEvent
 	{
-		public CEvent(string name, object data)
+		public CEvent(object data)
 		{
-			this.name = name;
 			this.data = data;
 		}
 
-		public string name;
 		public object data;
 	}
 
@@ -53,7 +51,7 @@ namespace UnionAssets.FLE
 			foreach (Delegate handler in listeners[eventName].ToArray())
 			{
 				if (handler is Action) ((Action)handler)();
-				else ((Action<CEvent>)handler)(new CEvent(eventName, data));
+				else ((Action<CEvent>)handler)(new CEvent(data));
 			}
 		}
 	}

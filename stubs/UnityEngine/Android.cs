@@ -5,8 +5,7 @@ namespace UnityEngine
 {
 	public partial class AndroidJavaObject : IDisposable
 	{
-		public string className;
-		public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+		public AndroidJavaObject(string className, params object[] args) { }
 		public void Call(string method, params object[] args) { }
 		public T Call<T>(string method, params object[] args) { return default(T); }
 		public T CallStatic<T>(string method, params object[] args) { return default(T); }

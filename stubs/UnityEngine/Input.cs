@@ -8,9 +8,8 @@ namespace UnityEngine
 
 	public partial struct Touch
 	{
-		public Vector2 position, deltaPosition;
+		public Vector2 position;
 		public TouchPhase phase;
-		public int tapCount;
 	}
 
 	public static partial class Input

@@ -5,15 +5,14 @@ namespace UnityEngine
 {
 	public partial struct Ray
 	{
-		public Vector3 origin, direction;
-		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
+		public Vector3 origin;
+		public Ray(Vector3 origin) { this.origin = origin; }
 	}
 
 	public partial struct RaycastHit
 	{
 		public Collider collider;
 		public Vector3 point;
-		public float distance;
 	}
 
 	public partial class Collider : Component
@@ -39,7 +38,6 @@ namespace UnityEngine
 			BoxCollider box = Engine.Find(typeof(BoxCollider)).Cast<BoxCollider>().Where(b => b.enabled && b.Contains(ray.origin))
 				.OrderBy(b => b.transform.position.z).FirstOrDefault();
 			hit = new RaycastHit { collider = box, point = box == null ? Vector3.zero : new Vector3(ray.origin.x, ray.origin.y, box.transform.position.z) };
-			hit.distance = box == null ? 0 : hit.point.z - ray.origin.z;
 			return box != null;
 		}
 	}
@@ -62,6 +60,6 @@ namespace UnityEngine
 			return transform.TransformPoint(new Vector3((p.x - Screen.width / 2f) * Unit, (p.y - Screen.height / 2f) * Unit, p.z));
 		}
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0)), transform.forward); }
+		public Ray ScreenPointToRay(Vector3 p) { return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, 0))); }
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 		static readonly HttpClient sClient = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 		byte[] mBytes = new byte[0];
 		Texture2D mTexture;
-		public string url { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get; private set; }
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
@@ -30,7 +29,6 @@ namespace UnityEngine
 		public WWW(string url, WWWForm form) : this(url, form.data) { }
 		public WWW(string url, byte[] postData)
 		{
-			this.url = url;
 			try
 			{
 				if (url.StartsWith("file://")) mBytes = File.ReadAllBytes(url.Substring(7));
