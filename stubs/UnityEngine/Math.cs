@@ -113,7 +113,6 @@ namespace UnityEngine
 			if (c.sqrMagnitude < 1e-12f) c = Math.Abs(from.x) < 0.9f ? Vector3.Cross(from, Vector3.right) : Vector3.Cross(from, Vector3.up);
 			return angle < 1e-6f ? identity : AngleAxis(angle, c);
 		}
-		public static Quaternion LookRotation(Vector3 forward) { return FromToRotation(Vector3.forward, forward); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
 	}
 
