@@ -10,7 +10,7 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGo; } }
 		public Transform transform { get { return mGo.transform; } }
 		public override string name { get { return mGo.name; } set { mGo.name = value; } }
-		public string tag { get { return mGo.tag; } set { mGo.tag = value; } }
+		public string tag { get { return mGo.tag; } }
 
 		public T GetComponent<T>() { return mGo.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return mGo.GetComponents<T>(); }

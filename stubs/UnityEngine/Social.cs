@@ -41,7 +41,7 @@ namespace UnityEngine.SocialPlatforms
 	{
 		public string id { get; set; } = "0";
 		public string userName { get; set; } = "";
-		public Texture2D image { get; set; }
+		public Texture2D image { get; }
 	}
 
 	// signs in only when a test has set the user that may sign in
