@@ -16,24 +16,22 @@ namespace UnityEngine
 	{
 		internal static Vector3 sMouse;
 		internal static HashSet<KeyCode> sKeysDown = new HashSet<KeyCode>(), sKeysUp = new HashSet<KeyCode>();
-		internal static HashSet<int> sButtonsDown = new HashSet<int>(), sButtonsUp = new HashSet<int>();
 
 		public static Vector3 mousePosition { get { return sMouse; } }
 		public static int touchCount { get { return Engine.Touches.Count; } }
 		public static Touch GetTouch(int i) { return Engine.Touches[i]; }
 		public static bool GetKeyDown(KeyCode k) { return sKeysDown.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return sKeysUp.Contains(k); }
-		public static bool GetMouseButtonDown(int b) { return sButtonsDown.Contains(b); }
-		public static bool GetMouseButtonUp(int b) { return sButtonsUp.Contains(b); }
+		// a phone: touches, no mouse buttons
+		public static bool GetMouseButtonDown(int b) { return false; }
+		public static bool GetMouseButtonUp(int b) { return false; }
 
 		// a key pressed for one frame is released the next
 		internal static void EndFrame()
 		{
 			sKeysUp = sKeysDown;
 			sKeysDown = new HashSet<KeyCode>();
-			sButtonsDown.Clear();
-			sButtonsUp.Clear();
 		}
-		internal static void Reset() { sMouse = Vector3.zero; sKeysDown.Clear(); sKeysUp.Clear(); sButtonsDown.Clear(); sButtonsUp.Clear(); }
+		internal static void Reset() { sMouse = Vector3.zero; sKeysDown.Clear(); sKeysUp.Clear(); }
 	}
 }
