@@ -27,11 +27,7 @@ public class UIButton : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement { Horizontal, Vertical }
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
 
 	// the active children, in order
 	public List<Transform> GetChildList()
@@ -56,13 +52,13 @@ public class UIGrid : MonoBehaviour
 		if (list.Remove(t)) Place(list);
 	}
 
-	// one cell per child, in a row (Horizontal) or a column (Vertical)
+	// one cell per child, in a row
 	void Place(List<Transform> list)
 	{
 		for (int i = 0; i < list.Count; i++)
 		{
 			float z = list[i].localPosition.z;
-			list[i].localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * i, 0f, z) : new Vector3(0f, -cellHeight * i, z);
+			list[i].localPosition = new Vector3(cellWidth * i, 0f, z);
 		}
 	}
 }
