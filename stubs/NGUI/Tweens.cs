@@ -9,7 +9,6 @@ public abstract class UITweener : MonoBehaviour
 	public Method method = Method.Linear;
 	public Style style = Style.Once;
 	public bool steeperCurves;
-	public bool ignoreTimeScale = true;
 	public float delay;
 	public float duration = 1f;
 	public string callWhenFinished;
@@ -31,7 +30,7 @@ public abstract class UITweener : MonoBehaviour
 
 	void Update()
 	{
-		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
+		float delta = Time.unscaledDeltaTime;
 		if (mWaited < delay)
 		{
 			mWaited += delta;
