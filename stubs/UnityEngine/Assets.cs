@@ -97,18 +97,15 @@ namespace UnityEngine
 	public partial class ParticleSystem : Component
 	{
 		public float duration = 1f, startDelay;
-		public bool loop = true, playOnAwake = true;
+		public bool loop = true;
 		float mStart = -1f;
-		bool mPaused;
 
-		void Awake() { if (playOnAwake) Play(); }
-		void OnEnable() { if (playOnAwake && mStart < 0) Play(); }
-		public bool isPlaying { get { return mStart >= 0 && !mPaused && gameObject.activeInHierarchy && (loop || Time.time - mStart < startDelay + duration); } }
+		void Awake() { Play(); }
+		public bool isPlaying { get { return mStart >= 0 && gameObject.activeInHierarchy && (loop || Time.time - mStart < startDelay + duration); } }
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
-			if (!mPaused || mStart < 0) mStart = Time.time;
-			mPaused = false;
+			mStart = Time.time;
 			if (withChildren) foreach (ParticleSystem p in Children()) p.Play(false);
 		}
 		ParticleSystem[] Children() { return GetComponentsInChildren<ParticleSystem>(true).Where(p => p != this).ToArray(); }
@@ -118,10 +115,10 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, playOnAwake = true;
+		public bool loop;
 		float mStart = -1f;
 		public bool isPlaying { get { return mStart >= 0 && clip != null && (loop || Time.unscaledTime - mStart < clip.length / Math.Max(Math.Abs(pitch), 0.01f)); } }
-		void OnEnable() { if (playOnAwake && clip != null) Play(); }
+		void OnEnable() { if (clip != null) Play(); }
 		public void Play() { mStart = Time.unscaledTime; }
 		public void Stop() { mStart = -1f; }
 	}
