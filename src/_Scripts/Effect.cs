@@ -4,14 +4,12 @@ using UnityEngine;
 public class Effect : MonoBehaviour {
 
 	protected UIAtlas atlas;
-	protected UIFont font;
 	protected float effectTime;
 	protected bool destroyAuto = true;	// false 면 끝난 뒤 숨겨두고 재사용
 	protected Vector3 effectPosition;
 
 	public virtual void setAtlasAndFont(UIAtlas _atlas, UIFont _font) {
 		atlas = _atlas;
-		font = _font;
 	}
 
 	public void playEffect(Vector3 _pos) {

@@ -5,14 +5,10 @@ public interface IGameManager
 	void addScore(int _addedScore, int _currentScore);
 	void addCount(int _addedCount, int _currentCount);
 	void phaseCountAdded(int _addedPhaseCount, int _currentPhaseCount, ETileType _explosiveType);
-	void treasureCountChanged(int _treasureCount);
 	void bombShootCountChanged(int _delta, int _bombCount);
 	void marbleCountChanged(int _delta, int _marbleCount, int _marbleID);
 	void alienCountChanged(int _delta, int _alienCount);
-	void blockCountChanged(int _delta, int _blockCount);
 	void dwarfCountChanged(int _delta, int _dwarfCount, int _reqDwarfCount);
-	void blockThrown(int _delta, int _thrownBlockCount);
-	void stockMoneyChanged(int _delta, int _stockMoney);
 	void endGame(int _finalScore, int _finalMoveCount, bool _isSuccess);
 	void goalSucceeded(EGameSuccessType _successType);
 	void tileMoveEnded();

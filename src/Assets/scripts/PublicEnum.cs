@@ -496,7 +496,6 @@ public enum EGameSceneSound
 // int = GameSceneSound.bgmList 의 index
 public enum EGameSceneBGM
 {
-	Default,
 }
 
 // int = MapSceneSound.sfxList 의 index
