@@ -169,16 +169,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		GameManager.Instance.addGameManagerListener(this);
 		UserDataManager.Instance.addMessageReceiver(this);
 
-		GameManager.Instance.gameStatus = EGameStatus.Appearing;
 		GameEndingManager endingManager = FindObjectOfType(typeof(GameEndingManager)) as GameEndingManager;
-		if (endingManager != null)
-		{
-			endingManager.openingStart();
-		}
-		else
-		{
-			Invoke("openingFlagMoveEnded", 0.1f);
-		}
+		endingManager.openingStart();
 	}
 
 	// 오프닝 바가 지나간 후 첫 낙하 시작
