@@ -202,8 +202,7 @@ public class GameManager
 		}
 		if (pause) {
 			// 옵션 팝업이 닫힐 때까지 시간 정지
-			PopupManager pManager = GameScenePopupManager.sharedManager;
-			if (pManager != null && pManager.currentPopup != null) {
+			if (GameScenePopupManager.sharedManager.currentPopup != null) {
 				return;
 			}
 			pause = false;
@@ -776,11 +775,7 @@ public class GameManager
 		GameDataManager.Instance.saveIndex(index + 1, true);
 		mClearedStatus = mMapData.bossID >= 0 ? EGameClearedStatus.ClearedBoss : EGameClearedStatus.ClearedNormal;
 
-		List<OnMapRewardData> rewardList = GameDataManager.Instance.getOnMapRewardDatasWithMapID(index);
-		if (rewardList == null) {
-			return;
-		}
-		foreach (OnMapRewardData reward in rewardList) {
+		foreach (OnMapRewardData reward in GameDataManager.Instance.getOnMapRewardDatasWithMapID(index)) {
 			if (!UserDataManager.Instance.saveGetReward(reward.index, index)) {
 				continue;
 			}

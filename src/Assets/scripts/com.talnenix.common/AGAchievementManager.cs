@@ -63,10 +63,6 @@ public class AGAchievementManager
 	
 	private void report(AchievementData _data)
 	{
-		if (!Utility.isParsedStringValid(_data.achievementID)) {
-			return;
-		}
-		
 		if (Utility.ANDROID_GOOGLE_PLAY) {
 			if (Social.localUser.authenticated) {
 				Social.ReportProgress(_data.achievementID, 100.0, (bool success) => {
