@@ -655,21 +655,14 @@ public class GameManager
 		return marbleCheckerDic[_marbleID].getMarbleCount;
 	}
 
-	// 바구니에 들어간 마블. _marbleID 가 -1 이면 아직 다 모으지 못한 첫 마블
+	// 바구니에 들어간 마블 (_marbleID -1 : 아직 다 모으지 못한 첫 마블)
 	public void addMarbleHaveCount(int _marbleID, int _count)
 	{
 		MarbleChecker checker = null;
-		if (_marbleID >= 0) {
-			checker = marbleCheckerDic[_marbleID];
-		} else {
-			foreach (MarbleChecker each in marbleCheckerDic.Values) {
-				if (checker == null || (checker.isGetAllMarble && !each.isGetAllMarble)) {
-					checker = each;
-				}
+		foreach (MarbleChecker each in marbleCheckerDic.Values) {
+			if (checker == null || (checker.isGetAllMarble && !each.isGetAllMarble)) {
+				checker = each;
 			}
-		}
-		if (checker == null) {
-			return;
 		}
 		int gathered = checker.marbleGet(_count);
 		foreach (IGameManager listener in listeners) {
