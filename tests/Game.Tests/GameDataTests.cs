@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class GameDataTests
@@ -8,10 +9,8 @@ public class GameDataTests
 	[Fact]
 	public void GameDataManagerLoadsTheShippedTablesAndAnswersAStage()
 	{
-		GameStart.Fresh();
+		Fresh();
 		GameDataManager data = GameDataManager.Instance;
-		Assert.True(data.isDataLoaded);
-		Assert.Equal(21, data.allDataSrcList.Count);
 		Assert.Equal(18, data.mapDataCount());
 		Assert.Equal(2, data.getAllWickedStageMapData().Count);
 

@@ -1,25 +1,22 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class GameJobsTests
 {
-	static TileManager Board { get { return Object.FindObjectOfType<TileManager>(); } }
-	static GameManager Gm { get { return GameManager.Instance; } }
-
-	static void Run(string commands) { Program.Run(new StringReader(commands), TextWriter.Null); }
-
-	// from the map, the start popup of a stage (its button's message), started with these pre-game items stocked
+	// from the map, the start popup of a stage (its button's message), started with these pre-game items stocked,
+	// the board settled and the stage's tutorial dialogue closed
 	static void Play(int stage, params EItemType[] stocked)
 	{
-		GameStart.Fresh();
-		Run("wait 3\ncall IntroSceneManager startGame\nwait 1.5\ncall MapSceneManager mapSceneSelected " + stage + "\nwait 0.5");
+		Fresh();
+		Run("wait 3", "call IntroSceneManager startGame", "wait 1.5", "call MapSceneManager mapSceneSelected " + stage, "wait 0.5");
 		foreach (EItemType t in stocked) Gm.setItemTypeNStatus(t, EItemStatus.Stocked);
-		Run("call GameStartPopup startGame\nwait 2");
+		Run("call GameStartPopup startGame", "wait 2");
 		Settle();
+		if (Find<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked", "wait 1");
 	}
 
 	// frames until the board waits for the player (or the game ended); bomb tips are closed with OK unless asked
@@ -28,23 +25,16 @@ public class GameJobsTests
 		for (int i = 0; i < 900 && Gm.gameStatus != EGameStatus.Stopped && Gm.endingStatus == EGameEndingStatus.NotEnded; i++)
 		{
 			if (GameScenePopupManager.sharedManager.tipPopupLoaded && keepTips) break;
-			if (GameScenePopupManager.sharedManager.tipPopupLoaded) Run("wait 2\nclick okButton");
+			if (GameScenePopupManager.sharedManager.tipPopupLoaded) Run("wait 2", "click okButton");
 			else Engine.Step();
 		}
-	}
-
-	// the screen point of a tile's centre, as `show` prints it
-	static string At(Tile t)
-	{
-		Vector2 p = t.transform.localPosition, w = Utility.WindowSize;
-		return Mathf.Round((p.x / w.x + 0.5f) * Screen.width) + " " + Mathf.Round((p.y / w.y + 0.5f) * Screen.height);
 	}
 
 	// swaps two tiles by dragging: the first score the swap added (0 if none)
 	static int Swap(Tile a, Tile b, bool keepTips = false)
 	{
 		int score = Gm.getScore();
-		Run("press TileManager " + At(a) + "\ndrag TileManager " + At(b) + "\nrelease TileManager " + At(b));
+		Swipe(a, b);
 		for (int i = 0; i < 300 && Gm.getScore() == score && Gm.gameStatus != EGameStatus.Stopped; i++) Engine.Step();
 		score = Gm.getScore() - score;
 		Settle(keepTips);
@@ -90,9 +80,9 @@ public class GameJobsTests
 	public void J17_OpeningShowsTheGoalAndMovesAndBuildsTheStageBoardWithThePreGameBomb()
 	{
 		Play(6, EItemType.BGame_M4);
-		GameStartBar bar = Object.FindObjectOfType<GameEndingManager>().startBar;
+		GameStartBar bar = Find<GameEndingManager>().startBar;
 		Assert.Equal("Complete the mission", bar.goalLabel.text);
-		Assert.Equal("25", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
+		Assert.Equal("25", Find<GameSceneUIManager>().limitLabel.text);
 		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
 
 		// stage 6: 9x9, six crystals at the table's cells, a tile in every other cell
@@ -110,7 +100,7 @@ public class GameJobsTests
 	public void J18_SwapMatchesAndScoresFromTheTableFourMakeABombWithItsTipAndNoMatchGoesBack()
 	{
 		Play(6);
-		UILabel moves = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		UILabel moves = Find<GameSceneUIManager>().limitLabel;
 		Tile[] pair = FindSwap(0);
 		int row = pair[0].row, col = pair[0].col;
 		Assert.Equal(0, Swap(pair[0], pair[1]));
@@ -150,11 +140,7 @@ public class GameJobsTests
 	}
 
 	// the finger's point that puts the crosshair on a tile
-	static string Below(Tile t)
-	{
-		string[] p = At(t).Split(' ');
-		return p[0] + " " + (float.Parse(p[1]) - Object.FindObjectOfType<Crosshair>().upperHeight * Screen.height / Utility.WindowSize.y);
-	}
+	static string Below(Tile t) { return At(t, Find<Crosshair>().upperHeight); }
 
 	static IEnumerable<Tile> Around(Tile t, int size, bool corners)
 	{
@@ -180,7 +166,7 @@ public class GameJobsTests
 		score = Gm.getScore();
 		aimed = Aim(bt[0], bt[1]);
 		Run("release TileManager " + Below(bt[1]));
-		Transform camera = Object.FindObjectOfType<ImageShaker>().transform;
+		Transform camera = Find<ImageShaker>().transform;
 		bool shaken = false;
 		for (int i = 0; i < 30; i++, Engine.Step()) shaken |= camera.localPosition != Vector3.zero;
 		Settle();
@@ -205,7 +191,7 @@ public class GameJobsTests
 			// at least a bomb_hit (20) for each tile, and the line bomb's m4shoot (100)
 			Assert.True(score >= expected.Count * 20 + (type == ETileType.Bomb_M4 ? 100 : 0));
 		}
-		Assert.Equal("22", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
+		Assert.Equal("22", Find<GameSceneUIManager>().limitLabel.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -221,16 +207,16 @@ public class GameJobsTests
 		Engine.Step();
 		Assert.Equal(EGameEndingStatus.Succeeded_Explosive, Gm.endingStatus);
 		Assert.Equal(29, Board.getAllTile().Count(t => t.isTileExplosive));
-		for (int i = 0; i < 40 && Object.FindObjectOfType<ResultPopup>() == null; i++) Run("wait 1");
+		for (int i = 0; i < 40 && Find<ResultPopup>() == null; i++) Run("wait 1");
 		Assert.Equal(0, Board.getAllTile().Count(t => t.isTileExplosive));
 
-		ResultPopup result = Object.FindObjectOfType<ResultPopup>();
+		ResultPopup result = Find<ResultPopup>();
 		int score = Gm.getScore();
 		Assert.True(score >= GameManager.mapData.getScoreLimit(3));
 		Assert.Equal("Stage 18", result.stageLabel.text);
 		Assert.Equal(score.ToString(), result.successScoreLabel.text);
 		Assert.Equal(3, result.starSprites.Count(x => x.alpha == 1f));
-		Assert.True(Object.FindObjectOfType<GameEndingManager>().startBar.successObject.activeSelf);
+		Assert.True(Find<GameEndingManager>().startBar.successObject.activeSelf);
 		Assert.Equal(EGameClearedStatus.ClearedNormal, Gm.clearedStatus);
 		Assert.Equal(score, UserDataManager.Instance.maxScore(17));
 		Assert.Equal(18, GameDataManager.Instance.maxReachedIndex);
@@ -258,21 +244,21 @@ public class GameJobsTests
 		int hearts = UserDataManager.Instance.currentHeart;
 		Gm.forceGameOver(EGameFailType.OverShuffled);
 		Run("wait 7\ncall ResultPopup retryWhenFailButtonTouched\nwait 2");
-		Assert.Null(Object.FindObjectOfType<ResultPopup>());
-		Assert.Equal("Stage 6", Object.FindObjectOfType<GameStartPopup>().stageLabelLocal.GetComponent<UILabel>().text);
-		Assert.NotNull(Object.FindObjectOfType<StageRankPopup>());
+		Assert.Null(Find<ResultPopup>());
+		Assert.Equal("Stage 6", Find<GameStartPopup>().stageLabelLocal.GetComponent<UILabel>().text);
+		Assert.NotNull(Find<StageRankPopup>());
 		Run("call GameStartPopup startGame\nwait 2");
 		Settle();
 		Assert.Equal(hearts - 1, UserDataManager.Instance.currentHeart);
 		Assert.Equal(EGameEndingStatus.NotEnded, Gm.endingStatus);
-		Assert.Equal("25", Object.FindObjectOfType<GameSceneUIManager>().limitLabel.text);
+		Assert.Equal("25", Find<GameSceneUIManager>().limitLabel.text);
 
 		// won on the last move: the map button without collecting still gives the coins
 		int coins = UserDataManager.Instance.money;
 		for (int i = 0; i < 24; i++) { Gm.stockMoveCount(); Gm.releaseStockedMoveCount(); }
 		foreach (GameMissionChecker c in Gm.allMissionCheckers) while (c.checkMissionAdded()) { }
 		Gm.addAllCheckedMission();
-		for (int i = 0; i < 20 && Object.FindObjectOfType<ResultPopup>() == null; i++) Run("wait 1");
+		for (int i = 0; i < 20 && Find<ResultPopup>() == null; i++) Run("wait 1");
 		Run("wait 1\ncall ResultPopup closeButtonTouched\nwait 3");
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.True(Gm.rewardMoney > 0);
@@ -286,7 +272,7 @@ public class GameJobsTests
 		Play(6);
 		Assert.Equal(EGameSuccessType.AchieveMission, GameManager.mapData.firstSuccessType);
 		for (int i = 0; i < 24; i++) { Gm.stockMoveCount(); Gm.releaseStockedMoveCount(); }
-		UILabel moves = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		UILabel moves = Find<GameSceneUIManager>().limitLabel;
 		Assert.Equal("1", moves.text);
 		Assert.False(Gm.isGameOver);
 		Tile[] pair = FindSwap(3);
@@ -297,7 +283,7 @@ public class GameJobsTests
 		Assert.False(Gm.isGameSucceeded);
 		Assert.False(Gm.getIsSucceeded(EGameSuccessType.AchieveMission));
 		Assert.Equal(EGameEndingStatus.Failed, Gm.endingStatus);
-		Assert.NotNull(Object.FindObjectOfType<BuyMoreChancePopup>());
+		Assert.NotNull(Find<BuyMoreChancePopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -313,7 +299,6 @@ public class GameJobsTests
 		foreach (KeyValuePair<int, System.Action> goal in goals)
 		{
 			Play(goal.Key);
-			if (Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked\nwait 1");
 			EGameSuccessType type = GameManager.mapData.firstSuccessType;
 			Assert.False(Gm.getIsSucceeded(type));
 			goal.Value();
@@ -324,8 +309,7 @@ public class GameJobsTests
 
 		// stage 16: two minutes to gather the marbles; the clock runs out with the frames
 		Play(16);
-		if (Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked\nwait 1");
-		UILabel time = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		UILabel time = Find<GameSceneUIManager>().limitLabel;
 		Gm.update(115f);
 		Assert.False(Gm.isGameOver);
 		Run("wait 6");
@@ -333,7 +317,7 @@ public class GameJobsTests
 		Assert.True(Gm.isGameOver);
 		Assert.False(Gm.isGameSucceeded);
 		Assert.Equal(EGameEndingStatus.Failed, Gm.endingStatus);
-		Assert.NotNull(Object.FindObjectOfType<BuyMoreChancePopup>());
+		Assert.NotNull(Find<BuyMoreChancePopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -367,11 +351,11 @@ public class GameJobsTests
 
 		// a board left without a move after each shuffle: the fifth in a row ends the game, with no continue offer
 		paint();
-		Run("press TileManager " + At(T(4, 0)) + "\ndrag TileManager " + At(T(4, 1)) + "\nrelease TileManager " + At(T(4, 1)));
-		for (int i = 0; i < 900 && Object.FindObjectOfType<ResultPopup>() == null; i++, Engine.Step()) if (Gm.gameStatus == EGameStatus.Shuffling) paint();
+		Swipe(T(4, 0), T(4, 1));
+		for (int i = 0; i < 900 && Find<ResultPopup>() == null; i++, Engine.Step()) if (Gm.gameStatus == EGameStatus.Shuffling) paint();
 		Assert.Equal(EGameFailType.OverShuffled, Gm.getGameFailType());
-		Assert.Null(Object.FindObjectOfType<BuyMoreChancePopup>());
-		Assert.True(Object.FindObjectOfType<ResultPopup>().failObject.activeSelf);
+		Assert.Null(Find<BuyMoreChancePopup>());
+		Assert.True(Find<ResultPopup>().failObject.activeSelf);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }

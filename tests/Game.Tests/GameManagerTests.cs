@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class GameManagerTests
@@ -7,7 +8,7 @@ public class GameManagerTests
 	// a stage readied from the shipped table and started, with the game scene's moves/time label listening
 	static UILabel Start(int chapter, int level)
 	{
-		GameStart.Fresh();
+		Fresh();
 		GameManager.Instance.readyGame(chapter, level, EGameEntranceType.LatestStageOnMap, false);
 		GameManager.Instance.startGame();
 		GameManager.Instance.gameStatus = EGameStatus.Stopped;
@@ -90,7 +91,7 @@ public class GameManagerTests
 	[Fact]
 	public void StockedPreGameItemAddsMovesAtStartAndInGameItemIsUsedOnce()
 	{
-		GameStart.Fresh();
+		Fresh();
 		GameManager gm = GameManager.Instance;
 		gm.readyGame(1, 1, EGameEntranceType.LatestStageOnMap, false);
 		gm.setItemTypeNStatus(EItemType.BGame_AddMoveCount, EItemStatus.Stocked);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using UnityEngine;
 using Xunit;
 
 [CollectionDefinition("game", DisableParallelization = true)]
@@ -29,4 +30,32 @@ public static class GameStart
 	}
 
 	public static string SaveFile(string name) { return Path.Combine(sDir, name); }
+
+	// typed commands as the program reads them, one a line or separated by ';'
+	public static void Run(params string[] lines) { Program.Run(new StringReader(string.Join("\n", lines).Replace(";", "\n")), TextWriter.Null); }
+
+	public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	public static TileManager Board { get { return Find<TileManager>(); } }
+	public static GameManager Gm { get { return GameManager.Instance; } }
+
+	// a new save on the map
+	public static void Map()
+	{
+		Fresh();
+		Run("wait 6", "call IntroSceneManager startGame", "wait 3");
+	}
+
+	// the screen point of a tile's centre, as `show` prints it, or the point under it where the finger puts the crosshair on it
+	public static string At(Tile t, float below = 0f)
+	{
+		Vector2 p = t.transform.localPosition, w = Utility.WindowSize;
+		return Mathf.Round((p.x / w.x + 0.5f) * Screen.width) + " " + Mathf.Round(((p.y - below) / w.y + 0.5f) * Screen.height);
+	}
+
+	// a finger pressed on one tile, dragged to the other and let go
+	public static void Swipe(Tile from, Tile to, float below = 0f)
+	{
+		Run("press TileManager " + At(from), "drag TileManager " + At(to, below), "release TileManager " + At(to, below));
+	}
 }

@@ -1,17 +1,15 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class ItemJobsTests
 {
-	static void Run(string commands) { Program.Run(new StringReader(commands.Replace(";", "\n")), TextWriter.Null); }
-
 	// a fresh save whose progress reached the stage (the game's save API), then the map's stage button
 	static void SelectStage(int index, string button)
 	{
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(6f);
 		GameDataManager.Instance.saveIndex(index, true);
 		Run("call IntroSceneManager startGame;wait 2;click " + button + ";wait 2");
@@ -70,50 +68,45 @@ public class ItemJobsTests
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
-	// the screen point of a tile's centre, as show prints it
-	static string At(Tile t)
-	{
-		Vector2 p = t.transform.localPosition, w = Utility.WindowSize;
-		return Mathf.Round((p.x / w.x + 0.5f) * Screen.width) + " " + Mathf.Round((p.y / w.y + 0.5f) * Screen.height);
-	}
-
 	[Fact]
 	public void J26_TutorialLayersInOrderAndTheGuidedMoveOnlyAllowsTheShownTiles()
 	{
 		// stage 1-1 on a new save: dialogue (game paused), the guide with its dialogue, the last dialogue
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(6f);
 		Run("call IntroSceneManager startGame;wait 2;click INDEX:0/1-1;wait 1;call GameStartPopup startGame;wait 5");
-		TileTutorialManager tut = Object.FindObjectOfType<TileTutorialManager>();
+		TileTutorialManager tut = Find<TileTutorialManager>();
 		Assert.Equal(ETutorialStatus.Paused, tut.tutorialStatus);
 		Assert.Equal(0f, Time.timeScale);
-		TutorialDialogueLayer dialogue = Object.FindObjectOfType<TutorialDialogueLayer>();
+		TutorialDialogueLayer dialogue = Find<TutorialDialogueLayer>();
 		Assert.Equal("Welcome! The Wicked Queen\nhas cursed the forest.", dialogue.label.text);
 		Assert.Equal("Next", dialogue.buttonLabel.text);
 		Run("call TutorialDialogueLayer okButtonClicked;wait 5");
-		Assert.NotNull(Object.FindObjectOfType<TutorialGuideLayer>());
-		Assert.Equal("Swap two tiles to line up\n3 of the same colour.", Object.FindObjectOfType<TutorialDialogueLayer>().label.text);
+		Assert.NotNull(Find<TutorialGuideLayer>());
+		Assert.Equal("Swap two tiles to line up\n3 of the same colour.", Find<TutorialDialogueLayer>().label.text);
 		Run("call TutorialGuideLayer okButtonClicked;wait 1");
-		Assert.Equal("Great! Reach the target score\nbefore you run out of moves.", Object.FindObjectOfType<TutorialDialogueLayer>().label.text);
+		Assert.Equal("Great! Reach the target score\nbefore you run out of moves.", Find<TutorialDialogueLayer>().label.text);
 		Run("call TutorialDialogueLayer okButtonClicked;wait 1");
 		Assert.Equal(ETutorialStatus.Completed, tut.tutorialStatus);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.Null(Object.FindObjectOfType<TutorialLayer>());
+		Assert.Null(Find<TutorialLayer>());
 
 		// stage 1-2: after the dialogue only the shown pair may be swapped, then the bomb shot is shown
 		SelectStage(1, "INDEX:1/1-2");
 		Run("call GameStartPopup startGame;wait 5;call TutorialDialogueLayer okButtonClicked;wait 1");
-		tut = Object.FindObjectOfType<TileTutorialManager>();
+		tut = Find<TileTutorialManager>();
 		TileManager tm = TileManager.Instance;
 		Tile held = tut.holdedTile, target = tut.targetTile;
 		int r = held.getRow(), c = held.getCol();
 		Tile other = new[] { tm.getTile(r + 1, c), tm.getTile(r - 1, c), tm.getTile(r, c + 1), tm.getTile(r, c - 1) }.First(t => t != null && t != target);
-		Run("press TileManager " + At(held) + ";drag TileManager " + At(other) + ";release TileManager " + At(other) + ";wait 1");
+		Swipe(held, other);
+		Run("wait 1");
 		Assert.Equal(EGameStatus.Stopped, GameManager.Instance.gameStatus);
 		Assert.Same(held, tm.getTile(r, c));
-		Assert.Equal(ETutorialDataType.BombMake, Object.FindObjectOfType<TutorialBombShootLayer>().dataType);
-		Run("press TileManager " + At(held) + ";drag TileManager " + At(target) + ";release TileManager " + At(target) + ";wait 3");
-		Assert.Equal(ETutorialDataType.BombShoot, Object.FindObjectOfType<TutorialBombShootLayer>().dataType);
+		Assert.Equal(ETutorialDataType.BombMake, Find<TutorialBombShootLayer>().dataType);
+		Swipe(held, target);
+		Run("wait 3");
+		Assert.Equal(ETutorialDataType.BombShoot, Find<TutorialBombShootLayer>().dataType);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -124,10 +117,10 @@ public class ItemJobsTests
 		SelectStage(8, "INDEX:8/1-9");
 		Run("call GameStartPopup startGame;wait 6");
 		GameManager gm = GameManager.Instance;
-		UILabel limit = Object.FindObjectOfType<GameSceneUIManager>().limitLabel;
+		UILabel limit = Find<GameSceneUIManager>().limitLabel;
 		gm.update(90f);
 		Run("wait 2");
-		BuyMoreChancePopup offer = Object.FindObjectOfType<BuyMoreChancePopup>();
+		BuyMoreChancePopup offer = Find<BuyMoreChancePopup>();
 		Assert.Equal("Get 15 more seconds/and keep playing!", offer.descLabel.text);
 		Assert.Equal("boss_me_bomb_4_0", offer.bonusSprite.spriteName);
 		Run("wait 1");
@@ -150,40 +143,40 @@ public class ItemJobsTests
 		// out of time again: billing answers unpaid, the countdown runs out and the game fails
 		gm.update(15f);
 		Run("wait 2;call BuyMoreChancePopup itemBought;wait 0.2;call BuyMoreChancePopup itemBought;wait 0.2");
-		offer = Object.FindObjectOfType<BuyMoreChancePopup>();
+		offer = Find<BuyMoreChancePopup>();
 		Assert.Equal("Play on", offer.buyBtnLabel.text);
 		Run("wait 8");
 		Assert.True(offer == null);
 		Assert.Equal(EGameEndingStatus.Failed, gm.endingStatus);
 		Assert.False(gm.isGameSucceeded);
 		Run("wait 7");
-		Assert.NotNull(Object.FindObjectOfType<ResultPopup>());
+		Assert.NotNull(Find<ResultPopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
 	[Fact]
 	public void J27_BackKeyClosesTheTopPopupThenTakesTheOptionMenusExit()
 	{
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(6f);
 		Run("call IntroSceneManager startGame;wait 2;call DailyBonusCell getButtonClicked;wait 2;click INDEX:0/1-1;wait 2");
 		// the newly unlocked item popups on the start popup: the back key takes each one's OK (one free item)
-		Assert.Equal("Line Bomb", Object.FindObjectOfType<ItemUnlockPopup>().itemNameLabel.text);
+		Assert.Equal("Line Bomb", Find<ItemUnlockPopup>().itemNameLabel.text);
 		Run("key escape;wait 2");
 		Assert.Equal(1, UserDataManager.Instance.getItemCount(EItemType.BGame_M4));
-		Assert.Equal("Cross Bomb", Object.FindObjectOfType<ItemUnlockPopup>().itemNameLabel.text);
+		Assert.Equal("Cross Bomb", Find<ItemUnlockPopup>().itemNameLabel.text);
 		Run("key escape;wait 2");
-		Assert.Null(Object.FindObjectOfType<ItemUnlockPopup>());
+		Assert.Null(Find<ItemUnlockPopup>());
 		// an empty slot tapped by mistake opens the buy panel: the back key closes only that
 		ItemButton empty = Object.FindObjectsOfType<ItemButton>()[2];
 		UICamera.Click(empty.gameObject);
 		Assert.True(empty.buyComponent.visible);
 		Run("key escape;wait 1");
 		Assert.False(empty.buyComponent.visible);
-		Assert.NotNull(Object.FindObjectOfType<GameStartPopup>());
+		Assert.NotNull(Find<GameStartPopup>());
 		// then the start popup, then the option menu's exit: the map goes back to the intro
 		Run("key escape;wait 2");
-		Assert.Null(Object.FindObjectOfType<GameStartPopup>());
+		Assert.Null(Find<GameStartPopup>());
 		Assert.Equal("map", Application.loadedLevelName);
 		Run("key escape;wait 3");
 		Assert.Equal("intro", Application.loadedLevelName);

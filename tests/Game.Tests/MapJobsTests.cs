@@ -1,41 +1,32 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class MapJobsTests
 {
-	static string Play(string commands)
-	{
-		StringWriter output = new StringWriter();
-		Program.Run(new StringReader(commands.Replace("; ", "\n")), output);
-		return output.ToString();
-	}
-
-	static T Find<T>() where T : Component { return Object.FindObjectOfType<T>(); }
-
 	static MapSelectButton Button(int index) { return Find<MapPlateDraggable>().GetComponentsInChildren<MapSelectButton>().First(b => b.mapData.getIndex() == index); }
 
 	// a new save, today's daily bonus already taken, stages up to `reached` open, then the map
 	static void Map(int reached)
 	{
-		GameStart.Fresh();
-		Play("wait 6");
+		Fresh();
+		Run("wait 6");
 		GameDataManager.Instance.saveIndex(reached, true);
 		UserDataManager.Instance.getDailyBonus();
-		Play("call IntroSceneManager startGame; wait 3");
+		Run("call IntroSceneManager startGame; wait 3");
 	}
 
 	[Fact]
 	public void J3_MapLaysOutStagesWithStarsLockTorchClockTicketAndScrollsByDrag()
 	{
-		GameStart.Fresh();
-		Play("wait 6");
+		Fresh();
+		Run("wait 6");
 		UserDataManager.Instance.saveScore(0, GameDataManager.Instance.getMapData(0).getScoreLimit(2));
 		GameDataManager.Instance.saveIndex(11, true);
 		UserDataManager.Instance.getDailyBonus();
-		Play("call IntroSceneManager startGame; wait 3");
+		Run("call IntroSceneManager startGame; wait 3");
 
 		Assert.Equal(GameDataManager.Instance.getAllMapData().Count, Find<MapPlateDraggable>().GetComponentsInChildren<MapSelectButton>().Length);
 		MapSelectButton first = Button(0), timed = Button(3), blind = Button(11), locked = Button(12), chapter2 = Button(15);
@@ -58,9 +49,9 @@ public class MapJobsTests
 
 		// a finger dragged down 100 points moves the map down as far as its top edge allows
 		float y = plate.transform.localPosition.y;
-		Play("press MapPlateDraggable 240 600; drag MapPlateDraggable 240 550; drag MapPlateDraggable 240 500");
+		Run("press MapPlateDraggable 240 600; drag MapPlateDraggable 240 550; drag MapPlateDraggable 240 500");
 		Assert.Equal(y - 100f * Utility.WindowSize.y / Screen.height, plate.transform.localPosition.y, 3);
-		Play("release MapPlateDraggable 240 500; wait 1; press MapPlateDraggable 240 500; drag MapPlateDraggable 240 100; release MapPlateDraggable 240 100; wait 1");
+		Run("release MapPlateDraggable 240 500; wait 1; press MapPlateDraggable 240 500; drag MapPlateDraggable 240 100; release MapPlateDraggable 240 100; wait 1");
 		Assert.Equal(-(plate.backgrounds[0].height - Utility.WindowSize.y * 0.5f) * Utility.WindowScaleFactor, plate.transform.localPosition.y, 3);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
@@ -68,19 +59,19 @@ public class MapJobsTests
 	[Fact]
 	public void J4_TappedStageReadiesTheGameWithStartAndRankPopupsThatBackAndCancelClose()
 	{
-		GameStart.Fresh();
-		Play("wait 6");
+		Fresh();
+		Run("wait 6");
 		UserDataManager.Instance.saveScore(0, GameDataManager.Instance.getMapData(0).getScoreLimit(1));
 		UserDataManager.Instance.getDailyBonus();
-		Play("call IntroSceneManager startGame; wait 3");
+		Run("call IntroSceneManager startGame; wait 3");
 		MapPlateDraggable plate = Find<MapPlateDraggable>();
 
 		// stage 2 is locked: a tap on it opens nothing
-		Play("press MapPlateDraggable 150 150; release MapPlateDraggable 150 150; wait 1");
+		Run("press MapPlateDraggable 150 150; release MapPlateDraggable 150 150; wait 1");
 		Assert.Null(Find<GameStartPopup>());
 		Assert.Equal(EMapPlateStatus.Stopped, plate.status);
 
-		Play("press MapPlateDraggable 60 150; release MapPlateDraggable 60 150; wait 1");
+		Run("press MapPlateDraggable 60 150; release MapPlateDraggable 60 150; wait 1");
 		Assert.Equal(GameDataManager.Instance.getMapData(0), GameManager.mapData);
 		GameStartPopup popup = Find<GameStartPopup>();
 		Assert.Equal("Stage 1", popup.stageLabelLocal.GetComponent<UILabel>().text);
@@ -90,12 +81,12 @@ public class MapJobsTests
 		Assert.NotNull(Find<StageRankPopup>());
 		Assert.Equal(EMapPlateStatus.Started, plate.status);
 
-		Play("click MapBackButton; wait 1");
+		Run("click MapBackButton; wait 1");
 		Assert.Null(Find<GameStartPopup>());
 		Assert.Null(Find<StageRankPopup>());
 		Assert.Equal(EMapPlateStatus.Stopped, plate.status);
 
-		Play("press MapPlateDraggable 60 150; release MapPlateDraggable 60 150; wait 1; call GameStartPopup cancelButtonClicked; wait 1");
+		Run("press MapPlateDraggable 60 150; release MapPlateDraggable 60 150; wait 1; call GameStartPopup cancelButtonClicked; wait 1");
 		Assert.Null(Find<GameStartPopup>());
 		Assert.Null(Find<StageRankPopup>());
 		Assert.Equal("map", Application.loadedLevelName);
@@ -108,13 +99,13 @@ public class MapJobsTests
 		Map(0);
 		UserDataManager user = UserDataManager.Instance;
 		user.useHeart(user.currentHeart);
-		Play("click INDEX:0/1-1; wait 1; call GameStartPopup startGame; wait 1");
+		Run("click INDEX:0/1-1; wait 1; call GameStartPopup startGame; wait 1");
 		Assert.NotNull(Find<StaminaPopup>());
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.Equal(0, user.currentHeart);
 
 		user.addHeart(1);
-		Play("call StaminaPopup energyCancel; wait 1; call GameStartPopup startGame; wait 2");
+		Run("call StaminaPopup energyCancel; wait 1; call GameStartPopup startGame; wait 2");
 		Assert.Null(Find<StaminaPopup>());
 		Assert.Equal("game", Application.loadedLevelName);
 		Assert.Equal(0, user.currentHeart);
@@ -135,21 +126,21 @@ public class MapJobsTests
 		Assert.Equal(300f, charge);
 
 		user.useHeart(2);
-		Play("wait 1.1");
+		Run("wait 1.1");
 		Assert.Equal("3", hud.heartLabel.text);
 		Assert.Equal("4:59", hud.timeLabel.text);
 		Time.timeScale = 50f;
-		try { Play("wait 6.2"); } finally { Time.timeScale = 1f; }
+		try { Run("wait 6.2"); } finally { Time.timeScale = 1f; }
 		Assert.Equal("4", hud.heartLabel.text);
 		Assert.Equal(4, user.currentHeart);
 
 		// on pause the refill push is set for the time left to the full count
-		Play("call HeartTimerActivator OnApplicationPause true");
+		Run("call HeartTimerActivator OnApplicationPause true");
 		Assert.Contains("Your lives are refilled! Save the dwarfs!, " + (int)(charge - user.seconds + 5) + ")", AndroidNotificationManager.calls.Last());
-		Play("call HeartTimerActivator OnApplicationPause false");
+		Run("call HeartTimerActivator OnApplicationPause false");
 
 		Time.timeScale = 50f;
-		try { Play("wait 6"); } finally { Time.timeScale = 1f; }
+		try { Run("wait 6"); } finally { Time.timeScale = 1f; }
 		Assert.Equal("5", hud.heartLabel.text);
 		Assert.Equal("FULL", hud.timeLabel.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
@@ -160,25 +151,25 @@ public class MapJobsTests
 	{
 		Map(0);
 		UserDataManager user = UserDataManager.Instance;
-		Play("click HeartManager; wait 1");
+		Run("click HeartManager; wait 1");
 		StaminaPopup popup = Find<StaminaPopup>();
 		Assert.Equal("FULL!", popup.timerLabel.text);
 		Assert.False(popup.buyButtonObject.activeSelf);
-		Play("call StaminaPopup energyCancel; wait 1");
+		Run("call StaminaPopup energyCancel; wait 1");
 		Assert.Null(Find<StaminaPopup>());
 
 		user.useHeart(1);
-		Play("click HeartManager; wait 1");
+		Run("click HeartManager; wait 1");
 		popup = Find<StaminaPopup>();
 		Assert.Equal("4:59", popup.timerLabel.text);
 		Assert.Equal(Localization.Get("stamina_more"), popup.titleLabel.text);
 		// the store is asked for the refill's price, then the purchase answers unpaid
-		Play("call StaminaPopup energyBuy; wait 0.2");
+		Run("call StaminaPopup energyBuy; wait 0.2");
 		Assert.Equal("$0.99", popup.priceLabel.text);
-		Play("call StaminaPopup energyBuy; wait 0.2");
+		Run("call StaminaPopup energyBuy; wait 0.2");
 		Assert.Equal(Localization.Get("stamina_buy"), popup.priceLabel.text);
 		Assert.Equal(4, user.currentHeart);
-		Play("call StaminaPopup energyCancel; wait 1");
+		Run("call StaminaPopup energyCancel; wait 1");
 		Assert.Null(Find<StaminaPopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}

@@ -1,51 +1,37 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class MapShopJobsTests
 {
-	static void Play(string commands)
-	{
-		Program.Run(new StringReader(commands.Replace("; ", "\n")), TextWriter.Null);
-	}
-
-	// a new save on the map
-	static void Map()
-	{
-		GameStart.Fresh();
-		Play("wait 6; call IntroSceneManager startGame; wait 3");
-	}
-
-	static T Find<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
-
 	[Fact]
 	public void J8_CoinHudOpensTheGemShopPricedByTheStoreAndOnlyAPaidAnswerAddsCoins()
 	{
 		Map();
-		Play("click CoinManager; wait 1");
+		Run("click CoinManager; wait 1");
 		GemBuyPopup popup = Find<GemBuyPopup>();
 		GemButton[] rows = popup.popupObject.GetComponentsInChildren<GemButton>();
 		Assert.Equal(GameDataManager.Instance.allGemData.Count, rows.Length);
 		for (int i = 0; i < rows.Length; i++)
 			Assert.Equal(AndroidInAppPurchaseManager.storeProducts.Find(p => p.SKU == GameDataManager.Instance.allGemData[i].inAppPurchaseProductSKUID).price, rows[i].priceLabel.text);
 
-		Play("call buttonSample(Clone) buyButtonClicked");
+		Run("call buttonSample(Clone) buyButtonClicked");
 		Assert.Equal(Localization.Get("buy_item"), rows[0].priceLabel.text);
-		Play("call buttonSample(Clone) buyButtonClicked; wait 0.2");
+		Run("call buttonSample(Clone) buyButtonClicked; wait 0.2");
 		Assert.Equal("RELOAD", rows[0].priceLabel.text);
 		Assert.Equal(1000, UserDataManager.Instance.money);
 
 		AndroidInAppPurchaseManager.answerPaidForTest = true;
 		try {
-			Play("call buttonSample(Clone) buyButtonClicked; call buttonSample(Clone) buyButtonClicked; wait 0.2");
+			Run("call buttonSample(Clone) buyButtonClicked; call buttonSample(Clone) buyButtonClicked; wait 0.2");
 		} finally {
 			AndroidInAppPurchaseManager.answerPaidForTest = false;
 		}
 		Assert.Equal(1000 + GameDataManager.Instance.allGemData[0].coin, UserDataManager.Instance.money);
-		Play("wait 1");
+		Run("wait 1");
 		Assert.Equal(UserDataManager.Instance.money.ToString(), Find<CoinManager>().labelCoin.text);
 		Assert.True(popup == null);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
@@ -57,23 +43,23 @@ public class MapShopJobsTests
 		Map();
 		UserDataManager user = UserDataManager.Instance;
 		// stage 1 unlocks two items: each popup's OK gives one, stocked for the game
-		Play("click INDEX:0/1-1; wait 2; click okButton; wait 2; click okButton; wait 1");
+		Run("click INDEX:0/1-1; wait 2; click okButton; wait 2; click okButton; wait 1");
 		Assert.Equal(1, user.getItemCount(EItemType.BGame_M4));
 		Assert.Equal(1, user.getItemCount(EItemType.BGame_M5));
-		Play("click buttonSample(Clone)");
+		Run("click buttonSample(Clone)");
 		Assert.Equal(new[] { EItemType.BGame_M5 }, GameManager.Instance.getItemsByStatus(EItemStatus.Stocked));
-		Play("click buttonSample(Clone)");
+		Run("click buttonSample(Clone)");
 		Assert.Equal(2, GameManager.Instance.getItemsByStatus(EItemStatus.Stocked).Count);
 
 		// the game uses them; back on the map a line bomb is bought, a cross bomb costs more than is left
-		Play("call GameStartPopup startGame; wait 2; call OptionButton exitButtonClicked; wait 2; click INDEX:0/1-1; wait 1");
+		Run("call GameStartPopup startGame; wait 2; call OptionButton exitButtonClicked; wait 2; click INDEX:0/1-1; wait 1");
 		Assert.Equal(0, user.getItemCount(EItemType.BGame_M4));
-		Play("click buttonSample(Clone); call ItemBuyComponent okButtonClicked; call ItemBuyComponent okButtonClicked; wait 3");
+		Run("click buttonSample(Clone); call ItemBuyComponent okButtonClicked; call ItemBuyComponent okButtonClicked; wait 3");
 		Assert.Equal(100, user.money);
 		Assert.Equal(1, user.getItemCount(EItemType.BGame_M4));
 		Assert.Equal("1", Find<GameStartPopup>().itemComponent.GetComponentsInChildren<ItemButton>()[0].countLabel.text);
 		Assert.Null(Find<GemBuyPopup>());
-		Play("click buttonSample(Clone)#2; call ItemBuyComponent okButtonClicked; call ItemBuyComponent okButtonClicked; wait 1");
+		Run("click buttonSample(Clone)#2; call ItemBuyComponent okButtonClicked; call ItemBuyComponent okButtonClicked; wait 1");
 		Assert.Equal(100, user.money);
 		Assert.Equal(0, user.getItemCount(EItemType.BGame_M5));
 		Assert.NotNull(Find<GemBuyPopup>());
@@ -83,44 +69,44 @@ public class MapShopJobsTests
 	[Fact]
 	public void J10_ReachedChapterTicketIsBoughtWithCoinsAndShowsItsStory()
 	{
-		GameStart.Fresh();
-		Play("wait 6");
+		Fresh();
+		Run("wait 6");
 		GameDataManager.Instance.saveIndex(14, true);
-		Play("call IntroSceneManager startGame; wait 3; click ticketButtonSample(Clone)");
+		Run("call IntroSceneManager startGame; wait 3; click ticketButtonSample(Clone)");
 		TicketData ticket = GameDataManager.Instance.getTicketData(14);
 		TicketBuyPopup buy = Find<TicketBuyPopup>();
 		Assert.Contains("chapter 2", buy.episodeLabel.text);
 		Assert.Contains(ticket.price.ToString(), buy.episodeLabel.text);
 
 		// too few coins: the gem shop opens, the ticket stays locked
-		Play("call TicketBuyPopup buyButtonClicked; wait 1");
+		Run("call TicketBuyPopup buyButtonClicked; wait 1");
 		Assert.NotNull(Find<GemBuyPopup>());
 		Assert.False(ProcessSaveManager.sharedManager.isTicketUnlocked(ticket));
 		Assert.Equal(1000, UserDataManager.Instance.money);
 
-		Play("click CoinAddButton; click CoinAddButton; call TicketBuyPopup buyButtonClicked");
+		Run("click CoinAddButton; click CoinAddButton; call TicketBuyPopup buyButtonClicked");
 		Assert.True(ProcessSaveManager.sharedManager.isTicketUnlocked(ticket));
 		Assert.Equal(3000 - ticket.price, UserDataManager.Instance.money);
 		Assert.StartsWith("Chapter 2 is unlocked!", Find<TicketUnlockedPopup>().episodeLabel.text);
-		Play("call TicketUnlockedPopup okButtonClicked; wait 9");
+		Run("call TicketUnlockedPopup okButtonClicked; wait 9");
 		MapTicketButton button = Find<MapTicketButton>();
 		Assert.True(button.isUnlocked);
 		Assert.Equal(ticket.quote, button.storyLabel.text);
 
 		// the map goes on to stage 2-1; its game shows chapter 2's background
-		Play("wait 3; call GameStartPopup startGame; wait 3");
+		Run("wait 3; call GameStartPopup startGame; wait 3");
 		Assert.Equal("game", Application.loadedLevelName);
 		BackgroundManager background = Find<BackgroundManager>();
 		Assert.Same(background.textures[1], background.GetComponent<UITexture>().mainTexture);
 
 		// past the last stage, the last chapter's ticket sells nothing: its popup only tells of more to come
-		GameStart.Fresh();
-		Play("wait 6");
+		Fresh();
+		Run("wait 6");
 		GameDataManager.Instance.saveIndex(18, true);
-		Play("call IntroSceneManager startGame; wait 3; click ticketButtonSample(Clone)#2; wait 1");
+		Run("call IntroSceneManager startGame; wait 3; click ticketButtonSample(Clone)#2; wait 1");
 		Assert.NotNull(Find<LastTicketPopup>());
 		Assert.Null(Find<TicketBuyPopup>());
-		Play("call LastTicketPopup okButtonClicked; wait 2");
+		Run("call LastTicketPopup okButtonClicked; wait 2");
 		Assert.Null(Find<LastTicketPopup>());
 		Assert.Equal(18, GameDataManager.Instance.maxReachedIndex);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
@@ -137,7 +123,7 @@ public class MapShopJobsTests
 		Assert.True(cells[0].getButton.gameObject.activeSelf);
 		Assert.False(cells[1].getButton.gameObject.activeSelf);
 
-		Play("call dbCellSample(Clone) getButtonClicked; wait 3");
+		Run("call dbCellSample(Clone) getButtonClicked; wait 3");
 		Assert.Equal(1100, UserDataManager.Instance.money);
 		Assert.Equal("1100", Find<CoinManager>().labelCoin.text);
 		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
@@ -153,7 +139,7 @@ public class MapShopJobsTests
 		Assert.InRange((DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds - shown, -1, 3);
 
 		// tapping it now opens the popup with nothing to get
-		Play("call DailyBonusManager dbGetButtonClicked; wait 2");
+		Run("call DailyBonusManager dbGetButtonClicked; wait 2");
 		Assert.Empty(Find<DailyBonusPopup>().popupObject.GetComponentsInChildren<DailyBonusCell>());
 		Assert.Equal(1100, UserDataManager.Instance.money);
 		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);
@@ -163,16 +149,16 @@ public class MapShopJobsTests
 	[Fact]
 	public void J12_WickedStageStartsOnlyOnceEveryFriendSlotIsInvited()
 	{
-		GameStart.Fresh();
-		Play("wait 6");
+		Fresh();
+		Run("wait 6");
 		GameDataManager.Instance.saveIndex(4, true);
-		Play("call IntroSceneManager startGame; wait 3");
+		Run("call IntroSceneManager startGame; wait 3");
 		WickedStageSelectButton select = Find<WickedStageSelectButton>();
 		Assert.Equal("1", select.nLabel.text);
 		Assert.Equal(0, select.mapData.getIndex());
 
 		// not signed in: start blinks the description, the invite finds nobody
-		Play("click WickedStageSelectButton; wait 1; call WickedStageGameStartPopup startGame; call listInviteButtons0 onClickInviteButton; wait 1");
+		Run("click WickedStageSelectButton; wait 1; call WickedStageGameStartPopup startGame; call listInviteButtons0 onClickInviteButton; wait 1");
 		WickedStageGameStartPopup popup = Find<WickedStageGameStartPopup>();
 		Assert.Equal(new Color(1f, 0f, 0f), popup.descriptionLabel.color);
 		Assert.DoesNotContain(popup.listInviteButtons, b => b.IsSendInvitation());
@@ -180,13 +166,13 @@ public class MapShopJobsTests
 
 		FB.SignInForTest("fb-me", "Me", new System.Collections.Generic.Dictionary<string, string> { { "fb-ann", "Ann" }, { "fb-bob", "Bob" }, { "fb-cid", "Cid" } });
 		try {
-			Play("call listInviteButtons0 onClickInviteButton; wait 1");
+			Run("call listInviteButtons0 onClickInviteButton; wait 1");
 		} finally {
 			FB.SignOutForTest();
 		}
 		Assert.Equal(new[] { "fb-ann", "fb-bob", "fb-cid" }, popup.listInviteButtons.Select(b => b.getInvitationId()));
 		Assert.Equal(Localization.Get("wickedstage_ready"), popup.descriptionLabel.text);
-		Play("call WickedStageGameStartPopup startGame; wait 3");
+		Run("call WickedStageGameStartPopup startGame; wait 3");
 		Assert.Equal("game", Application.loadedLevelName);
 		Assert.Equal(EStageType.WickedStage, GameManager.mapData.getStageType());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
@@ -202,26 +188,26 @@ public class MapShopJobsTests
 		win(gm);
 		gm.clearStageAfterGame();
 		SceneTransformManager.moveScene("map");
-		Play("wait 4");
+		Run("wait 4");
 	}
 
 	[Fact]
 	public void J13_ReviewAndEventPopupsOnTheWayNoticesAndHuds()
 	{
 		Map();
-		Play("call dbCellSample(Clone) getButtonClicked; wait 2");
+		Run("call dbCellSample(Clone) getButtonClicked; wait 2");
 		LevelManager level = Find<LevelManager>();
 		Assert.Equal(new[] { "1", "0 / 100" }, new[] { level.levelLabel.text, level.expLabel.text });
-		Play("click LevelManager");
+		Run("click LevelManager");
 		Assert.Equal(1f, level.expLabel.alpha);
 
 		// the notices panel pages through its two notices
-		Play("click NotificationButton; wait 1");
+		Run("click NotificationButton; wait 1");
 		NotificationPopup notices = Find<NotificationPopup>();
 		Assert.Equal("1/2", notices.notiCountLabel.text);
-		Play("call NotificationPopup nextButtonClicked");
+		Run("call NotificationPopup nextButtonClicked");
 		Assert.Equal("2/2", notices.notiCountLabel.text);
-		Play("call NotificationPopup closeButtonClicked; wait 1");
+		Run("call NotificationPopup closeButtonClicked; wait 1");
 		Assert.True(notices == null);
 
 		// stage 3 won: exp and coins on the HUDs, the way to stage 4 asks for a review; "no" is remembered
@@ -231,7 +217,7 @@ public class MapShopJobsTests
 		Assert.Equal(UserDataManager.Instance.currentExp + " / " + UserDataManager.Instance.currentMaxExp, level.expLabel.text);
 		Assert.Equal(UserDataManager.Instance.money.ToString(), Find<CoinManager>().labelCoin.text);
 		Assert.NotNull(Find<ReviewPopup>());
-		Play("call ReviewPopup noButtonClicked; wait 2");
+		Run("call ReviewPopup noButtonClicked; wait 2");
 		Assert.True(UserDataManager.Instance.isNotShowReview());
 		Assert.Equal("Reach 1500 points", Find<GameStartPopup>().goalLabel.text);
 
@@ -239,14 +225,14 @@ public class MapShopJobsTests
 		Win(1, 7, gm => gm.addDwarfRemovedCount(3));
 		SceneTransformManager scene = Find<SceneTransformManager>();
 		Assert.Equal("The Huntsman blocks the way!", scene.labels[0].text);
-		Play("call SceneTransformManager nextButtonClicked; wait 6");
+		Run("call SceneTransformManager nextButtonClicked; wait 6");
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<GameStartPopup>());
 
 		// stage 10 won (its marbles gathered): the wicked stage notice; OK is remembered and opens the wicked stage
 		Win(1, 10, gm => { for (int i = 0; i < 100 && !gm.isGameOver; i++) gm.addMarbleHaveCount(-1, 1); });
 		NotiEventPopup notice = Find<NotiEventPopup>();
 		Assert.Equal("Wicked Stage", notice.labelTitle.text);
-		Play("call NotiEventPopup okButtonClicked; wait 2");
+		Run("call NotiEventPopup okButtonClicked; wait 2");
 		Assert.True(UserDataManager.Instance.isConfirmedEventPopup(GameDataManager.Instance.getStageEventData(10).index));
 		Assert.NotNull(Find<WickedStageGameStartPopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));

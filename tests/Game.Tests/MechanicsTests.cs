@@ -1,27 +1,22 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class MechanicsTests
 {
-	static TileManager Board { get { return UnityEngine.Object.FindObjectOfType<TileManager>(); } }
-	static GameManager Gm { get { return GameManager.Instance; } }
-
-	static void Run(params string[] lines) { Program.Run(new StringReader(string.Join("\n", lines)), TextWriter.Null); }
-
 	// a stage chosen on the map and started from its popup (with these pre-game items stocked), the opening played
 	static void Play(int stage, params EItemType[] stocked)
 	{
-		GameStart.Fresh();
+		Fresh();
 		Run("wait 6", "call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected " + stage, "wait 1");
 		foreach (EItemType t in stocked) Gm.setItemTypeNStatus(t, EItemStatus.Stocked);
 		Run("call GameStartPopup startGame", "wait 6");
 		Assert.Equal(stage - 1, GameManager.mapData.getIndex());
 		// the stage's tutorial dialogue (it names the mechanic) is closed with its OK button
-		if (UnityEngine.Object.FindObjectOfType<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked", "wait 1");
+		if (Find<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked", "wait 1");
 	}
 
 	static int Count(params ETileType[] types) { return Board.getAllTile().Count(t => types.Contains(t.getTileType())); }
@@ -31,16 +26,10 @@ public class MechanicsTests
 		return UnityEngine.Object.FindObjectsOfType<GameSceneTargetObject>().First(t => t.successTargetType == type).targetLabel.text;
 	}
 
-	// the tile's screen point, or the point under it where the finger puts the crosshair on it
-	static string At(Tile t, float below = 0f)
-	{
-		Vector2 p = t.transform.localPosition, w = Utility.WindowSize;
-		return Mathf.Round((p.x / w.x + 0.5f) * Screen.width) + " " + Mathf.Round(((p.y - below) / w.y + 0.5f) * Screen.height);
-	}
-
 	static void Touch(Tile from, Tile to, float below)
 	{
-		Run("press TileManager " + At(from), "drag TileManager " + At(to, below), "release TileManager " + At(to, below), "wait 0.5");
+		Swipe(from, to, below);
+		Run("wait 0.5");
 		for (int i = 0; i < 150 && Gm.gameStatus != EGameStatus.Stopped && !Gm.isGameOver; i++)
 		{
 			if (GameScenePopupManager.sharedManager.tipPopupLoaded) Run("wait 2", "click okButton"); // a new bomb's tip, closed with OK
@@ -55,7 +44,7 @@ public class MechanicsTests
 		Touch(hint[0], hint[1], 0f);
 	}
 
-	static void Shoot(Tile bomb, Tile target) { Touch(bomb, target, UnityEngine.Object.FindObjectOfType<Crosshair>().upperHeight); }
+	static void Shoot(Tile bomb, Tile target) { Touch(bomb, target, Find<Crosshair>().upperHeight); }
 
 	static void MoveUntil(Func<bool> done, int moves)
 	{
@@ -146,14 +135,14 @@ public class MechanicsTests
 	public void J21_GravityTurnsAfterMovesPortalsPassTilesAndBasketsCollectMarbles()
 	{
 		Play(12);
-		GravityManager gravity = UnityEngine.Object.FindObjectOfType<GravityManager>();
+		GravityManager gravity = Find<GravityManager>();
 		System.Reflection.FieldInfo dir = typeof(GravityManager).GetField("mCurrentDirection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 		object start = dir.GetValue(gravity);
 		MoveUntil(() => !dir.GetValue(gravity).Equals(start), 6);
 
 		// stage 2-3: gravity turns after three bomb shots
 		Play(17, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
-		gravity = UnityEngine.Object.FindObjectOfType<GravityManager>();
+		gravity = Find<GravityManager>();
 		start = dir.GetValue(gravity);
 		for (int i = 0; i < 3; i++)
 		{
@@ -165,7 +154,7 @@ public class MechanicsTests
 
 		// stage 2-2: two gravity blocks count the moves down; when one pops, gravity turns its way
 		Play(16);
-		gravity = UnityEngine.Object.FindObjectOfType<GravityManager>();
+		gravity = Find<GravityManager>();
 		Tile[] blocks = Board.getAllTile().Where(t => t.gravityDirection != EGravityDirection.Invalid).ToArray();
 		Assert.Equal(2, blocks.Length);
 		Assert.Equal("4", blocks[0].GetComponentInChildren<UILabel>().text);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class NguiTests
@@ -8,7 +9,7 @@ public class NguiTests
 	[Fact]
 	public void SavedValuesListsAndDictionariesComeBackThroughNGUISaveAndLoad()
 	{
-		GameStart.Fresh();
+		Fresh();
 		Assert.True(Utility.saveValue<int>("test_value", 42));
 		Assert.Equal(42, Utility.loadValue<int>("test_value"));
 		Utility.saveValue<EItemType>("test_enum", EItemType.InGame_Shuffle);
@@ -34,7 +35,7 @@ public class NguiTests
 	[Fact]
 	public void PopupTweensReportToPopupManagerWhichBringsTheLowerPopupBack()
 	{
-		GameStart.Fresh();
+		Fresh();
 		GameObject panel = UIPanelFinder.Panel.gameObject;
 		PopupManager manager = PopupManager.sharedManager;
 		PopupBase first = Popup("First", panel);

@@ -1,38 +1,27 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using FiveRocksUnity;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class OnlineJobsTests
 {
-	static void Play(params string[] commands)
-	{
-		Program.Run(new StringReader(string.Join("\n", commands)), TextWriter.Null);
-	}
-
-	static void ToMap()
-	{
-		GameStart.Fresh();
-		Play("wait 6", "call IntroSceneManager startGame", "wait 1");
-	}
-
 	[Fact]
 	public void J28_FacebookLoginMakesMeAndServerFriendsBuddiesWithPicturesOnTheMap()
 	{
-		ToMap();
+		Map();
 		try {
 			// Bob logs in on this device first: his friend Ann has not played, so no friend is shown
-			Play("facebook fb-bob:Bob,fb-ann:Ann", "click FacebookButton", "wait 1");
+			Run("facebook fb-bob:Bob,fb-ann:Ann", "click FacebookButton", "wait 1");
 			Assert.Equal("Bob", SceneSingleton<BuddyManager>.Instance.Me().name);
 			Assert.Empty(Object.FindObjectsOfType<FriendPosObject>());
-			Play("click FacebookButton", "facebook fb-ann:Ann,fb-bob:Bob", "click FacebookButton", "wait 1");
+			Run("click FacebookButton", "facebook fb-ann:Ann,fb-bob:Bob", "click FacebookButton", "wait 1");
 		} finally {
 			FB.SignOutForTest();
 		}
-		FacebookButton button = Object.FindObjectOfType<FacebookButton>();
+		FacebookButton button = Find<FacebookButton>();
 		Assert.Equal("Disconnect", button.labelButton.text);
 		Assert.Equal("fb-ann", UserDataManager.Instance.uid);
 		BuddyManager buddies = SceneSingleton<BuddyManager>.Instance;
@@ -40,9 +29,9 @@ public class OnlineJobsTests
 		Assert.False(buddies.findBuddy("fb-bob").isMe);
 		FriendPosObject friend = Assert.Single(Object.FindObjectsOfType<FriendPosObject>());
 		Assert.NotNull(friend.texturePhoto.mainTexture);
-		Assert.NotNull(Object.FindObjectOfType<CurrentPosObject>().texturePhoto.mainTexture);
+		Assert.NotNull(Find<CurrentPosObject>().texturePhoto.mainTexture);
 
-		Play("click FacebookButton", "wait 0.5");
+		Run("click FacebookButton", "wait 0.5");
 		Assert.Equal("Connect", button.labelButton.text);
 		Assert.Null(buddies.findBuddy("fb-bob"));
 		Assert.Empty(Object.FindObjectsOfType<FriendPosObject>());
@@ -52,11 +41,11 @@ public class OnlineJobsTests
 	[Fact]
 	public void J29_AccessMergesServerAndLocalStageScoresAndTheRankPopupListsFriends()
 	{
-		ToMap();
+		Map();
 		UserDataManager.Instance.saveScore(0, 900);
 		try {
 			// Bob, then Ann log in here: each uploads this device's scores on the first access
-			Play("facebook fb-bob:Bob,fb-ann:Ann", "click FacebookButton", "wait 1", "click FacebookButton",
+			Run("facebook fb-bob:Bob,fb-ann:Ann", "click FacebookButton", "wait 1", "click FacebookButton",
 				"facebook fb-ann:Ann,fb-bob:Bob", "click FacebookButton", "wait 1", "click FacebookButton");
 			// Ann's other device reports stage 2; here she beats her stage 1 score
 			List<Score> other = new List<Score> { new Score(1, -1, 1500) };
@@ -64,16 +53,16 @@ public class OnlineJobsTests
 			UserDataManager.Instance.saveScore(0, 1200);
 
 			// the stage rank popup while logged out: only my best score, no list
-			Play("click INDEX:0/1-1", "wait 1");
-			StageRankPopup popup = Object.FindObjectOfType<StageRankPopup>();
+			Run("click INDEX:0/1-1", "wait 1");
+			StageRankPopup popup = Find<StageRankPopup>();
 			Assert.Equal("1200", popup.labelMyScore.text);
 			Assert.False(popup.objectScrollview.activeSelf);
-			Play("call MapSceneManager mapSceneUnselected", "wait 1");
+			Run("call MapSceneManager mapSceneUnselected", "wait 1");
 
-			Play("click FacebookButton", "wait 1");
+			Run("click FacebookButton", "wait 1");
 			Assert.Equal(1500, UserDataManager.Instance.maxScore(1));
 			Assert.Equal(1200, UserDataManager.Instance.maxScore(0));
-			Play("click INDEX:0/1-1", "wait 1");
+			Run("click INDEX:0/1-1", "wait 1");
 		} finally {
 			FB.SignOutForTest();
 		}
@@ -89,7 +78,7 @@ public class OnlineJobsTests
 		AndroidNotificationManager.calls.Clear();
 		FlurryAgent.calls.Clear();
 		FiveRocks.calls.Clear();
-		ToMap();
+		Map();
 		Assert.Equal(new[] { "first_local_notification", "second_local_notification", "third_local_notification" }.Select((k, i) =>
 			"ScheduleLocalNotification(" + (i + 1) + ", Wicked Snow White, " + Localization.Get(k) + ", " + new[] { 86400, 259200, 604800 }[i] + ")"),
 			AndroidNotificationManager.calls);
@@ -97,17 +86,17 @@ public class OnlineJobsTests
 		Assert.Equal("SetUserLevel(1)", FiveRocks.calls.Last());
 
 		// hearts are full: a pause schedules no heart push
-		Play("pause", "resume");
+		Run("pause", "resume");
 		Assert.Equal(3, AndroidNotificationManager.calls.Count);
 
-		Play("click INDEX:0/1-1", "wait 1", "call GameStartPopup startGame", "wait 2");
+		Run("click INDEX:0/1-1", "wait 1", "call GameStartPopup startGame", "wait 2");
 		Assert.Equal("game", Application.loadedLevelName);
 		Assert.Equal(UserDataManager.Instance.maxHeart - 1, UserDataManager.Instance.currentHeart);
-		Play("pause");
+		Run("pause");
 		Assert.InRange(UserDataManager.Instance.seconds, 1, 3);
 		int due = (int)(GameDataManager.EtcGameData.staminaChargeTime - UserDataManager.Instance.seconds) + 5;
 		Assert.Equal("ScheduleLocalNotification(4, Wicked Snow White, Your lives are refilled! Save the dwarfs!, " + due + ")", AndroidNotificationManager.calls.Last());
-		Play("resume");
+		Run("resume");
 		Assert.Equal("CancelLocalNotification(4)", AndroidNotificationManager.calls.Last());
 		Assert.Empty(Engine.Errors);
 	}

@@ -3,31 +3,23 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class OptionJobsTests
 {
-	static void Run(params string[] lines) { Program.Run(new StringReader(string.Join("\n", lines)), TextWriter.Null); }
-	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-
 	// a move the board offers, swiped on the screen as a finger would
 	static void PlayOneMove()
 	{
-		List<Tile> move = Find<TileManager>().tilesCanBeMatched(false);
-		Vector2 a = Screen(move[0]), b = Screen(move[1]);
-		Run("press TileManager " + a.x + " " + a.y, "drag TileManager " + b.x + " " + b.y, "release TileManager " + b.x + " " + b.y, "wait 3");
-	}
-
-	static Vector2 Screen(Tile t)
-	{
-		Vector2 p = t.transform.localPosition, w = Utility.WindowSize;
-		return new Vector2(Mathf.Round((p.x / w.x + 0.5f) * UnityEngine.Screen.width), Mathf.Round((p.y / w.y + 0.5f) * UnityEngine.Screen.height));
+		List<Tile> move = Board.tilesCanBeMatched(false);
+		Swipe(move[0], move[1]);
+		Run("wait 3");
 	}
 
 	[Fact]
 	public void J14_OptionMenuSavesTogglesPagesTipsAndExitsPerScene()
 	{
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(5f);
 		Run("click OptionButton", "wait 1", "call OptionButton optionButtonClicked", "wait 1");
 		Assert.True(Find<OptionButton>().buttonBundleObject.activeSelf);
@@ -74,7 +66,7 @@ public class OptionJobsTests
 	[Fact]
 	public void J15_AchievementsShowProgressAndGiveAClearedStepsRewardOnce()
 	{
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(5f);
 		// four stages cleared with three stars: 12 of the 10 stars of the first star step
 		for (int i = 0; i < 4; i++) UserDataManager.Instance.saveScore(i, 100000);
@@ -113,7 +105,7 @@ public class OptionJobsTests
 	[Fact]
 	public void J16_LeaderboardSortsFriendsByStarsAndIsRebuiltOnLoginAndLogout()
 	{
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(5f);
 		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
 		// two friends played on this device before: Ann with 3 stars, Bob with 9
@@ -136,7 +128,7 @@ public class OptionJobsTests
 	[Fact]
 	public void J31_EverythingSavedIsBackAfterARestartWithTheHeartsChargedMeanwhile()
 	{
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(5f);
 		Run("click OptionButton", "wait 1", "call OptionButton optionButtonClicked", "call OptionPopup bgmButtonClicked", "call OptionPopup closeButtonClicked", "wait 1");
 		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
@@ -153,7 +145,7 @@ public class OptionJobsTests
 		// quit in the game; back after one charge time and ten seconds
 		string seconds = "afB()E%(^TYdfh3a547tuyjSFHGHADf";
 		Utility.saveValue<double>(seconds, Utility.loadValue<double>(seconds) - user.heartChargeTime - 10);
-		GameStart.Restart();
+		Restart();
 		Engine.Run(5f);
 		user = UserDataManager.Instance;
 		Assert.Equal("5" + saved.Substring(1), string.Join(" ", user.currentHeart, user.money, user.getItemCount(EItemType.BGame_M5), user.getMaxScoreDic()[0], user.dailyBonusCount, user.dailyBonusPhase));
@@ -171,7 +163,7 @@ public class OptionJobsTests
 	[Fact]
 	public void J32_DebugButtonsResetAndRefreshWhatTheySay()
 	{
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(5f);
 		Run("call IntroSceneManager startGame", "wait 2", "call DailyBonusCell getButtonClicked", "wait 2");
 		UserDataManager user = UserDataManager.Instance;
@@ -209,9 +201,9 @@ public class OptionJobsTests
 
 		// the tables downloaded again from the data server, the achievements' progress dropped
 		AchievementExManager.sharedManager.addValue(AchievementExManager.ACHIV_CATEGORY_DWARF, 2);
-		Assert.False(File.Exists(GameStart.SaveFile("mapdata-table")));
+		Assert.False(File.Exists(SaveFile("mapdata-table")));
 		Run("click RefreshButton", "wait 2");
-		Assert.StartsWith("<?xml", File.ReadAllText(GameStart.SaveFile("mapdata-table")));
+		Assert.StartsWith("<?xml", File.ReadAllText(SaveFile("mapdata-table")));
 		Assert.Equal(0f, Find<DataLoaderComponent>().darkness.alpha);
 		Assert.Equal(0, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_DWARF));
 		Assert.Equal("", string.Join("\n", Engine.Errors));

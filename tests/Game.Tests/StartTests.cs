@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static GameStart;
 
 [Collection("game")]
 public class StartTests
@@ -15,7 +16,7 @@ public class StartTests
 		Engine.Verbose = true;
 		try
 		{
-			GameStart.Fresh();
+			Fresh();
 			Engine.Run(6f);
 		}
 		finally { Engine.Verbose = false; Console.SetError(err); }
@@ -23,12 +24,12 @@ public class StartTests
 		Assert.Equal(21, GameDataManager.Instance.allDataSrcList.Count);
 		Assert.True(GameDataManager.Instance.isDataLoaded);
 		Assert.NotEmpty(GameDataManager.Instance.getAllMapData());
-		Assert.True(File.Exists(GameStart.SaveFile("ehssoatpsksmvkdlfdlfma")));
+		Assert.True(File.Exists(SaveFile("ehssoatpsksmvkdlfdlfma")));
 		Assert.Contains("networkHandlerOnVersion : {\"code\":\"200\",\"value\":\"OK\",\"data\":{\"version\":\"" + GameDataManager.GAME_VERSION + "\"", log.ToString());
-		IntroSceneTransformManager intro = UnityEngine.Object.FindObjectOfType<IntroSceneTransformManager>();
+		IntroSceneTransformManager intro = Find<IntroSceneTransformManager>();
 		Assert.Equal(0f, intro.darkness.alpha);
 		Assert.True(intro.effectAllowed);
-		MapSceneSound sound = UnityEngine.Object.FindObjectOfType<MapSceneSound>();
+		MapSceneSound sound = Find<MapSceneSound>();
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), a => a.clip == sound.defaultBGM && a.isPlaying);
 		Assert.Empty(Engine.Errors);
 	}
@@ -36,15 +37,15 @@ public class StartTests
 	[Fact]
 	public void J2_StartButtonFadesOutAndLoadsMap()
 	{
-		GameStart.Fresh();
+		Fresh();
 		Engine.Run(6f);
-		Program.Run(new StringReader("call IntroSceneManager startGame"), TextWriter.Null);
+		Run("call IntroSceneManager startGame");
 		Assert.Equal("intro", Application.loadedLevelName);
-		Assert.True(UnityEngine.Object.FindObjectOfType<IntroSceneTransformManager>().darkness.alpha > 0f);
-		Program.Run(new StringReader("wait 1"), TextWriter.Null);
+		Assert.True(Find<IntroSceneTransformManager>().darkness.alpha > 0f);
+		Run("wait 1");
 		Assert.Equal("map", Application.loadedLevelName);
 		Assert.False(ProcessSaveManager.sharedManager.isGameJustStarted);
-		Assert.NotNull(UnityEngine.Object.FindObjectOfType<MapSceneManager>());
+		Assert.NotNull(Find<MapSceneManager>());
 		Assert.Empty(Engine.Errors);
 	}
 }
