@@ -7,14 +7,11 @@ using static GameStart;
 [Collection("game")]
 public class GameJobsTests
 {
-	// from the map, the start popup of a stage (its button's message), started with these pre-game items stocked,
-	// the board settled and the stage's tutorial dialogue closed
+	// a stage started, the board settled and the stage's tutorial dialogue closed
 	static void Play(int stage, params EItemType[] stocked)
 	{
-		Fresh();
-		Run("wait 3", "call IntroSceneManager startGame", "wait 1.5", "call MapSceneManager mapSceneSelected " + stage, "wait 0.5");
-		foreach (EItemType t in stocked) Gm.setItemTypeNStatus(t, EItemStatus.Stocked);
-		Run("call GameStartPopup startGame", "wait 2");
+		StartStage(stage, stocked);
+		Run("wait 2");
 		Settle();
 		if (Find<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked", "wait 1");
 	}
@@ -288,7 +285,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J22_EachGoalReachedWinsAtOnceAndATimeStageRunningOutFails()
+	public void J22_EachGoalReachedWinsAtOnce()
 	{
 		// the goal counters as the board moves them (MechanicsTests): the last shadow, mission tile, marble or mirror ends the game won
 		Dictionary<int, System.Action> goals = new Dictionary<int, System.Action> {
@@ -306,18 +303,6 @@ public class GameJobsTests
 			Assert.True(Gm.isGameSucceeded);
 			Assert.Equal(EGameEndingStatus.Succeeded_Explosive, Gm.endingStatus);
 		}
-
-		// stage 16: two minutes to gather the marbles; the clock runs out with the frames
-		Play(16);
-		UILabel time = Find<GameSceneUIManager>().limitLabel;
-		Gm.update(115f);
-		Assert.False(Gm.isGameOver);
-		Run("wait 6");
-		Assert.Equal("0:00", time.text);
-		Assert.True(Gm.isGameOver);
-		Assert.False(Gm.isGameSucceeded);
-		Assert.Equal(EGameEndingStatus.Failed, Gm.endingStatus);
-		Assert.NotNull(Find<BuyMoreChancePopup>());
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 

@@ -46,6 +46,15 @@ public static class GameStart
 		Run("wait 6", "call IntroSceneManager startGame", "wait 3");
 	}
 
+	// a new save: from the map, the start popup of a stage (its button's message), started with these pre-game items stocked
+	public static void StartStage(int stage, params EItemType[] stocked)
+	{
+		Fresh();
+		Run("wait 6", "call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected " + stage, "wait 1");
+		foreach (EItemType t in stocked) Gm.setItemTypeNStatus(t, EItemStatus.Stocked);
+		Run("call GameStartPopup startGame");
+	}
+
 	// the screen point of a tile's centre, as `show` prints it, or the point under it where the finger puts the crosshair on it
 	public static string At(Tile t, float below = 0f)
 	{

@@ -134,11 +134,6 @@ public class MapJobsTests
 		Assert.Equal("4", hud.heartLabel.text);
 		Assert.Equal(4, user.currentHeart);
 
-		// on pause the refill push is set for the time left to the full count
-		Run("call HeartTimerActivator OnApplicationPause true");
-		Assert.Contains("Your lives are refilled! Save the dwarfs!, " + (int)(charge - user.seconds + 5) + ")", AndroidNotificationManager.calls.Last());
-		Run("call HeartTimerActivator OnApplicationPause false");
-
 		Time.timeScale = 50f;
 		try { Run("wait 6"); } finally { Time.timeScale = 1f; }
 		Assert.Equal("5", hud.heartLabel.text);

@@ -7,13 +7,11 @@ using static GameStart;
 [Collection("game")]
 public class MechanicsTests
 {
-	// a stage chosen on the map and started from its popup (with these pre-game items stocked), the opening played
+	// a stage started, the opening played
 	static void Play(int stage, params EItemType[] stocked)
 	{
-		Fresh();
-		Run("wait 6", "call IntroSceneManager startGame", "wait 2", "call MapSceneManager mapSceneSelected " + stage, "wait 1");
-		foreach (EItemType t in stocked) Gm.setItemTypeNStatus(t, EItemStatus.Stocked);
-		Run("call GameStartPopup startGame", "wait 6");
+		StartStage(stage, stocked);
+		Run("wait 6");
 		Assert.Equal(stage - 1, GameManager.mapData.getIndex());
 		// the stage's tutorial dialogue (it names the mechanic) is closed with its OK button
 		if (Find<TutorialDialogueLayer>() != null) Run("call TutorialDialogueLayer okButtonClicked", "wait 1");
