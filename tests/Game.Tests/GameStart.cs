@@ -39,11 +39,13 @@ public static class GameStart
 	public static TileManager Board { get { return Find<TileManager>(); } }
 	public static GameManager Gm { get { return GameManager.Instance; } }
 
-	// a new save on the map
-	public static void Map()
+	// a new save on the map; `before` changes the save first (progress, scores)
+	public static void Map(Action before = null)
 	{
 		Fresh();
-		Run("wait 6", "call IntroSceneManager startGame", "wait 3");
+		Run("wait 6");
+		if (before != null) before();
+		Run("call IntroSceneManager startGame", "wait 3");
 	}
 
 	// a new save: from the map, the start popup of a stage (its button's message), started with these pre-game items stocked

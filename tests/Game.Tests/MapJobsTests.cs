@@ -8,25 +8,20 @@ public class MapJobsTests
 {
 	static MapSelectButton Button(int index) { return Find<MapPlateDraggable>().GetComponentsInChildren<MapSelectButton>().First(b => b.mapData.getIndex() == index); }
 
-	// a new save, today's daily bonus already taken, stages up to `reached` open, then the map
-	static void Map(int reached)
+	// a new save, today's daily bonus already taken, the first stage reached, then the map
+	static void MapWithBonusTaken()
 	{
-		Fresh();
-		Run("wait 6");
-		GameDataManager.Instance.saveIndex(reached, true);
-		UserDataManager.Instance.getDailyBonus();
-		Run("call IntroSceneManager startGame; wait 3");
+		Map(() => { GameDataManager.Instance.saveIndex(0, true); UserDataManager.Instance.getDailyBonus(); });
 	}
 
 	[Fact]
 	public void J3_MapLaysOutStagesWithStarsLockTorchClockTicketAndScrollsByDrag()
 	{
-		Fresh();
-		Run("wait 6");
-		UserDataManager.Instance.saveScore(0, GameDataManager.Instance.getMapData(0).getScoreLimit(2));
-		GameDataManager.Instance.saveIndex(11, true);
-		UserDataManager.Instance.getDailyBonus();
-		Run("call IntroSceneManager startGame; wait 3");
+		Map(() => {
+			UserDataManager.Instance.saveScore(0, GameDataManager.Instance.getMapData(0).getScoreLimit(2));
+			GameDataManager.Instance.saveIndex(11, true);
+			UserDataManager.Instance.getDailyBonus();
+		});
 
 		Assert.Equal(GameDataManager.Instance.getAllMapData().Count, Find<MapPlateDraggable>().GetComponentsInChildren<MapSelectButton>().Length);
 		MapSelectButton first = Button(0), timed = Button(3), blind = Button(11), locked = Button(12), chapter2 = Button(15);
@@ -59,11 +54,10 @@ public class MapJobsTests
 	[Fact]
 	public void J4_TappedStageReadiesTheGameWithStartAndRankPopupsThatBackAndCancelClose()
 	{
-		Fresh();
-		Run("wait 6");
-		UserDataManager.Instance.saveScore(0, GameDataManager.Instance.getMapData(0).getScoreLimit(1));
-		UserDataManager.Instance.getDailyBonus();
-		Run("call IntroSceneManager startGame; wait 3");
+		Map(() => {
+			UserDataManager.Instance.saveScore(0, GameDataManager.Instance.getMapData(0).getScoreLimit(1));
+			UserDataManager.Instance.getDailyBonus();
+		});
 		MapPlateDraggable plate = Find<MapPlateDraggable>();
 
 		// stage 2 is locked: a tap on it opens nothing
@@ -96,7 +90,7 @@ public class MapJobsTests
 	[Fact]
 	public void J5_StartSpendsAHeartAndLoadsTheGameOrOpensTheStaminaPopupWhenHeartsAreOut()
 	{
-		Map(0);
+		MapWithBonusTaken();
 		UserDataManager user = UserDataManager.Instance;
 		user.useHeart(user.currentHeart);
 		Run("click INDEX:0/1-1; wait 1; call GameStartPopup startGame; wait 1");
@@ -117,7 +111,7 @@ public class MapJobsTests
 	[Fact]
 	public void J6_HeartHudCountsDownAndGetsAHeartBackPerChargeTimeUntilFull()
 	{
-		Map(0);
+		MapWithBonusTaken();
 		UserDataManager user = UserDataManager.Instance;
 		HeartManager hud = Find<HeartManager>();
 		Assert.Equal("5", hud.heartLabel.text);
@@ -144,7 +138,7 @@ public class MapJobsTests
 	[Fact]
 	public void J7_StaminaPopupShowsTheTimerAndAnUnpaidRefillGivesNothing()
 	{
-		Map(0);
+		MapWithBonusTaken();
 		UserDataManager user = UserDataManager.Instance;
 		Run("click HeartManager; wait 1");
 		StaminaPopup popup = Find<StaminaPopup>();

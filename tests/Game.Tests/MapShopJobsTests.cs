@@ -69,10 +69,8 @@ public class MapShopJobsTests
 	[Fact]
 	public void J10_ReachedChapterTicketIsBoughtWithCoinsAndShowsItsStory()
 	{
-		Fresh();
-		Run("wait 6");
-		GameDataManager.Instance.saveIndex(14, true);
-		Run("call IntroSceneManager startGame; wait 3; click ticketButtonSample(Clone)");
+		Map(() => GameDataManager.Instance.saveIndex(14, true));
+		Run("click ticketButtonSample(Clone)");
 		TicketData ticket = GameDataManager.Instance.getTicketData(14);
 		TicketBuyPopup buy = Find<TicketBuyPopup>();
 		Assert.Contains("chapter 2", buy.episodeLabel.text);
@@ -100,10 +98,8 @@ public class MapShopJobsTests
 		Assert.Same(background.textures[1], background.GetComponent<UITexture>().mainTexture);
 
 		// past the last stage, the last chapter's ticket sells nothing: its popup only tells of more to come
-		Fresh();
-		Run("wait 6");
-		GameDataManager.Instance.saveIndex(18, true);
-		Run("call IntroSceneManager startGame; wait 3; click ticketButtonSample(Clone)#2; wait 1");
+		Map(() => GameDataManager.Instance.saveIndex(18, true));
+		Run("click ticketButtonSample(Clone)#2; wait 1");
 		Assert.NotNull(Find<LastTicketPopup>());
 		Assert.Null(Find<TicketBuyPopup>());
 		Run("call LastTicketPopup okButtonClicked; wait 2");
@@ -149,10 +145,7 @@ public class MapShopJobsTests
 	[Fact]
 	public void J12_WickedStageStartsOnlyOnceEveryFriendSlotIsInvited()
 	{
-		Fresh();
-		Run("wait 6");
-		GameDataManager.Instance.saveIndex(4, true);
-		Run("call IntroSceneManager startGame; wait 3");
+		Map(() => GameDataManager.Instance.saveIndex(4, true));
 		WickedStageSelectButton select = Find<WickedStageSelectButton>();
 		Assert.Equal("1", select.nLabel.text);
 		Assert.Equal(0, select.mapData.getIndex());
