@@ -202,8 +202,7 @@ public class GameManager
 		}
 		if (pause) {
 			// 옵션 팝업이 닫힐 때까지 시간 정지
-			PopupManager pManager = GameScenePopupManager.sharedManager;
-			if (pManager != null && pManager.currentPopup != null) {
+			if (GameScenePopupManager.sharedManager.currentPopup != null) {
 				return;
 			}
 			pause = false;
@@ -656,21 +655,14 @@ public class GameManager
 		return marbleCheckerDic[_marbleID].getMarbleCount;
 	}
 
-	// 바구니에 들어간 마블. _marbleID 가 -1 이면 아직 다 모으지 못한 첫 마블
+	// 바구니에 들어간 마블 (_marbleID -1 : 아직 다 모으지 못한 첫 마블)
 	public void addMarbleHaveCount(int _marbleID, int _count)
 	{
 		MarbleChecker checker = null;
-		if (_marbleID >= 0) {
-			checker = marbleCheckerDic[_marbleID];
-		} else {
-			foreach (MarbleChecker each in marbleCheckerDic.Values) {
-				if (checker == null || (checker.isGetAllMarble && !each.isGetAllMarble)) {
-					checker = each;
-				}
+		foreach (MarbleChecker each in marbleCheckerDic.Values) {
+			if (checker == null || (checker.isGetAllMarble && !each.isGetAllMarble)) {
+				checker = each;
 			}
-		}
-		if (checker == null) {
-			return;
 		}
 		int gathered = checker.marbleGet(_count);
 		foreach (IGameManager listener in listeners) {
@@ -776,11 +768,7 @@ public class GameManager
 		GameDataManager.Instance.saveIndex(index + 1, true);
 		mClearedStatus = mMapData.bossID >= 0 ? EGameClearedStatus.ClearedBoss : EGameClearedStatus.ClearedNormal;
 
-		List<OnMapRewardData> rewardList = GameDataManager.Instance.getOnMapRewardDatasWithMapID(index);
-		if (rewardList == null) {
-			return;
-		}
-		foreach (OnMapRewardData reward in rewardList) {
+		foreach (OnMapRewardData reward in GameDataManager.Instance.getOnMapRewardDatasWithMapID(index)) {
 			if (!UserDataManager.Instance.saveGetReward(reward.index, index)) {
 				continue;
 			}
