@@ -69,7 +69,7 @@ namespace UnityEngine
 		public static void Pause(bool paused)
 		{
 			foreach (MonoBehaviour b in sBehaviours.ToList())
-				if (!b.mDestroyed && b.mGo.activeInHierarchy) CallMethod(b, "OnApplicationPause", paused, false);
+				if (!b.mDestroyed && b.mGo.activeInHierarchy) CallMethod(b, "OnApplicationPause", paused);
 		}
 
 		// ---- creation, placeholders, scenes and prefabs
@@ -346,7 +346,7 @@ namespace UnityEngine
 		}
 
 		// calls a method by name (most derived, private or inherited); returns its result
-		internal static object CallMethod(object target, string name, object arg, bool withArg)
+		internal static object CallMethod(object target, string name, object arg)
 		{
 			MethodInfo m = Pick(Methods(target.GetType(), name), arg);
 			if (m == null) return null;
@@ -373,14 +373,9 @@ namespace UnityEngine
 			if (!go.activeInHierarchy) return false;
 			foreach (Component c in go.mComps.ToList())
 			{
-				if (c.mDestroyed || !(c is MonoBehaviour)) continue;
-				MethodInfo m = Pick(Methods(c.GetType(), name), arg);
-				if (m == null) continue;
+				if (c.mDestroyed || !(c is MonoBehaviour b) || Pick(Methods(c.GetType(), name), arg) == null) continue;
 				any = true;
-				object r = null;
-				try { r = m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null); }
-				catch (TargetInvocationException e) { Error(e.InnerException, c); }
-				if (r is IEnumerator e2) Start((MonoBehaviour)c, e2, null);
+				if (CallMethod(c, name, arg) is IEnumerator e) Start(b, e, null);
 			}
 			return any;
 		}
@@ -445,7 +440,7 @@ namespace UnityEngine
 				{
 					if (!b.mInvokes.Contains(i)) continue;
 					if (i.rate < 0) b.mInvokes.Remove(i); else i.at += Math.Max(i.rate, FrameTime);
-					CallMethod(b, i.method, null, false);
+					CallMethod(b, i.method, null);
 				}
 				if (b.mInvokes.Count == 0) sInvokers.Remove(b);
 			}

@@ -25,7 +25,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
 		public Coroutine StartCoroutine(string method, object value)
 		{
-			IEnumerator e = Engine.CallMethod(this, method, value, true) as IEnumerator;
+			IEnumerator e = Engine.CallMethod(this, method, value) as IEnumerator;
 			return e == null ? null : Engine.Start(this, e, method);
 		}
 		public void StopCoroutine(string method) { foreach (Coroutine c in mRoutines.Where(c => c.method == method).ToList()) c.Stop(); }
