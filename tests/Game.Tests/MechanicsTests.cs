@@ -104,6 +104,11 @@ public class MechanicsTests
 		Shoot(bomb, Board.getTile(1, 0));
 		Assert.Equal(ETileType.Bomb_M4, Board.getTile(3, 1).getTileType());
 		Assert.Same(bomb, Board.getTile(3, 1));
+		// a bomb on the swamp is swallowed at the turn's end: the tile turns back to normal
+		Tile sunk = Board.getAllTile().First(t => t.getTileType() == ETileType.Normal && SwampManager.Instance.isSwampExist(t.row, t.col));
+		sunk.SetTileType(ETileType.Bomb_M4);
+		Move();
+		Assert.Equal(ETileType.Normal, sunk.getTileType());
 
 		// a chest stays and turns another tile into a reward from its table (here: explosives)
 		Play(9);
