@@ -42,10 +42,12 @@ public class MapJobsTests
 		MapPlateDraggable plate = Find<MapPlateDraggable>();
 		Assert.Equal(blind.transform.localPosition + new Vector3(2f, 40f, 0f), plate.currentPosObject.transform.localPosition);
 
-		// a finger dragged down 100 points moves the map down as far as its top edge allows
+		// a finger dragged down 100 points moves the map down as far as its top edge allows, the marker with it
 		float y = plate.transform.localPosition.y;
+		Vector3 gap = blind.transform.position - plate.currentPosObject.transform.position;
 		Run("press MapPlateDraggable 240 600; drag MapPlateDraggable 240 550; drag MapPlateDraggable 240 500");
 		Assert.Equal(y - 100f * Utility.WindowSize.y / Screen.height, plate.transform.localPosition.y, 3);
+		Assert.Equal(0f, Vector3.Distance(gap, blind.transform.position - plate.currentPosObject.transform.position), 3);
 		Run("release MapPlateDraggable 240 500; wait 1; press MapPlateDraggable 240 500; drag MapPlateDraggable 240 100; release MapPlateDraggable 240 100; wait 1");
 		Assert.Equal(-(plate.backgrounds[0].height - Utility.WindowSize.y * 0.5f) * Utility.WindowScaleFactor, plate.transform.localPosition.y, 3);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
