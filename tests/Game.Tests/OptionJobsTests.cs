@@ -21,6 +21,9 @@ public class OptionJobsTests
 	{
 		Fresh();
 		Engine.Run(5f);
+		// a press on the dark background closes the open menu
+		Run("click OptionButton", "wait 1", "press darkSprite 240 400", "release darkSprite 240 400", "wait 1");
+		Assert.False(Find<OptionButton>().buttonBundleObject.activeSelf);
 		Run("click OptionButton", "wait 1", "call OptionButton optionButtonClicked", "wait 1");
 		Assert.True(Find<OptionButton>().buttonBundleObject.activeSelf);
 		MapSceneSound sound = Find<MapSceneSound>();
