@@ -43,7 +43,13 @@ public class ItemJobsTests
 		Assert.True(buttons[0].buyComponent.visible);
 		Assert.Equal(EGameStatus.Stopped, gm.gameStatus);
 		Assert.Equal("Pickaxe", buttons[0].buyComponent.nameLabel.text);
-		buttons[0].buyComponent.visible = false;
+		// bought with coins (Buy, then confirm): the toast, then the new count
+		int coins = UserDataManager.Instance.money;
+		Run("call ItemBuyComponent okButtonClicked;call ItemBuyComponent okButtonClicked");
+		Assert.Equal("Purchase completed!", Find<BuyCompletePopup>().titleLabel.text);
+		Run("wait 1");
+		Assert.Equal(coins - buttons[0].itemData.price, UserDataManager.Instance.money);
+		Assert.Equal("1", buttons[0].countLabel.text);
 
 		// shuffle, hammer (confirm bar) and cross bomb
 		UICamera.Click(buttons[1].gameObject);
