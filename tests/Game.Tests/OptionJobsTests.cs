@@ -69,10 +69,8 @@ public class OptionJobsTests
 	[Fact]
 	public void J15_AchievementsShowProgressAndGiveAClearedStepsRewardOnce()
 	{
-		Fresh();
-		Engine.Run(5f);
-		// four stages cleared with three stars: 12 of the 10 stars of the first star step
-		for (int i = 0; i < 4; i++) UserDataManager.Instance.saveScore(i, 100000);
+		// on the map (its effects show the claimed step's star), four stages cleared with three stars: 12 of the 10 stars of the first star step
+		Map(() => { for (int i = 0; i < 4; i++) UserDataManager.Instance.saveScore(i, 100000); UserDataManager.Instance.getDailyBonus(); });
 		int coins = UserDataManager.Instance.money;
 		Run("click OptionButton", "wait 1", "call OptionButton achieveButtonClicked", "wait 1");
 		AchievementItemCell[] cells = Object.FindObjectsOfType<AchievementItemCell>();
@@ -86,6 +84,7 @@ public class OptionJobsTests
 		Assert.Equal(coins + 300, UserDataManager.Instance.money);
 		Assert.Equal("12/30", star.labelGoalStatus.text);
 		Assert.Equal(Localization.Get("achievement_star_2"), star.labelName.text);
+		Assert.Equal(new[] { true, false, false }, star.spStep.Select(s => s.gameObject.activeSelf));
 		Assert.False(star.objectRewardButton.activeSelf);
 		Assert.Equal("1/9", Find<AchievementPopup>().labelClearStatus.text);
 
