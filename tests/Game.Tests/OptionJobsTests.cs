@@ -69,8 +69,10 @@ public class OptionJobsTests
 	[Fact]
 	public void J15_AchievementsShowProgressAndGiveAClearedStepsRewardOnce()
 	{
-		// on the map (its effects show the claimed step's star), four stages cleared with three stars: 12 of the 10 stars of the first star step
-		Map(() => { for (int i = 0; i < 4; i++) UserDataManager.Instance.saveScore(i, 100000); UserDataManager.Instance.getDailyBonus(); });
+		Fresh();
+		Engine.Run(5f);
+		// four stages cleared with three stars: 12 of the 10 stars of the first star step (claimed in the intro, whose effects are not the map's)
+		for (int i = 0; i < 4; i++) UserDataManager.Instance.saveScore(i, 100000);
 		int coins = UserDataManager.Instance.money;
 		Run("click OptionButton", "wait 1", "call OptionButton achieveButtonClicked", "wait 1");
 		AchievementItemCell[] cells = Object.FindObjectsOfType<AchievementItemCell>();

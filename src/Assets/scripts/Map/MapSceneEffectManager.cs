@@ -12,6 +12,6 @@ public class MapSceneEffectManager : SceneEffectManager
     public ParticleSystem starGetEffect;
 	
 	public static new MapSceneEffectManager Instance{
-		get{ return (MapSceneEffectManager)SceneEffectManager.Instance; }
+		get{ return SceneEffectManager.Instance as MapSceneEffectManager; }
 	}
 }
