@@ -1,5 +1,5 @@
 // Stands in for Unity's assets and their components: blank art (Texture2D, Sprite, AudioClip, Material), TextAsset,
-// Resources.Load, Renderer/TrailRenderer, ParticleSystem (plays for its duration), AudioSource, GUI.
+// Resources.Load, Renderer/TrailRenderer, ParticleSystem (plays when its object becomes active, for its duration), AudioSource, GUI.
 using System;
 using System.IO;
 using System.Linq;
@@ -101,6 +101,7 @@ namespace UnityEngine
 		float mStart = -1f;
 
 		void Awake() { Play(); }
+		void OnEnable() { Play(); }
 		public bool isPlaying { get { return mStart >= 0 && gameObject.activeInHierarchy && (loop || Time.time - mStart < startDelay + duration); } }
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)

@@ -249,7 +249,7 @@ namespace UnityEngine
 				{
 					if (c.mDestroyed || !g.activeInHierarchy) continue;
 					if (!c.mAwoken) { if (!sLoading) Awaken(c); }
-					else if (c is Behaviour b && b.mEnabled) Call(c, "OnEnable");
+					else if (!(c is Behaviour b) || b.mEnabled) Call(c, "OnEnable");
 				}
 		}
 

@@ -311,18 +311,20 @@ public class GameJobsTests
 	{
 		Play(6);
 		GameObject sample = GameSceneEffectManager.Instance.hintEffect.gameObject;
-		List<Vector3> hints = new List<Vector3>();
+		System.Func<List<Tile>> hinted = () => Engine.Objects().Where(g => g.name == "hintEffect" && g != sample)
+			.Select(g => Board.getAllTile().Single(t => t.transform.localPosition == g.transform.localPosition)).ToList();
+		// after 2.7 s idle the hint plays for 1 s on the tiles of a possible match, all of one colour; its effects go back
+		// to the pool, and 2.7 s after it showed it plays again, the pooled effects replayed
 		int frames = 0;
-		for (; frames < 120 && hints.Count == 0; frames++)
+		for (int hint = 0; hint < 2; hint++)
 		{
-			Engine.Step();
-			hints = Engine.Objects().Where(g => g.name == "hintEffect" && g != sample).Select(g => g.transform.localPosition).ToList();
+			for (; frames < 120 && hinted().Count == 0; frames++) Engine.Step();
+			Assert.InRange(frames, 80, 90);
+			Assert.True(hinted().Count >= 2);
+			Assert.Single(hinted().Select(t => t.getTileColor()).Distinct());
+			for (frames = 0; frames < 120 && hinted().Count > 0; frames++) Engine.Step();
+			Assert.InRange(frames, 28, 34);
 		}
-		// after 2.7 s idle the hint plays on the tiles of a possible match, all of one colour
-		Assert.InRange(frames, 80, 90);
-		List<Tile> hinted = hints.Select(p => Board.getAllTile().Single(t => t.transform.localPosition == p)).ToList();
-		Assert.True(hinted.Count >= 2);
-		Assert.Single(hinted.Select(t => t.getTileColor()).Distinct());
 
 		// no move left (four colours, each two cells apart): a swap goes back, then the board is shuffled
 		System.Action paint = () => { foreach (Tile t in Board.getAllTile().Where(t => t.IsTileCanBeMatched)) t.SetTileColor((ETileColor)(t.row % 2 * 2 + t.col % 2)); };
