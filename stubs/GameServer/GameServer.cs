@@ -1,4 +1,4 @@
-// Stands in for the game's web server (NetworkHandler's *.jsp API, the map data download, profile pictures): an HttpListener on 127.0.0.1 answering from what it was sent and stored in memory.
+// Stands in for the game's web server (NetworkHandler's *.jsp API, the map data download, profile pictures): an HttpListener on 127.0.0.1 answering from what it was sent and stored in memory, and the latest game version it is set to.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +27,8 @@ public static class GameServer
 	static readonly byte[] picture = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
 
 	public static string BaseUrl { get; private set; }
+	// the latest version of the game the server offers (the start sets it)
+	public static string Version;
 
 	// starts on a free port of 127.0.0.1 and answers its base URL ("http://127.0.0.1:<port>/")
 	public static string Start()
@@ -107,7 +109,7 @@ public static class GameServer
 	static Dictionary<string, object> Api(string method, Dictionary<string, object> token)
 	{
 		if (method == "version")
-			return Ok(Dict("version", token["version"], "message", ""));
+			return Ok(Dict("version", Version, "message", ""));
 		if (method == "insertPushToken")
 		{
 			pushTokens[(string)token["device_id"]] = (string)token["push_token"];

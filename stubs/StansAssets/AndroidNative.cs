@@ -1,4 +1,4 @@
-// Stands in for Stan's Assets AndroidNative dialogs, local notifications, cloud messaging and Google Play scores: notifications are recorded, dialogs never answered; no push service; not signed in.
+// Stands in for Stan's Assets AndroidNative dialogs, local notifications, cloud messaging and Google Play scores: dialogs and notifications are recorded, dialogs never answered; no push service; not signed in.
 using System;
 using System.Collections.Generic;
 
@@ -6,10 +6,12 @@ public enum AndroidDialogResult { YES, NO }
 
 public class AndroidDialog
 {
+	public static readonly List<string> shown = new List<string>();
 	public event Action<AndroidDialogResult> OnComplete;
 
 	public static AndroidDialog Create(string title, string message, string yes, string no)
 	{
+		shown.Add(title + ": " + message + " [" + yes + "] [" + no + "]");
 		return new AndroidDialog();
 	}
 }
