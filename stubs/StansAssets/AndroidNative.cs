@@ -1,6 +1,7 @@
-// Stands in for Stan's Assets AndroidNative dialogs, local notifications, cloud messaging and Google Play scores: dialogs and notifications are recorded, dialogs never answered; no push service; not signed in.
+// Stands in for Stan's Assets AndroidNative dialogs, local notifications, cloud messaging and Google Play scores: dialogs and notifications are recorded, dialogs never answered, notification ids and what is scheduled kept in PlayerPrefs; no push service; not signed in.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 public enum AndroidDialogResult { YES, NO }
 
@@ -19,11 +20,14 @@ public class AndroidDialog
 public class AndroidNotificationManager : SA_Singleton<AndroidNotificationManager>
 {
 	public static readonly List<string> calls = new List<string>();
-	private int lastId;
+	// as on the device, the last id given and what is scheduled outlive the program (in PlayerPrefs)
+	private const string LAST_ID_KEY = "AndroidNotificationManager.lastId", SCHEDULED_KEY = "AndroidNotificationManager.scheduled.";
 
 	public int ScheduleLocalNotification(string title, string message, int seconds)
 	{
-		lastId++;
+		int lastId = PlayerPrefs.GetInt(LAST_ID_KEY) + 1;
+		PlayerPrefs.SetInt(LAST_ID_KEY, lastId);
+		PlayerPrefs.SetInt(SCHEDULED_KEY + lastId, 1);
 		calls.Add("ScheduleLocalNotification(" + lastId + ", " + title + ", " + message + ", " + seconds + ")");
 		return lastId;
 	}
@@ -31,11 +35,14 @@ public class AndroidNotificationManager : SA_Singleton<AndroidNotificationManage
 	public void CancelLocalNotification(int id, bool clearFromPrefs)
 	{
 		calls.Add("CancelLocalNotification(" + id + ")");
+		if (clearFromPrefs) PlayerPrefs.SetInt(SCHEDULED_KEY + id, 0);
 	}
 
 	public void CancelAllLocalNotifications()
 	{
 		calls.Add("CancelAllLocalNotifications()");
+		for (int id = 1; id <= PlayerPrefs.GetInt(LAST_ID_KEY); id++)
+			if (PlayerPrefs.GetInt(SCHEDULED_KEY + id) == 1) CancelLocalNotification(id, true);
 	}
 }
 
