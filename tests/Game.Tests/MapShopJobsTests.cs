@@ -70,6 +70,9 @@ public class MapShopJobsTests
 	public void J10_ReachedChapterTicketIsBoughtWithCoinsAndShowsItsStory()
 	{
 		Map(() => GameDataManager.Instance.saveIndex(14, true));
+		// stage 15 waits behind the ticket: a tap on it opens nothing
+		Run("click INDEX:14/2-1; wait 1");
+		Assert.Null(Find<GameStartPopup>());
 		Run("click ticketButtonSample(Clone)");
 		TicketData ticket = GameDataManager.Instance.getTicketData(14);
 		TicketBuyPopup buy = Find<TicketBuyPopup>();
@@ -91,8 +94,10 @@ public class MapShopJobsTests
 		Assert.True(button.isUnlocked);
 		Assert.Equal(ticket.quote, button.storyLabel.text);
 
-		// the map goes on to stage 2-1; its game shows chapter 2's background
-		Run("wait 3; call GameStartPopup startGame; wait 3");
+		// the map goes on to stage 2-1, now opened by a tap too; its game shows chapter 2's background
+		Run("wait 3; call GameStartPopup cancelButtonClicked; wait 1; click INDEX:14/2-1; wait 1");
+		Assert.Equal(GameDataManager.Instance.getMapData(14), GameManager.mapData);
+		Run("call GameStartPopup startGame; wait 3");
 		Assert.Equal("game", Application.loadedLevelName);
 		BackgroundManager background = Find<BackgroundManager>();
 		Assert.Same(background.textures[1], background.GetComponent<UITexture>().mainTexture);

@@ -146,7 +146,7 @@ public class MapData
 			if(mStageType == EStageType.WickedStage) {
 				return GameDataManager.Instance.maxReachedIndex >= mUnlockIndex;
 			}
-			return mIndex <= GameDataManager.Instance.maxReachedIndex;
+			return mIndex <= GameDataManager.Instance.maxReachedIndex && (UserDataManager.Instance.isTestVersion || !ProcessSaveManager.sharedManager.isLockedTicketRemained(mIndex));
 		}
 	}
 	
