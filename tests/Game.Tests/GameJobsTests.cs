@@ -218,9 +218,11 @@ public class GameJobsTests
 		Assert.Equal(score, UserDataManager.Instance.maxScore(17));
 		Assert.Equal(18, GameDataManager.Instance.maxReachedIndex);
 		Assert.True(Gm.rewardMoney > 0);
-		// a tenth of the score as exp: up from the first level (100); the star and level achievement counters saved
+		// a tenth of the score as exp, no more than the next level needs: up from the first level (100) to none of the second's 400;
+		// the star and level achievement counters saved
+		Assert.True(score / 10 > 500);
 		Assert.Equal(2, UserDataManager.Instance.currentLevel);
-		Assert.Equal(score / 10 - 100, UserDataManager.Instance.currentExp);
+		Assert.Equal(0, UserDataManager.Instance.currentExp);
 		Assert.Equal(3, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_STAR));
 		Dictionary<EAchievementType, int> counters = Utility.loadDictionary<EAchievementType, int>("a8g3kd92jfh4ag7xq1");
 		Assert.Equal(2, counters[EAchievementType.LevelUp]);
@@ -231,6 +233,7 @@ public class GameJobsTests
 		Assert.Equal(coins + Gm.rewardMoney, UserDataManager.Instance.money);
 		Run("call ResultPopup nextButtonTouched\nwait 3");
 		Assert.Equal("map", Application.loadedLevelName);
+		Assert.Equal("0 / 400", Find<LevelManager>().expLabel.text);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 

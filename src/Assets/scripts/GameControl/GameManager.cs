@@ -747,9 +747,9 @@ public class GameManager
 		}
 
 		int index = mMapData.getIndex();
-		// 경험치는 점수의 1/10. 레벨업하면 그 레벨의 보상 코인
+		// 경험치는 점수의 1/10, 다음 레벨까지 남은 만큼까지. 레벨업하면 그 레벨의 보상 코인
 		int level = UserDataManager.Instance.currentLevel;
-		if (UserDataManager.Instance.addExp(mScore / 10)) {
+		if (UserDataManager.Instance.addExp(Mathf.Min(mScore / 10, UserDataManager.Instance.currentMaxExp - UserDataManager.Instance.currentExp))) {
 			mRewardMoney += GameDataManager.Instance.getExpData(level).moneyReward;
 		}
 
