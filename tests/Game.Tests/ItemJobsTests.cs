@@ -121,7 +121,7 @@ public class ItemJobsTests
 		gm.update(90f);
 		Run("wait 2");
 		BuyMoreChancePopup offer = Find<BuyMoreChancePopup>();
-		Assert.Equal("Get 15 more seconds/and keep playing!", offer.descLabel.text);
+		Assert.Equal("Get 15 more seconds\nand keep playing!", offer.descLabel.text);
 		Assert.Equal("boss_me_bomb_4_0", offer.bonusSprite.spriteName);
 		Run("wait 1");
 		Assert.Equal("3 : 00", offer.timerLabel.text);
