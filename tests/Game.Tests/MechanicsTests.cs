@@ -87,15 +87,18 @@ public class MechanicsTests
 		Assert.Equal("5", Label(EGameSuccessType.KillEveryMonster));
 		MoveUntil(() => Label(EGameSuccessType.KillEveryMonster) != "5", 6);
 
-		// ice dwarfs are freed by bomb shots only (the stocked pre-game bombs)
+		// ice dwarfs are freed by bomb shots only (the stocked pre-game bombs); the cells under them and a freed dwarf's refill
 		Play(7, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
 		Assert.Equal("3", Label(EGameSuccessType.ShootDwarf));
 		Assert.Equal(3, Count(ETileType.DWARF));
+		int full = Board.getAllTile().Count;
 		Tile bomb = Board.getAllTile().First(t => t.isTileBombCanShoot(true));
 		Tile dwarf = Board.getAllTile().First(t => t.getTileType() == ETileType.DWARF && Math.Abs(t.row - bomb.row) + Math.Abs(t.col - bomb.col) <= 3);
 		Shoot(bomb, dwarf);
 		Assert.Equal("2", Label(EGameSuccessType.ShootDwarf));
 		Assert.Equal(2, Count(ETileType.DWARF));
+		for (int i = 0; i < 4; i++) Move();
+		Assert.Equal(full, Board.getAllTile().Count);
 
 		// the swamp in its corners can't be aimed at: the shot is refused, the bomb stays
 		Play(7, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
@@ -110,10 +113,12 @@ public class MechanicsTests
 		Move();
 		Assert.Equal(ETileType.Normal, sunk.getTileType());
 
-		// a chest stays and turns another tile into a reward from its table (here: explosives)
+		// a chest stays and turns another tile into a reward from its table (here: explosives); the cells under it refill
 		Play(9);
+		full = Board.getAllTile().Count;
 		MoveUntil(() => Count(ETileType.Explosive_Hor, ETileType.Explosive_Ver, ETileType.Explosive_Chess) > 0, 4);
 		Assert.Equal(5, Count(ETileType.Treasure));
+		Assert.Equal(full, Board.getAllTile().Count);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -191,8 +196,10 @@ public class MechanicsTests
 		Play(13);
 		Assert.Equal("6", Label(EGameSuccessType.BreakMirror));
 		Assert.Equal(2, Count(ETileType.Mirror_Target));
+		int full = Board.getAllTile().Count;
 		MoveUntil(() => Label(EGameSuccessType.BreakMirror) != "6", 4);
 		Assert.Equal(2, Count(ETileType.Mirror_Target));
+		Assert.Equal(full, Board.getAllTile().Count); // the cells under the mirrors refill
 
 		// the boss's arm decays blocks at the start and after moves; play goes on
 		Play(14);

@@ -164,6 +164,14 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		makeBasketNMarble();
 		makeGravityBomb();
 		makeMirrors();
+		// 상자, 난쟁이, 거울은 움직이지 않는 장애물: 그 밑 칸은 옆에서 비스듬히 채워진다.
+		foreach (Tile t in tileTable.Values)
+		{
+			if (t.getTileType() == ETileType.Treasure || t.getTileType() == ETileType.DWARF || t.IsTileMirror)
+			{
+				tileStatusTable[t.getRow(), t.getCol()] = ETileStatus.Blocked;
+			}
+		}
 		pickaxeGameStart();
 
 		GameManager.Instance.addGameManagerListener(this);
