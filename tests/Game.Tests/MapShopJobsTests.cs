@@ -221,8 +221,8 @@ public class MapShopJobsTests
 		Run("call SceneTransformManager nextButtonClicked; wait 6");
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<GameStartPopup>());
 
-		// stage 10 won (its marbles gathered): the wicked stage notice; OK is remembered and opens the wicked stage
-		Win(1, 10, gm => { for (int i = 0; i < 100 && !gm.isGameOver; i++) gm.addMarbleHaveCount(-1, 1); });
+		// stage 10 won (its one marble gathered): the wicked stage notice; OK is remembered and opens the wicked stage
+		Win(1, 10, gm => gm.addMarbleHaveCount(-1, 1));
 		NotiEventPopup notice = Find<NotiEventPopup>();
 		Assert.Equal("Wicked Stage", notice.labelTitle.text);
 		Run("call NotiEventPopup okButtonClicked; wait 2");

@@ -178,15 +178,15 @@ public class MechanicsTests
 		MoveUntil(() => upper.Any(t => t.col < 4), 6);
 		Assert.Equal(72, Board.getAllTile().Count);
 
-		// marbles fall as the tiles under them are matched away, into the baskets of the bottom line
+		// marbles fall as the tiles under them are matched away, into the baskets of the bottom line: the goal's one marble wins
 		Play(10);
-		for (int i = 0; i < 14 && Gm.gatheredMarbleCount(0) + Gm.gatheredMarbleCount(1) == 0; i++)
+		for (int i = 0; i < 14 && !Gm.isGameOver; i++)
 		{
 			Tile[] marbles = Board.getAllTile().Where(t => t.getTileType() == ETileType.BLOCK && GameManager.mapData.allBasketPosition.Any(p => p.row == t.row)).ToArray();
 			Tile[] swap = SwapMatching(t => marbles.Any(m => m.row == t.row && m.col > t.col));
 			if (swap != null) Touch(swap[0], swap[1], 0f); else Move();
 		}
-		Assert.Equal(1, Gm.gatheredMarbleCount(0) + Gm.gatheredMarbleCount(1));
+		Assert.True(Gm.getIsSucceeded(EGameSuccessType.GatherMarble));
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
