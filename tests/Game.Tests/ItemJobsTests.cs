@@ -65,6 +65,31 @@ public class ItemJobsTests
 		Assert.Subset(gm.getItemsByStatus(EItemStatus.Used).ToHashSet(), new[] { EItemType.InGame_Shuffle, EItemType.InGame_RemoveAreas, EItemType.InGame_M5,
 			EItemType.InGame_AddRange, EItemType.InGame_DeactivateVirus, EItemType.InGame_FreezeGravity }.ToHashSet());
 		Assert.Equal(0, UserDataManager.Instance.getItemCount(EItemType.InGame_Shuffle) + UserDataManager.Instance.getItemCount(EItemType.InGame_M5));
+
+		// stage 1-13 offers the other table items: bomb shuffle, combo boost (a 7-combo explosive) and big bomb, then a big bomb bought with coins
+		SelectStage(12, "INDEX:12/1-13");
+		Run(Oks(4) + "call GameStartPopup startGame;wait 6;call TutorialDialogueLayer okButtonClicked;wait 2;" + Oks(4) + "wait 1");
+		gm = GameManager.Instance;
+		tm = TileManager.Instance;
+		buttons = Object.FindObjectsOfType<ItemButton>();
+		Assert.Equal(new[] { EItemType.InGame_RemoveOneArea, EItemType.InGame_BombShuffle, EItemType.InGame_8Combo, EItemType.InGame_M6 }, buttons.Select(b => b.itemData.itemType));
+		UICamera.Click(buttons[1].gameObject);
+		Engine.Step();
+		Assert.Equal(EGameStatus.Shuffling, gm.gameStatus);
+		Engine.Run(4f);
+		UICamera.Click(buttons[2].gameObject);
+		Assert.Equal(1, tm.getAllTile().Count(t => t.getTileType() == ETileType.Explosive_7COMBO));
+		Engine.Run(2f);
+		bombs = tm.getAllTile().Count(t => t.getTileType() == ETileType.Bomb_M6);
+		UICamera.Click(buttons[3].gameObject);
+		Assert.Equal(bombs + 1, tm.getAllTile().Count(t => t.getTileType() == ETileType.Bomb_M6));
+		Engine.Run(2f);
+		UserDataManager.Instance.addMoney(500);
+		Run("click buttonSample(Clone)#4;call ItemBuyComponent okButtonClicked;call ItemBuyComponent okButtonClicked;wait 1");
+		Assert.Equal(300, UserDataManager.Instance.money);
+		Assert.Equal("1", buttons[3].countLabel.text);
+		Run("click buttonSample(Clone)#4");
+		Assert.Equal(bombs + 2, tm.getAllTile().Count(t => t.getTileType() == ETileType.Bomb_M6));
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
