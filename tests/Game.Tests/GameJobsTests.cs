@@ -267,6 +267,25 @@ public class GameJobsTests
 	}
 
 	[Fact]
+	public void J25_AGoalReachedWhileANewBombsTipIsOpenEndsAfterItsOK()
+	{
+		// four lined up: the line bomb's tip holds the board when the last dwarf's count lands (as a goal's flying target does after the turn)
+		Play(18);
+		for (int i = 0; i < 10 && FindSwap(4) == null; i++) { Tile[] p = FindSwap(3); Swap(p[0], p[1]); }
+		Tile[] pair = FindSwap(4);
+		Swap(pair[0], pair[1], true);
+		Assert.True(GameScenePopupManager.sharedManager.tipPopupLoaded);
+		Gm.addDwarfRemovedCount(4);
+		Run("wait 1");
+		Assert.Equal(EGameEndingStatus.Succeeded_Initial, Gm.endingStatus);
+		// the tip's OK goes on to the ending bombs and the result
+		while (GameScenePopupManager.sharedManager.tipPopupLoaded) Run("wait 2", "click okButton");
+		for (int i = 0; i < 40 && Find<ResultPopup>() == null; i++) Run("wait 1");
+		Assert.True(Find<ResultPopup>().successObject.activeSelf);
+		Assert.Equal("", string.Join("\n", Engine.Errors));
+	}
+
+	[Fact]
 	public void J22_TheLastMoveOnTheBoardWithTheMissionUndoneFailsTheStage()
 	{
 		Play(6);

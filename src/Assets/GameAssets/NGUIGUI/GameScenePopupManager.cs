@@ -66,6 +66,7 @@ public class GameScenePopupManager : PopupManager {
 		}
 		else {
 			GameManager.Instance.gameStatus = EGameStatus.Stopped;	// end
+			TileManager.Instance.endingWhenTileMoveEnded();	// a game ended while the tip was open goes on to its ending
 		}
 	}
 }
