@@ -46,7 +46,10 @@ public class OptionJobsTests
 		// on the map the exit waits for the daily bonus popup to close, then goes to the intro
 		Run("call IntroSceneManager startGame", "wait 2", "call OptionButton exitButtonClicked", "wait 2");
 		Assert.Equal("map", Application.loadedLevelName);
-		Run("call DailyBonusCell getButtonClicked", "wait 2", "call OptionButton exitButtonClicked", "wait 2");
+		Run("call DailyBonusCell getButtonClicked", "wait 2", "call OptionButton exitButtonClicked", "wait 0.1", "call OptionButton exitButtonClicked");
+		// a second tap while the screen darkens waits for the same fade
+		Assert.Equal("map", Application.loadedLevelName);
+		Run("wait 2");
 		Assert.Equal("intro", Application.loadedLevelName);
 
 		// leaving an untouched stage gives the heart back; after a move it asks first (stage 4 has no tutorial)

@@ -376,12 +376,12 @@ public class SceneTransformManager : MonoBehaviour
             return false;
         }
 
+        if (fading) {
+            return true;
+        }
         // in progress
         if (darkness.alpha > 0) {
             return false;
-        }
-        if (fading) {
-            return true;
         }
 
         fading = true;
