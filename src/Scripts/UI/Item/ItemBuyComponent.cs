@@ -193,10 +193,10 @@ public class ItemBuyComponent : MonoBehaviour, IIAPHelperListener
 		get {
 			string str = string.Empty;
 			if (isFreeItem) {
-				str = itemData.description;
+				str = Utility.lineChangeConvertedString(Localization.Get(itemData.description));
 			}
 			else {
-				str = itemData.description + "\n";
+				str = Utility.lineChangeConvertedString(Localization.Get(itemData.description)) + "\n";
 				int restSec = restSecond;
 				int hour = restSec / 3600;
 				
