@@ -124,7 +124,8 @@ public class MapShopJobsTests
 		Assert.True(cells[0].getButton.gameObject.activeSelf);
 		Assert.False(cells[1].getButton.gameObject.activeSelf);
 
-		Run("call dbCellSample(Clone) getButtonClicked; wait 3");
+		// the coin still flies when the player leaves the map: it is kept
+		Run("call dbCellSample(Clone) getButtonClicked; wait 0.4; call OptionButton exitButtonClicked; wait 2; call IntroSceneManager startGame; wait 3");
 		Assert.Equal(1100, UserDataManager.Instance.money);
 		Assert.Equal("1100", Find<CoinManager>().labelCoin.text);
 		Assert.Equal(1, UserDataManager.Instance.dailyBonusCount);

@@ -30,6 +30,7 @@ public class MoneyAniManager : MonoBehaviour {
 
 	private int coinAniCount;
 	private int coinMaxAniCount;
+	private int coinSaveLeft;	// 애니메이션 후 저장할 남은 코인
 
 	enum EMoneyEffectUnit
 	{
@@ -75,6 +76,8 @@ public class MoneyAniManager : MonoBehaviour {
 		
 		if( saveCoinAfterAnimation == false ) {
 			UserDataManager.Instance.addMoney( _coin );
+		}else {
+			coinSaveLeft += _coin;
 		}
 		
 		int HugeCount = _coin / (int)EMoneyEffectUnit.Huge;
@@ -83,8 +86,8 @@ public class MoneyAniManager : MonoBehaviour {
 		etc -= BigCount * (int)EMoneyEffectUnit.Big;
 		int TinyCount = (etc % (int)EMoneyEffectUnit.Tiny) == 0 ? ( etc/(int)EMoneyEffectUnit.Tiny ) : ( etc/(int)EMoneyEffectUnit.Tiny )+1;
 
+		coinMaxAniCount = ( coinAniCount < coinMaxAniCount ? coinMaxAniCount - coinAniCount : 0 ) + HugeCount + BigCount + TinyCount;
 		coinAniCount = 0;
-		coinMaxAniCount = HugeCount + BigCount + TinyCount;
 
 		// Huge
 		for( int i = 0; i < HugeCount; i++ ) {
@@ -125,8 +128,8 @@ public class MoneyAniManager : MonoBehaviour {
 		etc -= BigCount * (int)EMoneyEffectUnit.Big;
 		int TinyCount = (etc % (int)EMoneyEffectUnit.Tiny) == 0 ? ( etc/(int)EMoneyEffectUnit.Tiny ) : ( etc/(int)EMoneyEffectUnit.Tiny )+1;
 		
+		coinMaxAniCount = ( coinAniCount < coinMaxAniCount ? coinMaxAniCount - coinAniCount : 0 ) + HugeCount + BigCount + TinyCount;
 		coinAniCount = 0;
-		coinMaxAniCount = HugeCount + BigCount + TinyCount;
 		
 		// Huge
 		for( int i = 0; i < HugeCount; i++ ) {
@@ -255,6 +258,7 @@ public class MoneyAniManager : MonoBehaviour {
 				if( int.TryParse( sp.gameObject.name, out value ) ) {
 					if( value > 0 ) {
 						UserDataManager.Instance.addMoney( value );
+						coinSaveLeft -= value;
 					}
 				}
 			}
@@ -278,5 +282,9 @@ public class MoneyAniManager : MonoBehaviour {
 
 	void OnDestroy(){
 		singletonInstance = null;
+		// 애니메이션이 끝나기 전에 사라지면 남은 코인을 저장한다
+		if( coinSaveLeft > 0 ) {
+			UserDataManager.Instance.addMoney( coinSaveLeft );
+		}
 	}
 }
