@@ -149,6 +149,9 @@ public class ItemJobsTests
 		Run("call GameStartPopup startGame;wait 6");
 		GameManager gm = GameManager.Instance;
 		UILabel limit = Find<GameSceneUIManager>().limitLabel;
+		// no coins for a pickaxe: the gem shop opens (the store's coin packs load) and is closed
+		UserDataManager.Instance.money = 0;
+		Run("click buttonSample(Clone);call ItemBuyComponent okButtonClicked;call ItemBuyComponent okButtonClicked;wait 1;call GemBuyPopup popupClosed;wait 1");
 		gm.update(90f);
 		Run("wait 2");
 		BuyMoreChancePopup offer = Find<BuyMoreChancePopup>();
@@ -156,6 +159,19 @@ public class ItemJobsTests
 		Assert.Equal("boss_me_bomb_4_0", offer.bonusSprite.spriteName);
 		Run("wait 1");
 		Assert.Equal("3 : 00", offer.timerLabel.text);
+
+		// the store answers with the coin packs but without the offer's product: the button is back and the countdown goes on
+		GoogleProductTemplate extra = AndroidInAppPurchaseManager.storeProducts.Find(p => p.SKU.EndsWith("extratime"));
+		AndroidInAppPurchaseManager.storeProducts.Remove(extra);
+		try {
+			Run("call BuyMoreChancePopup itemBought;wait 0.2");
+		} finally {
+			AndroidInAppPurchaseManager.storeProducts.Add(extra);
+		}
+		Assert.Equal("Play on", offer.buyBtnLabel.text);
+		Assert.True(offer.buyBtnLabel.gameObject.activeSelf);
+		Run("wait 1");
+		Assert.Equal("2 : 00", offer.timerLabel.text);
 
 		// a test's paid answer: the first tap asks the price, the second buys; play goes on with 15 s and a line bomb
 		AndroidInAppPurchaseManager.answerPaidForTest = true;

@@ -199,7 +199,7 @@ public class BuyMoreChancePopup : PopupSideAppear, IIAPHelperListener
 				}
 			}
 		}
-		else
+		if(!willBeBuy)
 		{
 			requestFailed();
 		}
