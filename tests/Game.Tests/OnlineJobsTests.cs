@@ -63,6 +63,8 @@ public class OnlineJobsTests
 			Assert.Equal(1500, UserDataManager.Instance.maxScore(1));
 			Assert.Equal(1200, UserDataManager.Instance.maxScore(0));
 			Run("click INDEX:0/1-1", "wait 1");
+			// disconnected and connected again from the popup: the list is shown once
+			Run("call StageRankPopup facebookButtonClicked", "wait 1", "call StageRankPopup facebookButtonClicked", "wait 1");
 		} finally {
 			FB.SignOutForTest();
 		}

@@ -188,6 +188,7 @@ public class StageRankPopup : PopupBottomAppear {
 	protected void OnFacebookDisconnected(Notification notification)
 	{
 		buttonLabel.text = "Connect";
+		_listRank.Clear();
 		
 		foreach(Transform child in grid.GetChildList())
 		{
