@@ -52,7 +52,7 @@ public class OptionPopup : PopupNormalBig
 	
 	public void creditButtonClicked()
 	{
-		bool b = false;
+		bool b = true;
 		creditObject.SetActive(b);
 	}
 	

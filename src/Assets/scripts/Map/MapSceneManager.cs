@@ -122,7 +122,7 @@ public class MapSceneManager : MonoBehaviour {
             staminaPopupAppear();
             plate.gameReady();
         }
-        else if(staminaPopup != null) {
+        else if(!_value && staminaPopup != null) {
             plate.gameResume();
             staminaPopup.moveOut(true);
             staminaPopup = null;

@@ -108,6 +108,7 @@ public class MapSelectButton : MapButtonWithoutUIButton
 		if(isUnlocked)
 		{
 			nLabel.text = _idx.ToString();
+			grayStarImage.alpha = 1;
 		}
 		else
 		{
@@ -157,6 +158,10 @@ public class MapSelectButton : MapButtonWithoutUIButton
         if (mData.getTimeLimit() <= 0 || !isUnlocked)
         {
             timeSprite.alpha = 0;
+        }
+        else
+        {
+            timeSprite.alpha = 1;
         }
 	}
 	

@@ -27,6 +27,13 @@ public class BuyCompleteManager : MonoBehaviour
 	
 	public void showPopup (string _text, GameObject _messageReceiver)
 	{
+		// 앞의 팝업은 먼저 끝낸다
+		if(IsInvoking ("softMoveOut"))
+		{
+			CancelInvoke ("softMoveOut");
+			softMoveOut ();
+		}
+		
 		completePopup.titleString	= _text;
 		completePopup.gameObject.SetActive(true);
 		messageReceiver	= _messageReceiver;

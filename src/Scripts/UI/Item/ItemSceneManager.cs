@@ -40,7 +40,7 @@ public class ItemSceneManager : MonoBehaviour
 	
 	public void cannotEnter()
 	{
-		string buttonString = label.text;
+		string buttonString = label.text.Replace("NOT ENOUGH HEART!\n", string.Empty);
 		label.text = "NOT ENOUGH HEART!\n" + buttonString;
 	}
 	

@@ -27,6 +27,7 @@ public class ItemSideUIComponent : MonoBehaviour
 			if (buyComponent == null) {
 				Debug.LogError("WRONG PREFAB " + buyObj);
 				Destroy(buyObj);
+				return;
 			}
 			
 			buyComponent.visible = false;

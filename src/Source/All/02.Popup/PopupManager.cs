@@ -140,8 +140,8 @@ public class PopupManager : MonoBehaviour
 
 		virtual protected void popupMovedOut(PopupBase _popup)
 		{
-				if (currentPopup != null) {
-						if (_popup.popupMain == null && dicSiblingPopup.ContainsKey(currentPopup)) {
+				if (currentPopup != null && _popup.popupMain == null) {
+						if (dicSiblingPopup.ContainsKey(currentPopup)) {
 								PopupBase _other = dicSiblingPopup[currentPopup];
 								_other.moveIn();
 						}

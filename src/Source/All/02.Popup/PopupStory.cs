@@ -37,8 +37,8 @@ public class PopupStory : PopupBase
 		{
 				List<string> _stories = _data.storys;
 
-				foreach (string _story in _stories) {
-						int _i = _stories.IndexOf(_story);
+				for (int _i = 0; _i < _stories.Count; _i++) {
+						string _story = _stories[_i];
 						storyLabelList[_i].text = _story;
 						storyLabelList[_i].alpha = 0f;
 				}

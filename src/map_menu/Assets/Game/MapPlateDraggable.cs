@@ -128,6 +128,7 @@ public class MapPlateDraggable : MonoBehaviour
         {
             SceneSingleton<NotificationCenter>.Instance.RemoveObserver(OnBuddyListUpdated);
             SceneSingleton<NotificationCenter>.Instance.RemoveObserver(OnFacebookConnected);
+            SceneSingleton<NotificationCenter>.Instance.RemoveObserver(OnFacebookMyInfoLoaded);
             SceneSingleton<NotificationCenter>.Instance.RemoveObserver(OnFacebookDisconnected);
         }
     }

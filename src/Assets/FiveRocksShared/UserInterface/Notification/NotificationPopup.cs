@@ -108,7 +108,7 @@ public class NotificationPopup : MonoBehaviour
 			GameObject.Destroy(wNode.gameObject);
 		}
 		nodeList.Clear();
-		nodeIndex = 0;
+		nodeIndex = nodeList.Count-1;
 		resetNodeStatus();
 	}
 	
