@@ -21,6 +21,7 @@ public class EffectTile : Effect {
 		
 		for (int i=0; i<spriteCount; ++i) {
 			UISprite sp = makeOneSprite(i);
+			playingSpriteList.Add(sp);
 			playAnimation(i, sp);
 		}
 	}

@@ -90,6 +90,22 @@ public class GameJobsTests
 		// the stocked line bomb is used and lies on the board
 		Assert.Equal(new[] { EItemType.BGame_M4 }, Gm.getItemsByStatus(EItemStatus.Used));
 		Assert.Single(Board.getAllTile(), t => t.getTileType() == ETileType.Bomb_M4);
+
+		// the goal gauge animates down from full, and a new value set while one runs is animated too
+		GaugeSpriteFilled gauge = Find<GameSceneTargetManager>().gaugeSpriteFilled;
+		gauge.setPercent(1f, false);
+		gauge.setPercent(0.2f, true);
+		Run("wait 0.1");
+		Assert.InRange(gauge.percent, 0.3f, 0.99f);
+		Run("wait 1");
+		Assert.Equal(0.2f, gauge.percent, 3);
+		gauge.setPercent(0.8f, true);
+		Run("wait 0.3");
+		gauge.setPercent(0.4f, true);
+		Engine.Step();
+		Assert.InRange(gauge.percent, 0.5f, 0.8f);
+		Run("wait 1");
+		Assert.Equal(0.4f, gauge.percent, 3);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 

@@ -71,6 +71,9 @@ public class MapJobsTests
 		Assert.Equal(GameDataManager.Instance.getMapData(0), GameManager.mapData);
 		GameStartPopup popup = Find<GameStartPopup>();
 		Assert.Equal("Stage 1", popup.stageLabelLocal.GetComponent<UILabel>().text);
+		popup.stageLabelLocal.setStringWithValue(2);
+		Assert.Equal("Stage 2", popup.stageLabelLocal.GetComponent<UILabel>().text);
+		popup.stageLabelLocal.setStringWithValue(1);
 		Assert.Equal("Reach 800 points", popup.goalLabel.text);
 		Assert.Equal(new[] { 1f, 0f, 0f }, popup.starSprite.Select(s => s.alpha));
 		Assert.Equal(4, popup.itemComponent.GetComponentsInChildren<ItemButton>().Length);

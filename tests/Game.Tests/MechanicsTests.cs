@@ -128,6 +128,21 @@ public class MechanicsTests
 		Play(8);
 		Assert.Equal(5, Count(ETileType.Virus, ETileType.WeakVirus));
 		MoveUntil(() => Count(ETileType.Virus, ETileType.WeakVirus) > 5, 5);
+		// a virus's one-shot frames (as TileObsSprite sets them) start at frame 0, and again when started once more
+		string obs = "obs_" + (int)ETileType.Virus;
+		UISprite virus = NGUITools.AddSprite(Board.gameObject, null, obs);
+		StopMotionSprite frames = virus.gameObject.AddComponent<StopMotionSprite>();
+		frames.frameCount = 4;
+		frames.frameTime = 0.07f;
+		frames.nameFormat = obs;
+		for (int i = 0; i < 2; i++)
+		{
+			frames.startAnimation();
+			Run("wait 0.1");
+			Assert.Equal(obs + "_0", virus.spriteName);
+			Run("wait 0.5");
+			Assert.Equal(obs + "_3", virus.spriteName);
+		}
 
 		// new time bombs start at the table's countdown, one less each move; at 0 the game is lost
 		Play(11);

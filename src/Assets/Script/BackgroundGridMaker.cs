@@ -313,6 +313,8 @@ public class BackgroundGridMaker : MonoBehaviour {
 					{
 						if( subCornerDir == EEdgeDirection.TopLeft )
 							_cornerSprite = "grid_edge_v";
+						else if( subCornerDir == EEdgeDirection.BottomRight )
+							_cornerSprite = "grid_edge_h";
 					}
 				}
 			}
@@ -341,6 +343,8 @@ public class BackgroundGridMaker : MonoBehaviour {
 				{
 					localFlip = UIBasicSprite.Flip.Vertically;
 					_cornerSprite = "grid_edge";
+					if( subCornerDir == EEdgeDirection.TopRight )
+						_cornerSprite = "grid_edge_h";
 				}
 			}
 

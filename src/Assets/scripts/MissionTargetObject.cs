@@ -95,9 +95,9 @@ public class MissionTargetObject : MonoBehaviour
 
     void Awake()
     {
-        targetColor = ETileColor.Red;
         blockWidth = 32;
         blockHeight = 35;
+        targetColor = ETileColor.Red;
    
         count = 0;
     }

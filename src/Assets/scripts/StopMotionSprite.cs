@@ -86,6 +86,7 @@ public class StopMotionSprite : MonoBehaviour {
 			mMessageReceiver.SendMessage( "stopMotionBegan" );
 
 		makeIndexList( ) ;
+		currentFrame = -1 ;
 
 		Invoke( "nextAnimation", mFrameTime );
 	}

@@ -32,5 +32,6 @@ public class UIAutoPositionMaker : MonoBehaviour
 		}
 
 		gameObject.transform.localPosition = tempPosition;
+		gameObject.transform.localScale = tempScale;
 	}
 }

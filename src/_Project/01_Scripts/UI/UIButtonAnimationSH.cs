@@ -71,7 +71,7 @@ public class UIButtonAnimationSH : MonoBehaviour
 			yield break;
 
 		float accumTime = 0;
-		Vector3 scale = Vector3.one;
+		Vector3 scale = originScale;
 		float randWaitTime = Random.Range(0.0f, 1.0f);
 		float size = 0.04f;
 		yield return new WaitForSeconds(randWaitTime);
@@ -82,8 +82,8 @@ public class UIButtonAnimationSH : MonoBehaviour
 
 			float degree = accumTime * 360 * Mathf.Deg2Rad;
 
-			scale.x = 1 + (1 + Mathf.Sin(degree)) / 2 * size;
-			scale.y = 1 + (1 + Mathf.Cos(degree)) / 2 * size;
+			scale.x = originScale.x * (1 + (1 + Mathf.Sin(degree)) / 2 * size);
+			scale.y = originScale.y * (1 + (1 + Mathf.Cos(degree)) / 2 * size);
 
 			transform.localScale = scale;
 

@@ -30,7 +30,7 @@ public class UILocalizeSprite : MonoBehaviour
 		suffix = "_" + suffix;
 
 		string spriteName = sprite.spriteName;
-		if(spriteName.Substring(spriteName.Length - suffix.Length).Equals(suffix))
+		if(spriteName.EndsWith(suffix))
 		{//Already localized
 			return;
 		}

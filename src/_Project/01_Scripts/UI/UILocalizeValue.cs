@@ -8,7 +8,7 @@ public class UILocalizeValue : UILocalize
 		UILabel label	= gameObject.GetComponent<UILabel>();
 		if(label != null)
 		{
-			string Value	= label.text.Replace("##", _value.ToString());
+			string Value	= Localization.Get(key).Replace("##", _value.ToString());
 			this.value		= Value;
 		}
 	}

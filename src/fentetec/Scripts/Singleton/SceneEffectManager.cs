@@ -192,7 +192,7 @@ public class SceneEffectManager : MonoBehaviour
             while (isPlaying) {
                 isPlaying = false;
                 foreach (ParticleSystem particleSystem in particleSystemList) {
-                    if (particleSystem.loop) {
+                    if (particleSystem != null && particleSystem.loop) {
                         yield break;
                     }
                     if (particleSystem != null && particleSystem.isPlaying) {

@@ -10,10 +10,10 @@ public class TileAimObject : MonoBehaviour {
     void Awake () {
         int centerIndex = 12;
         UISprite tailSprite = aimSpriteList[centerIndex];
-        prevAlpha = tailSprite.alpha;
         if (tailSprite == null) {
             CGLog.Error("CHECK SPRITE LIST");
         } else {
+            prevAlpha = tailSprite.alpha;
             Vector3 tileSize = GameManager.Instance.GetTileSize();
             float xRatio = tileSize.x / tailSprite.width;
             float yRatio = tileSize.y / tailSprite.height;

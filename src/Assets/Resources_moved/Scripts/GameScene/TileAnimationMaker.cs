@@ -127,12 +127,15 @@ public class TileAnimationMaker : MonoBehaviour {
             if (b1Type == ETileType.Bomb_Edge) {
                 aniType = EAnimatingType.Composition_M4_M5;
                 log = DataLogType.BombCompose45;
+                scoreType = EScoreAddType.ShootM5;
             } else if (b1Type == ETileType.Bomb_Cross) {
                 aniType = EAnimatingType.Diagonal;
                 log = DataLogType.BombCompose46;
+                scoreType = EScoreAddType.ShootM6;
             } else if (b1Type == ETileType.Bomb_BigM6) {
                 aniType = EAnimatingType.Composition_M5_M6;
                 log = DataLogType.BombCompose56;
+                scoreType = EScoreAddType.ShootM6Big;
             }
             if (_aiming.getTileType() != ETileType.Bomb_BiggerM6) {
                 _target.resetTile();

@@ -42,7 +42,7 @@ public class TileAnimationObjectC45 : TileAnimationObject {
         }
         float centerX = (edge.leftRow + edge.rightRow) * 0.5f;
         float centerY = (edge.botCol + edge.topCol) * 0.5f;
-        square.transform.localPosition = new Vector3(centerX, centerY, 0);
+        square.transform.localPosition = Utility.PositionWithRowNCol(new Vector2(centerX, centerY));
     }
     private void makeEffectSprites () {
         for (int col = edge.botCol; col <= edge.topCol; col++) {

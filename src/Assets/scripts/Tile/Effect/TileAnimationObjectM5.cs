@@ -74,9 +74,13 @@ public class TileAnimationObjectM5 : TileAnimationObject
     IEnumerator ForceDestroyTimer()
     {
         yield return new WaitForSeconds(maxTime + 1f);
-        MakeArriveEffect(aimingTile);
-        playedTileCount = tileDic.Count;
-        playBeforeEndingAnimation();
+        if (effectArrivedTileList.Contains(aimingTile) == false)
+            MakeArriveEffect(aimingTile);
+        if (playedTileCount <= tileDic.Count)
+        {
+            playedTileCount = tileDic.Count;
+            playBeforeEndingAnimation();
+        }
     }
 
 

@@ -98,8 +98,8 @@ public class TileMatchMaker
             // 만난 타일이 합쳐야할 타일 리스트에 존재 하는 타일이라면,
             if (HasTile(tile) == true && bombTile.getTileType() != ETileType.Bomb_M6 && direction != _newDirection)
             {
-                // M6이 나오지 않는 스테이지라면 그 밑 실행 구문를 건너뛴다.
-                if (GameManager.mapData.isBombAppear(ETileType.Bomb_M6) == false)
+                // 만들 폭탄(M5, M6)이 나오지 않는 스테이지라면 그 밑 실행 구문를 건너뛴다.
+                if (interBombType != ETileType.Bomb_Clear && GameManager.mapData.isBombAppear(interBombType) == false)
                 {
                     continue;
                 }
@@ -112,7 +112,8 @@ public class TileMatchMaker
 
                 bombType = interBombType;
                 bombTile = tile;
-                AGAchievementManager.sharedManager.addValue(EAchievementType.MakeM6, 1);
+                if (interBombType == ETileType.Bomb_M6)
+                    AGAchievementManager.sharedManager.addValue(EAchievementType.MakeM6, 1);
             }
             else
             {

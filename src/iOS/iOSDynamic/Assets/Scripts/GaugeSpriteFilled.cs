@@ -19,13 +19,13 @@ public class GaugeSpriteFilled : MonoBehaviour {
 
 	private void Update()
 	{
-		if (animating && percent < 1)
+		if (animating)
 		{
 			float	frameTime = Time.deltaTime;
-			float	progress = velocity * frameTime * direction;
+			float	progress = velocity * frameTime;
 			
 			percent += progress;
-			if (filledSprite.fillAmount * direction > destPercent * direction)
+			if (filledSprite.fillAmount * direction >= destPercent * direction)
 			{
 				percent = destPercent;
 				animating = false;
@@ -63,7 +63,7 @@ public class GaugeSpriteFilled : MonoBehaviour {
 			
 			if (animating)
 			{
-				setPercent(_percent, false);
+				animating = false;
 			}
 			
 			direction = progress / Mathf.Abs(progress);
