@@ -3,7 +3,7 @@ using System.Collections;
 
 public class ScaleUpDownAnimation : MonoBehaviour
 {
-    private Vector3 originScale = Vector3.zero;
+    private Vector3 originScale = Vector3.one;
 
     public UISprite sprite;
 
