@@ -279,7 +279,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 
 			bonusTurnActivated = false;
 
-			if( GameManager.Instance.gameStatus != EGameStatus.Stopped)
+			if( GameManager.Instance.gameStatus != EGameStatus.Stopped && GameManager.Instance.gameStatus != EGameStatus.TouchItemUsing)
 			{
 				return;
 			}
@@ -612,7 +612,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				if( oneTileCanMatch(currTile, dir))
 				{
 					matchableTileList.Add( currTile);
-					if( mergeType == maxRow - 1 && mergeWith == maxCol-1 && dir == EMovingDirection.Vertical)
+					if( mergeType == maxRow - 1 && mergeWith == maxCol-1)
 					{
 						setTileListStatus( matchableTileList, dir);
 					}
@@ -696,12 +696,11 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				pushScore( tileMatchMaker.bombTile, multipliedScore);
 
 				bool isMatchedTileExist = false;
+				bool animationFlag = false;
 				
 				foreach (Tile tile in tileMatchMaker.mergeTiles)
 				{
 					bool tileWillBeRemoved = isTileRemoved(tile, tileMatchMaker.direction);
-
-					bool animationFlag = false;
 
 					if( tileMatchMaker.bombTile != null && tileMatchMaker.bombTile.isTileBombCanShoot(false))
 					{

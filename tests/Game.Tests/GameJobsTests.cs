@@ -126,6 +126,20 @@ public class GameJobsTests
 		}
 		Assert.Contains("tutorial_m4", tips);
 		Assert.Equal(EGameStatus.Stopped, Gm.gameStatus);
+
+		// four in a row up to the board's last cell: the line bomb is the tile moved in (the draws seeded)
+		foreach (Tile t in Board.getAllTile().Where(t => t.IsTileCanBeMatched)) t.SetTileColor((ETileColor)(t.row % 2 * 2 + t.col % 2));
+		foreach (Tile t in new[] { T(5, 8), T(6, 8), T(7, 8), T(8, 7) }) t.SetTileColor((ETileColor)4);
+		Tile moved = T(8, 7), first = T(0, 0);
+		UnityEngine.Random.seed = 1;
+		Assert.Equal(120, Swap(T(8, 8), moved));
+		Assert.Equal(ETileType.Bomb_M4, moved.getTileType());
+		// a tile stepped by itself: a diagonal step slides there, a step of nothing ends at once
+		first.readyToMove(1, -1, false, false, 0);
+		Run("wait 1");
+		Assert.False(first.isMoving);
+		first.readyToMove(0, 0, false, false, 0);
+		Assert.False(first.isMoving);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 

@@ -29,8 +29,10 @@ public class ItemJobsTests
 		Assert.Equal(new[] { EItemType.InGame_RemoveOneArea, EItemType.InGame_Shuffle, EItemType.InGame_RemoveAreas, EItemType.InGame_M5 }, buttons.Select(b => b.itemData.itemType));
 		Assert.Equal("1", buttons[0].countLabel.text);
 
-		// pickaxe: aim at tile (4,4), confirm on the bar: that tile is removed, the count is spent and saved
-		Run("click buttonSample(Clone);press TileManager 240 400;release TileManager 240 400");
+		// pickaxe: aim at tile (4,4) (the press puts the aim there), let go off the board (the aim stays), confirm on the bar: that tile is removed, the count is spent and saved
+		Run("click buttonSample(Clone);press TileManager 240 400");
+		Assert.Equal(Utility.PositionWithRowNCol(4, 4), tm.pickaxeAimSprite.transform.localPosition);
+		Run("drag TileManager 240 790;release TileManager 240 790");
 		Assert.Equal(EGameStatus.TouchItemUsing, gm.gameStatus);
 		Tile aimed = tm.getTile(4, 4);
 		Run("call GameSceneItemUsingUIManager okButtonClicked;wait 3");

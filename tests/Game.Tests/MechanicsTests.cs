@@ -99,6 +99,11 @@ public class MechanicsTests
 		Assert.Equal(2, Count(ETileType.DWARF));
 		for (int i = 0; i < 4; i++) Move();
 		Assert.Equal(full, Board.getAllTile().Count);
+		// a dwarf tile turned to another type, or reset for reuse, shows a plain block
+		Tile[] dwarfs = Board.getAllTile().Where(t => t.getTileType() == ETileType.DWARF).ToArray();
+		dwarfs[0].SetTileType(ETileType.Bomb_M4);
+		dwarfs[1].resetTile();
+		Assert.Equal(new[] { "boss_me_bomb_4_0", "block_" + (int)dwarfs[1].getTileColor() }, dwarfs.Select(t => t.tSpriteComp.sprite.spriteName));
 
 		// the swamp in its corners can't be aimed at: the shot is refused, the bomb stays
 		Play(7, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
@@ -174,6 +179,8 @@ public class MechanicsTests
 		// stage 2-1: a wall across the board, tiles reach the lower half through the portals
 		Play(15);
 		Assert.Equal(72, Board.getAllTile().Count);
+		Assert.False(Utility.IsTileExist(0, 4)); // a cell of the wall
+		Assert.True(Utility.IsTileExist(0, 3));
 		Tile[] upper = Board.getAllTile().Where(t => t.col > 4).ToArray();
 		MoveUntil(() => upper.Any(t => t.col < 4), 6);
 		Assert.Equal(72, Board.getAllTile().Count);
@@ -187,6 +194,8 @@ public class MechanicsTests
 			if (swap != null) Touch(swap[0], swap[1], 0f); else Move();
 		}
 		Assert.True(Gm.getIsSucceeded(EGameSuccessType.GatherMarble));
+		// the basket that took it bounced back to its own size
+		Assert.All(UnityEngine.Object.FindObjectsOfType<UISprite>().Where(s => s.spriteName == "basket"), s => Assert.Equal(Vector3.one, s.transform.localScale));
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 

@@ -202,7 +202,7 @@ public class BossBattleManager : MonoBehaviour {
 				choosenList = tiles;
 		}
 		
-		if(choosenList == null)
+		if(choosenList == null || choosenList.Count == 0)
 			return null;
 		
 		int randIndex			= Random.Range(0, choosenList.Count);

@@ -168,6 +168,7 @@ public class GravityManager : MonoBehaviour , IGameManager{
 			} else {
 				currentDirection = findNextGravityDirection();
 				tManager.setGravityDirType(currentDirection);
+				gravityChanged = true;
 			}
 		}
 	}

@@ -16,10 +16,10 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			return;
 		}
 		
-		// find not decayed tiles
+		// find not decayed tiles without an opener
 		bool notDecayedExist = false;
 		foreach (Tile t in objects) {
-			if (t.decayed == false) {
+			if (t.decayed == false && !treasureOpenerDic.ContainsKey(makeHashKey(t.getRow(), t.getCol()))) {
 				notDecayedExist = true;
 				break;
 			}

@@ -659,8 +659,9 @@ public class GameManager
 	public void addMarbleHaveCount(int _marbleID, int _count)
 	{
 		MarbleChecker checker = null;
+		marbleCheckerDic.TryGetValue(_marbleID, out checker);
 		foreach (MarbleChecker each in marbleCheckerDic.Values) {
-			if (checker == null || (checker.isGetAllMarble && !each.isGetAllMarble)) {
+			if (!marbleCheckerDic.ContainsKey(_marbleID) && (checker == null || (checker.isGetAllMarble && !each.isGetAllMarble))) {
 				checker = each;
 			}
 		}

@@ -468,7 +468,7 @@ public class Utility : MonoBehaviour {
 				return false;
 			}
 		} else {
-			if((int)tileDataList[arrayIdx] != 0 && tileDataList[arrayIdx] != ETileType.EmptyOnStart && (int)tileDataList[arrayIdx] < 2 && (int)tileDataList[arrayIdx] > 7 && (int)tileDataList[arrayIdx] < 15 && (int)tileDataList[arrayIdx] > 23) {
+			if((int)tileDataList[arrayIdx] != 0 && tileDataList[arrayIdx] != ETileType.EmptyOnStart && ((int)tileDataList[arrayIdx] < 2 || (int)tileDataList[arrayIdx] > 7) && ((int)tileDataList[arrayIdx] < 15 || (int)tileDataList[arrayIdx] > 23)) {
 				return false;
 			}
 		}

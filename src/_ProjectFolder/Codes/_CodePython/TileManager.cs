@@ -847,16 +847,19 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 
 	void pickaxeTouchBegan(Vector2 _touchedPos)
 	{
-		findTouchRowNCol(_touchedPos, out pickAxeRow, out pickAxeCol);
+		int row, col;
+		findTouchRowNCol(_touchedPos, out row, out col);
 		
-		if (pickAxeRow != prevPickAxeRow
-			||	pickAxeCol != prevPickAxeCol)
+		if (row != prevPickAxeRow
+			||	col != prevPickAxeCol)
 		{
 			// prevent to go to the row an column where is disabled
-			if (!canRemoveOneTileByItem(pickAxeRow, pickAxeCol))
+			if (!canRemoveOneTileByItem(row, col))
 			{
 				return;
 			}
+			pickAxeRow = row;
+			pickAxeCol = col;
 			
 			Vector3 position = Utility.PositionWithRowNCol(pickAxeRow, pickAxeCol);
 			pickaxeAimSprite.transform.localPosition = position;

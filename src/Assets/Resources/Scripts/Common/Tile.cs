@@ -132,8 +132,10 @@ public class Tile : MonoBehaviour
 	{
 		if(dwarfComponent != null)
 			Destroy(dwarfComponent);
+		dwarfComponent = null;
 		if(timeBombComponent != null)
 			Destroy(timeBombComponent);
+		timeBombComponent = null;
 		
 		ignited = false;
 		
@@ -245,10 +247,16 @@ public class Tile : MonoBehaviour
 		
 		
 		if(_type != ETileType.DWARF && _type != ETileType.ClosedCrown && (int)_type < 100 && dwarfComponent != null)
+		{
 			Destroy(dwarfComponent);
+			dwarfComponent = null;
+		}
 		
 		if(_type != ETileType.TimeBomb && timeBombComponent != null)
+		{
 			Destroy(timeBombComponent);
+			timeBombComponent = null;
+		}
 		
 		if(_type != ETileType.TimeBomb)
 			ShowTileDestroyAnimation(_type);
@@ -582,7 +590,7 @@ public class Tile : MonoBehaviour
 		{
 			xDirection = (_horValue == 0 ? 0 : _horValue / Mathf.Abs(_horValue));
 			yDirection = (_verValue == 0 ? 0 : _verValue / Mathf.Abs(_verValue));
-			if(xDirection == 0 && yDirection == 0) endMove();
+			if(xDirection == 0 && yDirection == 0) { endMove(); return; }
 			else currentVelocity = minVelocity;
 		}
 
@@ -592,7 +600,7 @@ public class Tile : MonoBehaviour
 	}
 
 	void Update () {
-		if(mIsMoving && xDirection + yDirection != 0 && !isLinearMove)
+		if(mIsMoving && (xDirection != 0 || yDirection != 0) && !isLinearMove)
 		{
 			if(base.gameObject.transform.localPosition == movingEndPosition)
 			{

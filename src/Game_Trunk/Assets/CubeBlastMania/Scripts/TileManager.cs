@@ -14,7 +14,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		{
 			for (int r = -1; r <= 1; r++)
 			{
-				if (Mathf.Abs(r + c) > 1)
+				if (Mathf.Abs(r) + Mathf.Abs(c) != 1)
 				{
 					continue;
 				}
@@ -961,7 +961,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	}
 	private void basketGetMarbleAnimation(UISprite _basketSprite)
 	{
-		Vector3 largerSize = GameManager.Instance.GetTileSize() * 1.65f;
+		Vector3 largerSize = Vector3.one * 1.65f;
 		TweenScale tweenToLarger = TweenScale.Begin(_basketSprite.gameObject, 0.26f, largerSize);
 		tweenToLarger.method = UITweener.Method.EaseIn;
 		tweenToLarger.callWhenFinished = new System.Action<TweenScale>(basketAnimationSmaller).Method.Name;
@@ -969,7 +969,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	}
 	private void basketAnimationSmaller(TweenScale _scale)
 	{
-		Vector3 largerSize = GameManager.Instance.GetTileSize() * 0.76f;
+		Vector3 largerSize = Vector3.one * 0.76f;
 		TweenScale tweenToLarger  = TweenScale.Begin(_scale.cachedTransform.gameObject, 0.14f, largerSize);
 		tweenToLarger.method = UITweener.Method.EaseOut;
 		tweenToLarger.callWhenFinished = new System.Action<TweenScale>(basketAnimationOriginSize).Method.Name;
@@ -977,7 +977,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	}
 	private void basketAnimationOriginSize(TweenScale _scale)
 	{
-		Vector3 originSize = GameManager.Instance.GetTileSize();
+		Vector3 originSize = Vector3.one;
 		TweenScale tweenToLarger  = TweenScale.Begin(_scale.cachedTransform.gameObject, 0.15f, originSize);
 		tweenToLarger.method = UITweener.Method.EaseInOut;
 	}

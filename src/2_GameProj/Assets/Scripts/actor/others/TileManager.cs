@@ -510,6 +510,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 						targetTile.BlockID = _data.marbleID;
 						break;
 					}
+					targetTile = null;
 				}		
 			}
 		}

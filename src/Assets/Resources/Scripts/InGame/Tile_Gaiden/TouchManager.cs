@@ -55,7 +55,7 @@ public class TouchManager : MonoBehaviour {
 					startPosition = Input.mousePosition;
 				
 				}	
-			} else if (touchStatus == ETouchStatus.TouchBegan) {
+			} else if (touchStatus == ETouchStatus.TouchBegan && !Input.GetMouseButtonUp (0)) {
 				touchStatus = ETouchStatus.TouchMoving;	
 			} else if (Input.GetMouseButtonUp (0)) {
 				touchStatus = ETouchStatus.TouchEnded;
