@@ -231,6 +231,7 @@ public class UserDataManager
 			double _reCalculate = _chargedHeart * mHeartChargeTime;
 			double _reSaveableTime = _savedTime + _reCalculate;	// 아직 충전되지 않은 시간.
 			saveTime (_reSaveableTime);
+			saveHeart (mCurHeart);
 		}
 		
 		float 	_savedSeconds = (float)_passTimeMillisec;
@@ -328,9 +329,9 @@ public class UserDataManager
 			return false;
 		else
 		{
-			saveTime (secondsFromBeginning);
 			if (currentHeart == maxHeart)
 			{
+				saveTime (secondsFromBeginning);
 				mSeconds = 0;
 			}
 			currentHeart = currentHeart - _amount;
@@ -800,7 +801,7 @@ public class UserDataManager
 	{
 		bool isLevelUp = false;
 		exp += _value;
-		if (exp >= currentMaxExp)
+		while (exp >= currentMaxExp)
 		{
 			levelUp ();
 			isLevelUp = true;
@@ -941,7 +942,7 @@ public class UserDataManager
 				
 				if (mSeconds < mHeartChargeTime)
 				{
-					saveTime (secondsFromBeginning);
+					saveTime (secondsFromBeginning - mSeconds);
 					break;
 				}
 			}

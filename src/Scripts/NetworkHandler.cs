@@ -6,7 +6,7 @@ using Facebook.MiniJSON;
 
 public class NetworkHandler : SceneSingleton<NetworkHandler> {
 
-	public static string SERVER_IP = "http://game-server.example:8080/wicked/api/";
+	public static string SERVER_IP = "https://game-server.example:8080/wicked/api/";
 
 	// transact delegate id related to network request
 	protected static int _transation_id	= 0;
@@ -147,7 +147,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		Dictionary<string, object> dicParam = new Dictionary<string, object>();
 		
 		dicParam.Add("version", version);
-		dicParam.Add("platform", "GL");	// GooglePlay
+		dicParam.Add("platform", Utility.ANDROID_AMAZON ? "AZ" : "GL");	// Amazon / GooglePlay
 
 		dicParam.Add("ticket", "ticket");
 

@@ -156,7 +156,7 @@ public class GameStartManager : MonoBehaviour {
 			Debug.Log("GameCenter request score list Succeed! / " + result.ToString());
 			GCLeaderBoard lb = GameCenterManager.GetLeaderBoard(LeaderboardManager.leaderboard_id);
 			if (lb != null) {
-				for (int i = 1; i < 100; ++i) {
+				for (int i = 1; i <= 100; ++i) {
 					GCScore score = lb.GetScore(i, GCBoardTimeSpan.ALL_TIME, GCCollectionType.FRIENDS);
 					if (score != null) {
 						if (score.playerId.Equals(GameCenterManager.player.playerId)) {
@@ -212,7 +212,7 @@ public class GameStartManager : MonoBehaviour {
                 if (score == null) continue;
 				if (score.userID.Equals(Social.localUser.id)) continue;
 				int intScore = 0;
-				int.TryParse(score.formattedValue, out intScore);
+				intScore = (int)score.value;
                 SceneSingleton<BuddyManager>.Instance.addBuddyForGameCenter(Buddy.BuddyType.TYPE_GAMECENTER,
 				                                                            score.userID,
                                                                             string.Empty,
@@ -466,8 +466,6 @@ public class GameStartManager : MonoBehaviour {
 					} else {
 						if (serverScoreDic[stageIndex] > localScoreDic[stageIndex]) {
 							UserDataManager.Instance.saveScore(stageIndex, serverScoreDic[stageIndex]);
-						} else if (serverScoreDic[stageIndex] < localScoreDic[stageIndex]) {
-							scoreList.Add(new Score(stageIndex, -1, localScoreDic[stageIndex]));
 						}
 					}
 				}

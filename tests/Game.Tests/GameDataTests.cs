@@ -26,6 +26,8 @@ public class GameDataTests
 		Assert.Null(data.getMapData(9, 9));
 		Assert.Equal(3, data.getItemData(EItemType.BGame_AddMoveCount).itemValue);
 		Assert.Equal(3, data.getMapData(1, 7).dwarfPositionList.Count);
+		// a CSV table with a blank line and a row shorter than the header
+		Assert.Equal(new[] { "1" }, CSVReader.ReadCSV("a,b\r\n\r\n1\r\n")["a"]);
 	}
 
 	static MapData Parse(string fields)

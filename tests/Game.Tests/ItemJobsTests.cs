@@ -96,6 +96,9 @@ public class ItemJobsTests
 		Assert.Equal("1", buttons[3].countLabel.text);
 		Run("click buttonSample(Clone)#4");
 		Assert.Equal(bombs + 2, tm.getAllTile().Count(t => t.getTileType() == ETileType.Bomb_M6));
+		// a message with an item type argument
+		Run("call buttonSample(Clone)#4 setItemType InGame_M5");
+		Assert.Equal(EItemType.InGame_M5, buttons[3].itemData.itemType);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 

@@ -35,6 +35,27 @@ public class OnlineJobsTests
 		Assert.Equal("Connect", button.labelButton.text);
 		Assert.Null(buddies.findBuddy("fb-bob"));
 		Assert.Empty(Object.FindObjectsOfType<FriendPosObject>());
+
+		// a picture the server lacks is not kept as the blank one
+		string url = GameServer.BaseUrl + "nopicture.png";
+		SceneSingleton<WebTextureCacheManager>.Instance.getTexture(url, null);
+		Run("wait 0.5");
+		Assert.False(System.IO.File.Exists(SaveFile(System.Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(url))).ToLowerInvariant())));
+
+		// observers that remove themselves and post a delayed notification, or watch one sender
+		NotificationCenter center = SceneSingleton<NotificationCenter>.Instance;
+		GameObject me = new GameObject("sender");
+		List<string> seen = new List<string>();
+		NotificationCenter.Observer once = null;
+		once = n => { seen.Add("once"); center.RemoveObserver(once); center.PostNotification("later", null, 0f); };
+		center.AddObserver(once, "ping");
+		center.AddObserver(n => seen.Add("mine"), "ping", me);
+		center.AddObserver(n => seen.Add("from me"), null, me);
+		center.AddObserver(n => seen.Add("later"), "later");
+		center.PostNotification(Notification.Instantiate("ping", me), 0f);
+		Run("wait 0.2");
+		center.PostNotification("ping");
+		Assert.Equal(new[] { "once", "mine", "from me", "later" }, seen);
 		Assert.Empty(Engine.Errors);
 	}
 

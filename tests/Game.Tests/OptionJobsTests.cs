@@ -161,6 +161,22 @@ public class OptionJobsTests
 		Run("call IntroSceneManager startGame", "wait 2");
 		Assert.Null(Find<DailyBonusPopup>());
 		Assert.Equal(user.money.ToString(), Find<CoinManager>().labelCoin.text);
+
+		// two hearts used, back after one charge time and ten seconds: 4, also after one more restart
+		user.useHeart(2);
+		Utility.saveValue<double>(seconds, Utility.loadValue<double>(seconds) - user.heartChargeTime - 10);
+		Restart();
+		Engine.Run(1f);
+		Restart();
+		Engine.Run(1f);
+		user = UserDataManager.Instance;
+		Assert.Equal(4, user.currentHeart);
+		// a heart used while charging keeps the ten seconds charged: back 295 seconds later, a heart more
+		user.useHeart(1);
+		Utility.saveValue<double>(seconds, Utility.loadValue<double>(seconds) - user.heartChargeTime + 5);
+		Restart();
+		Engine.Run(1f);
+		Assert.Equal(4, UserDataManager.Instance.currentHeart);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -210,6 +226,12 @@ public class OptionJobsTests
 		Assert.StartsWith("<?xml", File.ReadAllText(SaveFile("mapdata-table")));
 		Assert.Equal(0f, Find<DataLoaderComponent>().darkness.alpha);
 		Assert.Equal(0, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_DWARF));
+		// with the data server down the refresh ends all the same, the saved tables kept
+		string table = File.ReadAllText(SaveFile("mapdata-table"));
+		GameServer.Stop();
+		Run("click RefreshButton", "wait 2");
+		Assert.Equal(0f, Find<DataLoaderComponent>().darkness.alpha);
+		Assert.Equal(table, File.ReadAllText(SaveFile("mapdata-table")));
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }

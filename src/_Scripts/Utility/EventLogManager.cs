@@ -69,9 +69,13 @@ public class EventLogManager {
 		else {
 			AndroidJavaObject bInteger = new AndroidJavaObject("java.lang.Integer", _quantity);
 			event1 = evtObject.Call<AndroidJavaObject>("withMetric", _name, bInteger);
+			bInteger.Dispose();
 		}
 
 		evtClient.Call("recordEvent", event1);
+		event1.Dispose();
+		evtObject.Dispose();
+		evtClient.Dispose();
 
 		return true;
 	}

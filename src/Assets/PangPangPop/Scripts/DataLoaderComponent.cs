@@ -61,6 +61,12 @@ public class DataLoaderComponent : MonoBehaviour
         
         if (webObject.error != null)
         {
+            ++dataLoadCount;
+            if (dataLoadCount == dataLoadReqCount)
+            {
+                this.dataLoadEnded();
+                this.sendMessageLoadEnded();
+            }
             yield break;
         }
 

@@ -43,7 +43,7 @@ public static class CSVReader {
 				string colName = colNames[j];
 				
 				List<string> column = dict[colName];
-				string col = cols[j];
+				string col = j < cols.Length ? cols[j] : string.Empty;
 				Trim(ref col);
 				
 				if(col == string.Empty) continue;
@@ -96,7 +96,7 @@ public static class CSVReader {
 			writer += "\n";
 		}
 		
-		writer = writer.Replace(" ", string.Empty);
+		writer = writer.Replace("\" \"", "\"\"");
 		
 		// Write File
 		StreamWriter sw = File.CreateText("Assets/Resources/" + dirName + textName + ".txt");

@@ -194,7 +194,7 @@ public class Utility : MonoBehaviour {
 		}
 		
 		try {
-			float result = float.Parse(_node[_key].InnerText);
+			float result = float.Parse(_node[_key].InnerText, System.Globalization.CultureInfo.InvariantCulture);
 			return result;
 		} catch(Exception) {
 		}
@@ -566,7 +566,7 @@ public class Utility : MonoBehaviour {
 		
 		if (_path == null || s == null) return null;
 
-		string str = Encoding.Default.GetString(s);
+		string str = Encoding.UTF8.GetString(s);
 		return str;
 	}
 

@@ -49,13 +49,12 @@ public class AGAchievementManager
 			return;
 		}
 		
-		int oldValue = this.getValue(_type);
 		this.valueDic[_type] = _value;
 		Utility.saveDictionary<EAchievementType, int>(this.valuePath, this.valueDic);
 		
-		// 이번에 목표에 도달한 업적만 보고
+		// 목표에 도달한 업적을 모두 보고 (로그인 전에 도달해 보고하지 못한 것도 다시)
 		foreach (AchievementData data in GameDataManager.Instance.getAchievementDataList(_type)) {
-			if (oldValue < data.value && data.value <= _value) {
+			if (data.value <= _value) {
 				this.report(data);
 			}
 		}

@@ -143,6 +143,7 @@ public class AchievementExManager
 	{
 		if (this.storeDataDic.ContainsKey(_category)) {
 			this.storeDataDic.Remove(_category);
+			Utility.saveDictionary<string, int>(this.storeDataPath, this.storeDataDic);
 		}
 	}
 

@@ -110,10 +110,14 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 			dicRequestTexture.Remove(url);
 		}
 
-		addTexture(url, www.texture);
+		if( www.error == null )
+		{
+			addTexture(url, www.texture);
 
-		string filename = MD5Sum(url);
-		SaveFile( www.texture, filename );
+			string filename = MD5Sum(url);
+			SaveFile( www.texture, filename );
+		}
+		www.Dispose();
 	}
 
 	private void loadTextureFromFile( string path, string key, WebTextureCacheCallback callback )
@@ -157,6 +161,7 @@ public class WebTextureCacheManager : SceneSingleton<WebTextureCacheManager>
 		}
 		
 		addTexture(key, www.texture);
+		www.Dispose();
 	}
 
 	private void SaveFile(Texture2D texture, string filename)

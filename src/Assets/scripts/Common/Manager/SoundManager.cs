@@ -98,6 +98,7 @@ public class SoundManager : MonoBehaviour {
 			SFXClip sfx = listSFX[0];
 			AudioSource source = NGUITools.PlaySound(sfx._audio, sfx._volume, 1.0f, sfx._loop);
 			if(sfx._loop) {
+				stopLoopSFX(sfx._audio);
 				currentLoopSFXdic.Add(sfx._audio, source);
 			}
 			listSFX.Remove(sfx);

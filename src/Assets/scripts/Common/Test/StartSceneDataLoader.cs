@@ -59,8 +59,10 @@ public class StartSceneDataLoader : MonoBehaviour {
 		
 		yield return url;
 		
-		loadGameDataManagerWithSrc(_obj.ToString(), url.text);
-		NGUITools.Save(_obj.ToString(), url.bytes);
+		if(url.error == null) {
+			loadGameDataManagerWithSrc(_obj.ToString(), url.text);
+			NGUITools.Save(_obj.ToString(), url.bytes);
+		}
 		loadCount--;
 		CGLog.Normal(loadCount + " / " + _obj);
 		

@@ -164,14 +164,14 @@ public class NotificationCenter : SceneSingleton<NotificationCenter>
     {
         if (!string.IsNullOrEmpty(notification.message) && messageObservings.ContainsKey(notification.message))
         {
-            foreach (Observing observing in messageObservings[notification.message])
+            foreach (Observing observing in messageObservings[notification.message].ToArray())
             {
-                observing.observer(notification);
+                if (observing.Observe(notification.message, notification.sender)) observing.observer(notification);
             }
         }
-        else if (notification.sender != null && senderObservings.ContainsKey(notification.sender))
+        if (notification.sender != null && senderObservings.ContainsKey(notification.sender))
         {
-            foreach (Observing observing in senderObservings[notification.sender])
+            foreach (Observing observing in senderObservings[notification.sender].ToArray())
             {
                 observing.observer(notification);
             }
@@ -182,7 +182,7 @@ public class NotificationCenter : SceneSingleton<NotificationCenter>
 
     void Update()
     {
-        foreach (Delaying delaying in delayings)
+        foreach (Delaying delaying in delayings.ToArray())
         {
             if (delaying.awakeTime <= Time.time)
             {
