@@ -72,6 +72,7 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 	{
 		public LocalUser user = new LocalUser();
 		public List<Score> scores = new List<Score>();
+		public List<string> achievements = new List<string>();
 		public int shownUI;
 
 		public ILocalUser localUser { get { return user; } }
@@ -80,7 +81,11 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 			if (user.authenticated) scores.Add(new Score { leaderboardID = board, value = score, userID = user.id });
 			callback?.Invoke(user.authenticated);
 		}
-		public void ReportProgress(string achievementID, double value, Action<bool> callback) { callback?.Invoke(user.authenticated); }
+		public void ReportProgress(string achievementID, double value, Action<bool> callback)
+		{
+			if (user.authenticated) achievements.Add(achievementID);
+			callback?.Invoke(user.authenticated);
+		}
 		public void LoadScores(string leaderboardID, Action<IScore[]> callback)
 		{
 			callback?.Invoke(user.authenticated ? scores.FindAll(s => s.leaderboardID == leaderboardID).ToArray() : new IScore[0]);

@@ -94,9 +94,13 @@ public class OptionJobsTests
 		UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform platform = (UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform)Social.Active;
 		Run("call AchievementPopup onGameCenterButtonClicked");
 		Assert.Equal(0, platform.shownUI);
+		// a platform achievement reached while signed out is reported once signed in
+		AGAchievementManager.sharedManager.addValue(EAchievementType.BuyCoin);
 		platform.user.mayAuthenticate = new UnityEngine.SocialPlatforms.UserProfile();
 		Run("call AchievementPopup onGameCenterButtonClicked");
 		Assert.Equal(1, platform.shownUI);
+		AGAchievementManager.sharedManager.addValue(EAchievementType.BuyCoin);
+		Assert.Equal(new[] { "CgkI_achievement_buycoin" }, platform.achievements);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
