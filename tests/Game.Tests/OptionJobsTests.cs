@@ -97,9 +97,13 @@ public class OptionJobsTests
 		UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform platform = (UnityEngine.SocialPlatforms.GameCenter.GameCenterPlatform)Social.Active;
 		Run("call AchievementPopup onGameCenterButtonClicked");
 		Assert.Equal(0, platform.shownUI);
+		// a platform achievement reached while signed out is reported once signed in
+		AGAchievementManager.sharedManager.addValue(EAchievementType.BuyCoin);
 		platform.user.mayAuthenticate = new UnityEngine.SocialPlatforms.UserProfile();
 		Run("call AchievementPopup onGameCenterButtonClicked");
 		Assert.Equal(1, platform.shownUI);
+		AGAchievementManager.sharedManager.addValue(EAchievementType.BuyCoin);
+		Assert.Equal(new[] { "CgkI_achievement_buycoin" }, platform.achievements);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -164,6 +168,22 @@ public class OptionJobsTests
 		Run("call IntroSceneManager startGame", "wait 2");
 		Assert.Null(Find<DailyBonusPopup>());
 		Assert.Equal(user.money.ToString(), Find<CoinManager>().labelCoin.text);
+
+		// two hearts used, back after one charge time and ten seconds: 4, also after one more restart
+		user.useHeart(2);
+		Utility.saveValue<double>(seconds, Utility.loadValue<double>(seconds) - user.heartChargeTime - 10);
+		Restart();
+		Engine.Run(1f);
+		Restart();
+		Engine.Run(1f);
+		user = UserDataManager.Instance;
+		Assert.Equal(4, user.currentHeart);
+		// a heart used while charging keeps the ten seconds charged: back 295 seconds later, a heart more
+		user.useHeart(1);
+		Utility.saveValue<double>(seconds, Utility.loadValue<double>(seconds) - user.heartChargeTime + 5);
+		Restart();
+		Engine.Run(1f);
+		Assert.Equal(4, UserDataManager.Instance.currentHeart);
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 
@@ -213,6 +233,12 @@ public class OptionJobsTests
 		Assert.StartsWith("<?xml", File.ReadAllText(SaveFile("mapdata-table")));
 		Assert.Equal(0f, Find<DataLoaderComponent>().darkness.alpha);
 		Assert.Equal(0, AchievementExManager.sharedManager.getValue(AchievementExManager.ACHIV_CATEGORY_DWARF));
+		// with the data server down the refresh ends all the same, the saved tables kept
+		string table = File.ReadAllText(SaveFile("mapdata-table"));
+		GameServer.Stop();
+		Run("click RefreshButton", "wait 2");
+		Assert.Equal(0f, Find<DataLoaderComponent>().darkness.alpha);
+		Assert.Equal(table, File.ReadAllText(SaveFile("mapdata-table")));
 		Assert.Equal("", string.Join("\n", Engine.Errors));
 	}
 }
