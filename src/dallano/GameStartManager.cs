@@ -466,6 +466,8 @@ public class GameStartManager : MonoBehaviour {
 					} else {
 						if (serverScoreDic[stageIndex] > localScoreDic[stageIndex]) {
 							UserDataManager.Instance.saveScore(stageIndex, serverScoreDic[stageIndex]);
+						} else if (serverScoreDic[stageIndex] < localScoreDic[stageIndex] && !scoreList.Exists(s => s.stage == stageIndex)) {
+							scoreList.Add(new Score(stageIndex, -1, localScoreDic[stageIndex]));
 						}
 					}
 				}
