@@ -659,10 +659,11 @@ public class GameManager
 	public void addMarbleHaveCount(int _marbleID, int _count)
 	{
 		MarbleChecker checker = null;
-		marbleCheckerDic.TryGetValue(_marbleID, out checker);
-		foreach (MarbleChecker each in marbleCheckerDic.Values) {
-			if (!marbleCheckerDic.ContainsKey(_marbleID) && (checker == null || (checker.isGetAllMarble && !each.isGetAllMarble))) {
-				checker = each;
+		if (!marbleCheckerDic.TryGetValue(_marbleID, out checker)) {
+			foreach (MarbleChecker each in marbleCheckerDic.Values) {
+				if (checker == null || (checker.isGetAllMarble && !each.isGetAllMarble)) {
+					checker = each;
+				}
 			}
 		}
 		int gathered = checker.marbleGet(_count);
