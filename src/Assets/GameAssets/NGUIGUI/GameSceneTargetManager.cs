@@ -235,7 +235,7 @@ public class GameSceneTargetManager : MonoBehaviour {
 			break;
 		case EGameSuccessType.AchieveMission:
 			GameManager.Instance.addAllCheckedMission();
-			GameManager.Instance.checkNextMissionEable();
+			GameManager.Instance.checkNextMissionEnable();
 			break;
 		case EGameSuccessType.ShootDwarf:
 			GameManager.Instance.addDwarfRemovedCount(_deltaValue);

@@ -130,7 +130,7 @@ public class GameManager
 			checker.setNormalMission(pair.Key, pair.Value.count, pair.Value.hidden != 0);
 			missionCheckerList.Add(checker);
 		}
-		checkNextMissionEable();
+		checkNextMissionEnable();
 
 		marbleCheckerDic.Clear();
 		foreach (int index in mMapData.allMarbleIndex) {
@@ -567,7 +567,7 @@ public class GameManager
 	}
 
 	// 미션은 하나씩 진행 : 완료되지 않은 첫 미션을 활성화
-	public void checkNextMissionEable()
+	public void checkNextMissionEnable()
 	{
 		foreach (GameMissionChecker checker in missionCheckerList) {
 			if (!checker.missionCleared) {

@@ -964,7 +964,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	{
 		if (_targetTiles == null || _targetTiles.Count <= 0) return;
 		
-		continiousShuffleCountTemp++;
+		continuousShuffleCount++;
 		
 		foreach (Tile item in _targetTiles)
 		{

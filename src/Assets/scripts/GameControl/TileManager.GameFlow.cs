@@ -339,7 +339,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		tp.eventReceiver = this.gameObject;
 	}
 	
-	void removeMiscellousSprites()
+	void removeMiscellaneousSprites()
 	{
 		// remove all portal
 		if (null != portalObjectDic)

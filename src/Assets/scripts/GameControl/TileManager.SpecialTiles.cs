@@ -781,14 +781,14 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 					if (willBeShuffled())
 					{
 						// 이것은 무한대로 호출 될 가능성이 있으니 5회 이상이면 강제 종료한다.
-						if (continiousShuffleCountTemp >= 5)
+						if (continuousShuffleCount >= 5)
 						{
 							GameManager.Instance.forceGameOver(EGameFailType.OverShuffled);
 						}
 						CGLog.Normal("OVER SHUFFLED");
 						return;
 					}
-					continiousShuffleCountTemp = 0;
+					continuousShuffleCount = 0;
 					//
 					if (GameManager.Instance.gameStatus != EGameStatus.Shuffling)
 					{

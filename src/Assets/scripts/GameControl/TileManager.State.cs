@@ -91,7 +91,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	private bool weakVirusAttacked;
 	private int virusDeactivateCount;
 	private int shuffleCount;
-	private int continiousShuffleCountTemp;
+	private int continuousShuffleCount;
 	private bool usePrintTileStatus = false;
 	private bool mBonusTurnActivated;
 	private bool bombIgnited;

@@ -57,8 +57,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 
         if (_actionType >= ETileActionType.Swap)
         {
-            bool isDecayiestAimed = InstantCheckAimedTilesHasDecay(_target, _aiming);
-            isDecayiestAimed = isDecayiestAimed || decayTileRemoving;
+            bool isDecayAimed = InstantCheckAimedTilesHasDecay(_target, _aiming);
+            isDecayAimed = isDecayAimed || decayTileRemoving;
 
             if (aimingType == ETileType.Bomb_M6)
             {
@@ -99,7 +99,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
                 }
             }
 
-            tileAnimationMaker.ReadyAnimation(_target, _aiming, isDecayiestAimed);
+            tileAnimationMaker.ReadyAnimation(_target, _aiming, isDecayAimed);
 
             if (_aiming.isTileExplosive)
             {
