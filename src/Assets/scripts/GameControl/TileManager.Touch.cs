@@ -296,9 +296,9 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			
 			positionStarted = touchedPos;
 		
-			Vector2 distance = Utility.RowNCol( touchedPos);
-			aimRow = (int)distance.x;
-			aimCol = (int)distance.y;
+			Vector2 touchedRowNCol = Utility.RowNCol( touchedPos);
+			aimRow = (int)touchedRowNCol.x;
+			aimCol = (int)touchedRowNCol.y;
 			
 			if( aimRow == maxRow) { aimRow = maxRow - 1; }
 			if( aimCol == maxCol) { aimCol = maxCol - 1; }
@@ -462,7 +462,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 
 	void Update()
 	{
-		EGameStatus status0 = GameManager.Instance.gameStatus;
+		EGameStatus status = GameManager.Instance.gameStatus;
 
 		if(tutorialManager.tutorialStatus == ETutorialStatus.NotExist ||
 			tutorialManager.tutorialStatus == ETutorialStatus.Completed || 
@@ -471,21 +471,21 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			GameManager.Instance.update( Time.deltaTime);
 		}
 			
-		if( status0 == EGameStatus.Stopped)
+		if( status == EGameStatus.Stopped)
 		{
 			if( GameManager.Instance.endingStatus == EGameEndingStatus.NotEnded)
 			{
 				timer += Time.deltaTime;
 				if( timer > 2.7f && GameManager.mapData.getIndex() != 1)
 				{
-					List<Tile> aa = tilesCanBeMatched(true);
-					if( aa != null && aa.Count > 0)
+					List<Tile> hintTiles = tilesCanBeMatched(true);
+					if( hintTiles != null && hintTiles.Count > 0)
 					{
-						foreach( Tile tile0 in aa)
+						foreach( Tile tile in hintTiles)
 						{
-							if( aa.IndexOf( tile0) == 0 && aa.Count > 1)
+							if( hintTiles.IndexOf( tile) == 0 && hintTiles.Count > 1)
 								continue;
-							effectMgr.ShowEffect( effectMgr.hintEffect, tile0.transform.localPosition, 0);
+							effectMgr.ShowEffect( effectMgr.hintEffect, tile.transform.localPosition, 0);
 						}	
 					}
 	
@@ -494,7 +494,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			}
 
 		}
-		else if( status0 == EGameStatus.Moving)
+		else if( status == EGameStatus.Moving)
 		{
 			resetBlackDensity();
 			
@@ -503,22 +503,22 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				touchedObject.setDragged( touchedTile.transform.localPosition);
 			}
 		}
-		else if( status0 == EGameStatus.Scoring)
+		else if( status == EGameStatus.Scoring)
 		{
 			timer += Time.deltaTime;
 			if( timer > scoringTime)  // waiting for all merging tile animation
 			{
 				timer = 0.0f;
 
-				foreach (Tile tile0 in tileTable.Values)
+				foreach (Tile tile in tileTable.Values)
 				{
-					tile0.tileAlpha = 1.0f;
+					tile.tileAlpha = 1.0f;
 				}
 				
 				moveTileDown();
 			}
 		}
-		else if( status0 == EGameStatus.Adjusting || status0 == EGameStatus.Starting)
+		else if( status == EGameStatus.Adjusting || status == EGameStatus.Starting)
 		{
 			resetBlackDensity();
 		}
@@ -532,11 +532,11 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	public static Tile getDecayedTile( List<Tile> _tiles )
 	{
 		Tile decayedTile = null;
-		foreach( Tile tile0 in _tiles)
+		foreach( Tile tile in _tiles)
 		{
-			if( tile0.decayed)
+			if( tile.decayed)
 			{
-				decayedTile = tile0;
+				decayedTile = tile;
 				break;
 			}
 		}
@@ -558,34 +558,34 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			
 			for( int i = 0 ; i < countToMatch ; i++)
 			{
-				int mergeType = 0; 
-				int mergeWith = 0;
+				int row = 0; 
+				int col = 0;
 				
 				if( dir == EMovingDirection.Horizontal)
 				{
-					mergeType = (int)( i % maxRow);
-					mergeWith = (int)( i / maxRow);
+					row = (int)( i % maxRow);
+					col = (int)( i / maxRow);
 				}
 				else if( dir == EMovingDirection.Vertical)
 				{
-					mergeType = (int)( i / maxCol);
-					mergeWith = (int)( i % maxCol);
+					row = (int)( i / maxCol);
+					col = (int)( i % maxCol);
 				}
 				
 				if( dir == EMovingDirection.Horizontal) {
-					if( prev != mergeWith) {
+					if( prev != col) {
 						setTileListStatus( matchableTileList, dir);
 					}
 				}
 				else if( dir == EMovingDirection.Vertical)
 				{
-					if( prev != mergeType) {
+					if( prev != row) {
 						setTileListStatus( matchableTileList, dir);
 					}
 				}
 				
 				Tile currTile = null;
-				String hashKey = makeHashKey( mergeType, mergeWith);
+				String hashKey = makeHashKey( row, col);
 				if(tileTable.ContainsKey( hashKey))
 				{
 					currTile = tileTable[ hashKey];
@@ -612,7 +612,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				if( oneTileCanMatch(currTile, dir))
 				{
 					matchableTileList.Add( currTile);
-					if( mergeType == maxRow - 1 && mergeWith == maxCol-1)
+					if( row == maxRow - 1 && col == maxCol-1)
 					{
 						setTileListStatus( matchableTileList, dir);
 					}
@@ -621,21 +621,21 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				prevTile = currTile;
 
 				if( dir == EMovingDirection.Horizontal) {
-					prev 		= mergeWith;
+					prev 		= col;
 				}
 				else if( dir == EMovingDirection.Vertical)
 				{
-					prev 		= mergeType;
+					prev 		= row;
 				}
 			}
 		}
 
 		scoringTime = normalScoringTime; // show tile animation.
-		bool direction = false;
+		bool bombMade = false;
 		foreach (TileMatchMaker tileMatchMaker in tileMatchMakerList)
 		{	
-			Tile tile123 = getDecayedTile( tileMatchMaker.mergeTiles );
-			if( tile123 != null)
+			Tile decayedTile = getDecayedTile( tileMatchMaker.mergeTiles );
+			if( decayedTile != null)
 			{
 			}
 			else
@@ -653,7 +653,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 					{
 						CGLog.Normal("TIP QUEUE ADDED");
 					}
-					direction = true;
+					bombMade = true;
 					
 					scoringTime = bombMakeScoringTime;
 				}
@@ -662,11 +662,11 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 
 
 		int tileAttackCount = 0;
-		if( direction)
+		if( bombMade)
 		{
-			foreach (Tile cccc in tileTable.Values)
+			foreach (Tile tile in tileTable.Values)
 			{
-				cccc.tileAlpha = 0.8f;
+				tile.tileAlpha = 0.8f;
 			}
 		}
 		
@@ -707,7 +707,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 						isMatchedTileExist = true;
 					}
 
-					if( isMatchedTileExist && direction)
+					if( isMatchedTileExist && bombMade)
 					{
 						tile.tileAlpha = 1.0f;
 					}
