@@ -47,10 +47,10 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				int r_t = yGravityValue != 0 ? r : r - target;
 				int c_t = xGravityValue != 0 ? c : c - target;
 				
-				bool existServer = false;
-				if (nextMoveTileExists(r_t, c_t, target)) existServer = true;
+				bool nextTileExists = false;
+				if (nextMoveTileExists(r_t, c_t, target)) nextTileExists = true;
 				
-				if (existServer && !t2.isMoving)
+				if (nextTileExists && !t2.isMoving)
 				{
 					break;
 				}
@@ -516,13 +516,13 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		}
 		else
 		{
-			string key = "IN THERE: ";
+			string message = "IN THERE: ";
 			
 			foreach (StCoordData data in makingList)
 			{
-				key += data.row + "," + data.col + "/ ";
+				message += data.row + "," + data.col + "/ ";
 			}
-			CGLog.Warning(key);
+			CGLog.Warning(message);
 			
 			for (int i = 0; i < 20; i++)
 			{
@@ -1062,8 +1062,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			virusDeactivateCount = 0;
 		}
 		
-		int seedss = Random.Range(0, c);
-		for (int i = seedss; i < seedss + c; i++)
+		int startIndex = Random.Range(0, c);
+		for (int i = startIndex; i < startIndex + c; i++)
 		{
 			int targetIndex = i % c;
 			
@@ -1079,9 +1079,9 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			else
 			{	
 				Tile anotherTile = nearRandomTile(willBeInfested, false);
-				ETileType temp = _weakVirus ? ETileType.Virus : ETileType.WeakVirus;
+				ETileType otherVirusType = _weakVirus ? ETileType.Virus : ETileType.WeakVirus;
 				
-				if (anotherTile != null && anotherTile.getTileType() != virusType && anotherTile.getTileType() != temp)
+				if (anotherTile != null && anotherTile.getTileType() != virusType && anotherTile.getTileType() != otherVirusType)
 				{	
 					anotherTile.SetTileType(virusType);
 					virusSpreaded = true;

@@ -220,12 +220,12 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	private void makeGravityBomb()
 	{
 		GravityData gd = GameDataManager.Instance.getGravityData(GameManager.mapData.gravityDataindex);
-		int gbvity_count = gd != null ? gd.gravityBlockCountOnBoard : 0;
-		if (gbvity_count <= 0)
+		int gravityBlockCount = gd != null ? gd.gravityBlockCountOnBoard : 0;
+		if (gravityBlockCount <= 0)
 		{
 			return;
 		}
-		List<Tile> tileList = makeRandomTiles(gbvity_count, ETileType.Normal);
+		List<Tile> tileList = makeRandomTiles(gravityBlockCount, ETileType.Normal);
 		foreach (Tile t in tileList)
 		{
 			gManager.makeGravityBombIfPossible(t);
@@ -969,17 +969,17 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	}
 	private void basketAnimationSmaller(TweenScale _scale)
 	{
-		Vector3 largerSize = Vector3.one * 0.76f;
-		TweenScale tweenToLarger  = TweenScale.Begin(_scale.cachedTransform.gameObject, 0.14f, largerSize);
-		tweenToLarger.method = UITweener.Method.EaseOut;
-		tweenToLarger.callWhenFinished = new System.Action<TweenScale>(basketAnimationOriginSize).Method.Name;
-		tweenToLarger.eventReceiver = this.gameObject;
+		Vector3 smallerSize = Vector3.one * 0.76f;
+		TweenScale tweenToSmaller  = TweenScale.Begin(_scale.cachedTransform.gameObject, 0.14f, smallerSize);
+		tweenToSmaller.method = UITweener.Method.EaseOut;
+		tweenToSmaller.callWhenFinished = new System.Action<TweenScale>(basketAnimationOriginSize).Method.Name;
+		tweenToSmaller.eventReceiver = this.gameObject;
 	}
 	private void basketAnimationOriginSize(TweenScale _scale)
 	{
 		Vector3 originSize = Vector3.one;
-		TweenScale tweenToLarger  = TweenScale.Begin(_scale.cachedTransform.gameObject, 0.15f, originSize);
-		tweenToLarger.method = UITweener.Method.EaseInOut;
+		TweenScale tweenToOrigin  = TweenScale.Begin(_scale.cachedTransform.gameObject, 0.15f, originSize);
+		tweenToOrigin.method = UITweener.Method.EaseInOut;
 	}
 	private bool removeTimeBombCountdownEnded()
 	{

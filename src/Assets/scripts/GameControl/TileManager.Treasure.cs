@@ -29,7 +29,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		}
 		
 		Tile target = null;
-		string des = null;
+		string targetKey = null;
 		
 		while (true) {
 			int randomIndex = UnityEngine.Random.Range(0, objects.Count);
@@ -39,8 +39,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				continue;
 			}
 			
-			des = makeHashKey(target.getRow(), target.getCol());
-			if (!treasureOpenerDic.ContainsKey(des)) {
+			targetKey = makeHashKey(target.getRow(), target.getCol());
+			if (!treasureOpenerDic.ContainsKey(targetKey)) {
 				break;
 			}
 		}
@@ -50,14 +50,14 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			return;
 		}
 		
-		ETileType t2 = data.randomTileType;
+		ETileType destType = data.randomTileType;
 		string src = null;
 		
-		if ((int)t2 > 100 && (int)t2 < 201) {
-			src = TileObsSprite.obsSrc(t2);
+		if ((int)destType > 100 && (int)destType < 201) {
+			src = TileObsSprite.obsSrc(destType);
 		}
 		else {
-			src = TileSprite.GetTileSpriteName(t2);
+			src = TileSprite.GetTileSpriteName(destType);
 		}
 		
 		UISprite sp2 = NGUITools.AddSprite(tileBoard, atlas, "chest_box_open");
@@ -71,11 +71,11 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		sp2.transform.localPosition = _t.transform.localPosition;
 		sp2.depth = 27;
 		
-		TweenSize smaller = TweenSize.Begin(sp2, 0.36f, (int)(w * 1.5f), (int)(h * 1.5f));
-		smaller.steeperCurves = true;
-		smaller.method = UITweener.Method.EaseIn;
-		smaller.callWhenFinished = "treasureOpenBiggerEnded";
-		smaller.eventReceiver = this.gameObject;
+		TweenSize bigger = TweenSize.Begin(sp2, 0.36f, (int)(w * 1.5f), (int)(h * 1.5f));
+		bigger.steeperCurves = true;
+		bigger.method = UITweener.Method.EaseIn;
+		bigger.callWhenFinished = "treasureOpenBiggerEnded";
+		bigger.eventReceiver = this.gameObject;
 		
 		UISprite sp = NGUITools.AddSprite(tileBoard, atlas, src);
 		sp.MakePixelPerfect();
@@ -87,10 +87,10 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		
 		opener.row = target.getRow();
 		opener.col = target.getCol();
-		opener.destType = t2;
+		opener.destType = destType;
 		opener.status = ETreasureOpenerStatus.Made;
 		
-		treasureOpenerDic.Add(des, opener);
+		treasureOpenerDic.Add(targetKey, opener);
 		
 		this.Invoke("treasureSpriteMoveStart", sp, 0.25f);
 		

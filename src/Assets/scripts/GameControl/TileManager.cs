@@ -951,18 +951,18 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 
     Tile tileCanMoveDownInUpperArea(int _row, int _col, EMovingDirection _dir) // 중력 방향의 반대를 더듬으면서 움직일 수 있는 타일이 있는지를 반환한다.
     {
-        int _var = (_dir == EMovingDirection.Horizontal) ? _row : _col;
+        int _start = (_dir == EMovingDirection.Horizontal) ? _row : _col;
         int _limit = -1;
         if (xGravityValue < 0)
             _limit = maxRow;
         if (yGravityValue < 0)
             _limit = maxCol;
 
-        int _row2 = _var;
-        while (_row2 != _limit)
+        int _linePos = _start;
+        while (_linePos != _limit)
         {
-            int _row1 = (_dir == EMovingDirection.Horizontal) ? _row2 : _row;
-            int _col1 = (_dir == EMovingDirection.Horizontal) ? _col : _row2;
+            int _row1 = (_dir == EMovingDirection.Horizontal) ? _linePos : _row;
+            int _col1 = (_dir == EMovingDirection.Horizontal) ? _col : _linePos;
 
             Tile _t = tileCanMoveDown(_row1, _col1);
             if (_t != null)
@@ -970,7 +970,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
                 return _t;
             }
 
-            _row2 -= (xGravityValue + yGravityValue);
+            _linePos -= (xGravityValue + yGravityValue);
         }
 
         return null;
@@ -1292,14 +1292,14 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
                 }
                 else
                 {
-                    int _checkRow1 = _targetRow - xGravityValue;
-                    int _checkRow2 = _targetCol - yGravityValue;
-                    if (tileCanMoveDown(_checkRow1, _checkRow2) != null)
+                    int _upperRow = _targetRow - xGravityValue;
+                    int _upperCol = _targetCol - yGravityValue;
+                    if (tileCanMoveDown(_upperRow, _upperCol) != null)
                     {
                         continue;
                     }
 
-                    bool _var = true;
+                    bool _upperLineOpen = true;
 
                     int _limit = -1;
                     if (xGravityValue < 0)
@@ -1307,27 +1307,27 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
                     if (yGravityValue < 0)
                         _limit = maxCol;
 
-                    int _minDelta = (gravityMovingDirection == EMovingDirection.Vertical) ? _checkRow2 : _checkRow1;
+                    int _minDelta = (gravityMovingDirection == EMovingDirection.Vertical) ? _upperCol : _upperRow;
                     int _delta = _minDelta;
                     while (_delta != _limit)
                     {
                         if (_minDelta * (xGravityValue + yGravityValue) <= _limit * (xGravityValue + yGravityValue))
                             break;
 
-                        int _checkRow = (gravityMovingDirection == EMovingDirection.Horizontal) ? _delta : _checkRow1;
-                        int _checkCol = (gravityMovingDirection == EMovingDirection.Vertical) ? _delta : _checkRow2;
+                        int _checkRow = (gravityMovingDirection == EMovingDirection.Horizontal) ? _delta : _upperRow;
+                        int _checkCol = (gravityMovingDirection == EMovingDirection.Vertical) ? _delta : _upperCol;
 
                         ETileStatus ts = tileStatus(_checkRow, _checkCol);
                         if (ts <= ETileStatus.Boundary)
                         {
-                            _var = false;
+                            _upperLineOpen = false;
                             break;
                         }
 
                         _delta -= (xGravityValue + yGravityValue);
                     }
 
-                    if (_var)
+                    if (_upperLineOpen)
                     {
                         continue;
                     }
