@@ -504,8 +504,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 					targetTile = tileTable[hashKey];
 					
 					if (targetTile.getTileType() == ETileType.Normal || 
-					    ((int)targetTile.getTileType() > (int)ETileType.ItemBoxMin &&
-					 (int)targetTile.getTileType() < (int)ETileType.ItemBoxMax))
+					    (targetTile.getTileType() > ETileType.ItemBoxMin &&
+					 targetTile.getTileType() < ETileType.ItemBoxMax))
 					{
 						targetTile.BlockID = _data.marbleID;
 						break;
@@ -943,7 +943,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				if ((int)tileStatus(r, u) >=0 && tileTable.ContainsKey(hashKey))
 				{
 					Tile t = tileTable[hashKey];
-					if (t.isTileCanBeMoveDown && ((int)t.getTileType() == (int)ETileType.Normal || _bombShuffle))
+					if (t.isTileCanBeMoveDown && (t.getTileType() == ETileType.Normal || _bombShuffle))
 					{
 						targets.Add(t);
 					}

@@ -449,7 +449,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			for (int col = 0; col < maxCol; col++)
 			{
 				int index = col * maxRow + row;
-				if ((int)list[index] >= (int)ETileType.TypeOf_NormalTile || list[index] == ETileType.EmptyOnStart)
+				if (list[index] >= ETileType.TypeOf_NormalTile || list[index] == ETileType.EmptyOnStart)
 				{
 					if (col > maxColList[row])
 					{
@@ -583,8 +583,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	private void makeNewComboExplosive()
 	{
 		ETileType explosiveType = GameManager.Instance.currentExplosiveType;
-		if ((int)explosiveType > (int)ETileType.BombRocket_Horizontal &&
-			(int)explosiveType < (int)ETileType.BombBox_9x9 &&
+		if (explosiveType > ETileType.BombRocket_Horizontal &&
+			explosiveType < ETileType.BombBox_9x9 &&
 			newbieTileList.Count > 0)
 		{
 			int index = UnityEngine.Random.Range(0, newbieTileList.Count);

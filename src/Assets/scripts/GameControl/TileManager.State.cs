@@ -136,7 +136,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			{
 				tileStatusTable[row, col] = ETileStatus.Normal;
 			}
-			else if ((int)type >= (int)ETileType.TypeOf_NormalTile)
+			else if (type >= ETileType.TypeOf_NormalTile)
 			{
 				tileStatusTable[row, col] = ETileStatus.Normal;
 				Tile t = makeOneTile(row, col, true);

@@ -548,7 +548,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		tileMatchMakerList.Clear();
 		List<Tile> matchableTileList = null;
 		
-		int countToMatch	= (int)( maxCol * maxRow);
+		int countToMatch	= maxCol * maxRow;
 		
 		for( EMovingDirection dir = EMovingDirection.Horizontal ; dir < EMovingDirection.Both; dir++)
 		{
@@ -563,13 +563,13 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				
 				if( dir == EMovingDirection.Horizontal)
 				{
-					row = (int)( i % maxRow);
-					col = (int)( i / maxRow);
+					row = i % maxRow;
+					col = i / maxRow;
 				}
 				else if( dir == EMovingDirection.Vertical)
 				{
-					row = (int)( i / maxCol);
-					col = (int)( i % maxCol);
+					row = i / maxCol;
+					col = i % maxCol;
 				}
 				
 				if( dir == EMovingDirection.Horizontal) {
@@ -692,7 +692,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			}
 			else
 			{
-				int multipliedScore = ( (int)GameDataManager.scoreManager.score( toAdd) * (GameManager.Instance.phaseCount + 1) );
+				int multipliedScore = ( GameDataManager.scoreManager.score( toAdd) * (GameManager.Instance.phaseCount + 1) );
 				pushScore( tileMatchMaker.bombTile, multipliedScore);
 
 				bool isMatchedTileExist = false;

@@ -101,8 +101,8 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		UIWidget sp1 = _bigger.cachedWidget;
 		
 		if (sp1 != null) {
-			int w = (int)((float)sp1.width * 0.667f);
-			int h = (int)((float)sp1.height * 0.667f);
+			int w = (int)(sp1.width * 0.667f);
+			int h = (int)(sp1.height * 0.667f);
 			
 			TweenSize shrinker = TweenSize.Begin(sp1, 0.36f, w, h);
 			shrinker.steeperCurves = true;

@@ -138,7 +138,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
                 }
                 else
                 {
-                    float delay = (float)phase * 0.05f;
+                    float delay = phase * 0.05f;
                     setIsAimedDelay(aimed, aimingType, isComboAction, decayTileAimed, delay);
                 }
             }
