@@ -10,7 +10,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		if (_row >= maxRow) return 0;
 		if (_col < 0) return 0;
 		if (_col >= maxCol) return 0;
-		if ((int)tileStatus(_row, _col) < 0) return 0;
+		if (tileStatus(_row, _col) < ETileStatus.Normal) return 0;
 		return portalTable[_row, _col];
 	}
 	private Tile findUpperTile(int _row, int _col, int _xDelta, int _yDelta)
@@ -632,7 +632,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			for (int j = 0; j < maxRow; j++)
 			{
 				ETileStatus t = tileStatus(j, maxCol - i - 1);
-				if ((int)t < 0)
+				if (t < ETileStatus.Normal)
 				{
 					r += "x";
 					continue;
@@ -940,7 +940,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			for (int r = 0; r < maxRow; r++)
 			{
 				string hashKey = makeHashKey(r, u);
-				if ((int)tileStatus(r, u) >=0 && tileTable.ContainsKey(hashKey))
+				if (tileStatus(r, u) >= ETileStatus.Normal && tileTable.ContainsKey(hashKey))
 				{
 					Tile t = tileTable[hashKey];
 					if (t.isTileCanBeMoveDown && (t.getTileType() == ETileType.Normal || _bombShuffle))
@@ -949,7 +949,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 					}
 					else
 					{
-						if ((int)tileStatus(r, u) > 0)
+						if (tileStatus(r, u) > ETileStatus.Normal)
 						{
 							CGLog.Error("ERROR SITUATION");
 						}

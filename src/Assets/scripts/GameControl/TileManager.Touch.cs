@@ -942,7 +942,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			return false;
 		}
 		
-		if( (int)_t.getTileColor() > 6 )
+		if( _t.getTileColor() > ETileColor.Rainbow )
 		{
 			return false;
 		}

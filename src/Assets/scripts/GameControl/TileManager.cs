@@ -885,7 +885,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			for (int row = 0; row < maxRow; row++)
 			{
 				ETileStatus _s = tileStatus(row, col);
-				if (_s > 0)
+				if (_s > ETileStatus.Normal)
 				{
 					string _key = makeHashKey(row, col);
 					if (tileTable.ContainsKey(_key))
