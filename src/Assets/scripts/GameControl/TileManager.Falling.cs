@@ -109,9 +109,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		
 		if (t != null) return false;
 		
-		bool b = isEmpty(_row, _col);
-		
-		if (b)
+		if (isEmpty(_row, _col))
 			return false;
 		
 		return true;

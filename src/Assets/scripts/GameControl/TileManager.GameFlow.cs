@@ -57,9 +57,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 
 	int randomNearIndex(int _key)
 	{
-		int key = _key % 4;
-
-		switch (key)
+		switch (_key % 4)
 		{
 			case 0:	return -1;		// 0 : Row -1
 			case 1:	return 0;		// 1 : Col +1

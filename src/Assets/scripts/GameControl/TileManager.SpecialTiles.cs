@@ -262,8 +262,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			int begin = bRow ? (int)ETileType.BombRocket_Horizontal : (int)ETileType.BombRocket_Vertical;
 			int end = bRow ? (int)ETileType.Bomb3x3 : (int)ETileType.BombBox_9x9;
 			int tileInt = UnityEngine.Random.Range(begin, end);
-			ETileType type = (ETileType)tileInt;
-			return type;
+			return (ETileType)tileInt;
 		}
 	}
 	#endregion
@@ -473,8 +472,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 	}
 	private string makeHashKey(int _row, int _col)
 	{
-		string hash = _row.ToString() + "," + _col.ToString();
-		return hash;
+		return _row.ToString() + "," + _col.ToString();
 	}
 	private string makeHashKey(int _index)
 	{

@@ -251,9 +251,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 			return null;
 		}
 		
-		Tile	willSwitchTile = tileTable[ hashKeyWillSwitch];
-		
-		return willSwitchTile;
+		return tileTable[ hashKeyWillSwitch];
 	}
 
 

@@ -702,8 +702,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
         }
         else if (_t.getTileType() == ETileType.Mirror_Target)
         {
-            int _score = 7777;
-            pushScore(_t, _score);
+            pushScore(_t, 7777);
             isRemoved = false;
         }
         else if (_tileType == ETileType.Treasure)
@@ -1071,8 +1070,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
         // 재귀 대상이 되는 타일
         Tile _t2 = _t;
 
-        int _row = 2;
-        int d = (!_isNewTile) ? 0 : _row; // if newTile, start 2
+        int d = (!_isNewTile) ? 0 : 2; // if newTile, start 2
 		
         int lineEdge = -100;
 		
