@@ -191,25 +191,25 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 		
 		if (removedTileList != null && removedTileList.Count > 0)
 		{
-			Tile recyledTile = removedTileList[0];
+			Tile recycledTile = removedTileList[0];
 			
-			removedTileList.Remove(recyledTile);
+			removedTileList.Remove(recycledTile);
 			
 			if (_addToDic)
 			{
 				string key = makeHashKey(_row, _col);
 				if (!tileTable.ContainsKey(key))
 				{
-					recyledTile.SetTilePosition(_row, _col);
-					tileTable.Add(key, recyledTile);
+					recycledTile.SetTilePosition(_row, _col);
+					tileTable.Add(key, recycledTile);
 					
-					newbieTileList.Add(recyledTile);
+					newbieTileList.Add(recycledTile);
 				}
 			}
 			else
-				recyledTile.SetTilePosition(_row, _col);
+				recycledTile.SetTilePosition(_row, _col);
 			
-			newTile = recyledTile;
+			newTile = recycledTile;
 		}
 		else
 			newTile = makeOneTile(_row, _col, _addToDic);

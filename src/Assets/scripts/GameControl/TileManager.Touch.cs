@@ -6,7 +6,7 @@ using System;
 
 public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 {
-	#region veriables
+	#region variables
 
 	private bool bonusTurnActivated
 	{
