@@ -74,7 +74,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J17_OpeningShowsTheGoalAndMovesAndBuildsTheStageBoardWithThePreGameBomb()
+	public void OpeningShowsTheGoalAndMovesAndBuildsTheStageBoardWithThePreGameBomb()
 	{
 		Play(6, EItemType.BGame_M4);
 		GameStartBar bar = Find<GameEndingManager>().startBar;
@@ -110,7 +110,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J18_SwapMatchesAndScoresFromTheTableFourMakeABombWithItsTipAndNoMatchGoesBack()
+	public void SwapMatchesAndScoresFromTheTableFourMakeABombWithItsTipAndNoMatchGoesBack()
 	{
 		Play(6);
 		UILabel moves = Find<GameSceneUIManager>().limitLabel;
@@ -202,7 +202,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J19_EachBombAimsItsShapeAndFiringRemovesItScoresAndShakesTheScreen()
+	public void EachBombAimsItsShapeAndFiringRemovesItScoresAndShakesTheScreen()
 	{
 		Play(6, EItemType.BGame_M4, EItemType.BGame_M5, EItemType.BGame_M6);
 		// the crosshair let go on the bomb itself: no shot, no move
@@ -223,7 +223,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J25_GoalReachedFiresTheEndingBombsAndTheResultSavesBestScoreProgressAndCoins()
+	public void GoalReachedFiresTheEndingBombsAndTheResultSavesBestScoreProgressAndCoins()
 	{
 		Play(18);
 		int coins = UserDataManager.Instance.money;
@@ -268,7 +268,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J25_FailedResultsRetryStartsANewGameAndAWonResultsMapButtonGivesTheUncollectedCoins()
+	public void FailedResultsRetryStartsANewGameAndAWonResultsMapButtonGivesTheUncollectedCoins()
 	{
 		Play(6);
 		int hearts = UserDataManager.Instance.currentHeart;
@@ -297,7 +297,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J25_AGoalReachedWhileANewBombsTipIsOpenEndsAfterItsOK()
+	public void AGoalReachedWhileANewBombsTipIsOpenEndsAfterItsOK()
 	{
 		// four lined up: the line bomb's tip holds the board when the last dwarf's count lands (as a goal's flying target does after the turn)
 		Play(18);
@@ -316,7 +316,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J22_TheLastMoveOnTheBoardWithTheMissionUndoneFailsTheStage()
+	public void TheLastMoveOnTheBoardWithTheMissionUndoneFailsTheStage()
 	{
 		Play(6);
 		Assert.Equal(EGameSuccessType.AchieveMission, GameManager.mapData.firstSuccessType);
@@ -337,7 +337,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J22_EachGoalReachedWinsAtOnce()
+	public void EachGoalReachedWinsAtOnce()
 	{
 		// the goal counters as the board moves them (MechanicsTests): the last shadow, mission tile, marble or mirror ends the game won
 		Dictionary<int, System.Action> goals = new Dictionary<int, System.Action> {
@@ -359,7 +359,7 @@ public class GameJobsTests
 	}
 
 	[Fact]
-	public void J20_IdleBoardHintsAPossibleMatchNoMoveLeftShufflesFiveShufflesEndTheGame()
+	public void IdleBoardHintsAPossibleMatchNoMoveLeftShufflesFiveShufflesEndTheGame()
 	{
 		Play(6);
 		GameObject sample = GameSceneEffectManager.Instance.hintEffect.gameObject;

@@ -18,7 +18,7 @@ public class ItemJobsTests
 	static string Oks(int n) { return string.Concat(Enumerable.Repeat("click okButton;wait 1.8;", n)); }
 
 	[Fact]
-	public void J23_InGameItemsOfTheTableAreReadiedUsedAndTheirCountsSaved()
+	public void InGameItemsOfTheTableAreReadiedUsedAndTheirCountsSaved()
 	{
 		SelectStage(5, "INDEX:5/1-6");
 		// each newly unlocked item pops up once and gives one free: four on the map, four in the game
@@ -105,7 +105,7 @@ public class ItemJobsTests
 	}
 
 	[Fact]
-	public void J26_TutorialLayersInOrderAndTheGuidedMoveOnlyAllowsTheShownTiles()
+	public void TutorialLayersInOrderAndTheGuidedMoveOnlyAllowsTheShownTiles()
 	{
 		// stage 1-1 on a new save: dialogue (game paused), the guide with its dialogue, the last dialogue
 		Fresh();
@@ -147,7 +147,7 @@ public class ItemJobsTests
 	}
 
 	[Fact]
-	public void J24_ContinueOfferCountsDownPaidContinuesWithTimeAndBonusBombUnpaidFails()
+	public void ContinueOfferCountsDownPaidContinuesWithTimeAndBonusBombUnpaidFails()
 	{
 		// stage 1-9 has 90 seconds; its clock runs out
 		SelectStage(8, "INDEX:8/1-9");
@@ -207,7 +207,7 @@ public class ItemJobsTests
 	}
 
 	[Fact]
-	public void J27_BackKeyClosesTheTopPopupThenTakesTheOptionMenusExit()
+	public void BackKeyClosesTheTopPopupThenTakesTheOptionMenusExit()
 	{
 		Fresh();
 		Engine.Run(6f);

@@ -15,7 +15,7 @@ public class MapJobsTests
 	}
 
 	[Fact]
-	public void J3_MapLaysOutStagesWithStarsLockTorchClockTicketAndScrollsByDrag()
+	public void MapLaysOutStagesWithStarsLockTorchClockTicketAndScrollsByDrag()
 	{
 		Map(() => {
 			UserDataManager.Instance.saveScore(0, GameDataManager.Instance.getMapData(0).getScoreLimit(2));
@@ -54,7 +54,7 @@ public class MapJobsTests
 	}
 
 	[Fact]
-	public void J4_TappedStageReadiesTheGameWithStartAndRankPopupsThatBackAndCancelClose()
+	public void TappedStageReadiesTheGameWithStartAndRankPopupsThatBackAndCancelClose()
 	{
 		Map(() => {
 			UserDataManager.Instance.saveScore(0, GameDataManager.Instance.getMapData(0).getScoreLimit(1));
@@ -93,7 +93,7 @@ public class MapJobsTests
 	}
 
 	[Fact]
-	public void J5_StartSpendsAHeartAndLoadsTheGameOrOpensTheStaminaPopupWhenHeartsAreOut()
+	public void StartSpendsAHeartAndLoadsTheGameOrOpensTheStaminaPopupWhenHeartsAreOut()
 	{
 		MapWithBonusTaken();
 		UserDataManager user = UserDataManager.Instance;
@@ -114,7 +114,7 @@ public class MapJobsTests
 	}
 
 	[Fact]
-	public void J6_HeartHudCountsDownAndGetsAHeartBackPerChargeTimeUntilFull()
+	public void HeartHudCountsDownAndGetsAHeartBackPerChargeTimeUntilFull()
 	{
 		MapWithBonusTaken();
 		UserDataManager user = UserDataManager.Instance;
@@ -141,7 +141,7 @@ public class MapJobsTests
 	}
 
 	[Fact]
-	public void J7_StaminaPopupShowsTheTimerAndAnUnpaidRefillGivesNothing()
+	public void StaminaPopupShowsTheTimerAndAnUnpaidRefillGivesNothing()
 	{
 		MapWithBonusTaken();
 		UserDataManager user = UserDataManager.Instance;

@@ -8,7 +8,7 @@ using static GameStart;
 public class MapShopJobsTests
 {
 	[Fact]
-	public void J8_CoinHudOpensTheGemShopPricedByTheStoreAndOnlyAPaidAnswerAddsCoins()
+	public void CoinHudOpensTheGemShopPricedByTheStoreAndOnlyAPaidAnswerAddsCoins()
 	{
 		Map();
 		Run("click CoinManager; wait 1");
@@ -38,7 +38,7 @@ public class MapShopJobsTests
 	}
 
 	[Fact]
-	public void J9_UnlockedItemsAreGivenOnceStockedByTapAndBoughtWithCoins()
+	public void UnlockedItemsAreGivenOnceStockedByTapAndBoughtWithCoins()
 	{
 		Map();
 		UserDataManager user = UserDataManager.Instance;
@@ -67,7 +67,7 @@ public class MapShopJobsTests
 	}
 
 	[Fact]
-	public void J10_ReachedChapterTicketIsBoughtWithCoinsAndShowsItsStory()
+	public void ReachedChapterTicketIsBoughtWithCoinsAndShowsItsStory()
 	{
 		Map(() => GameDataManager.Instance.saveIndex(14, true));
 		// stage 15 waits behind the ticket: a tap on it opens nothing
@@ -114,7 +114,7 @@ public class MapShopJobsTests
 	}
 
 	[Fact]
-	public void J11_DailyBonusGivesTodaysRewardAdvancesTheDayThenCountsDown()
+	public void DailyBonusGivesTodaysRewardAdvancesTheDayThenCountsDown()
 	{
 		Map();
 		DailyBonusCell[] cells = Find<DailyBonusPopup>().popupObject.GetComponentsInChildren<DailyBonusCell>();
@@ -149,7 +149,7 @@ public class MapShopJobsTests
 	}
 
 	[Fact]
-	public void J12_WickedStageStartsOnlyOnceEveryFriendSlotIsInvited()
+	public void WickedStageStartsOnlyOnceEveryFriendSlotIsInvited()
 	{
 		Map(() => GameDataManager.Instance.saveIndex(4, true));
 		WickedStageSelectButton select = Find<WickedStageSelectButton>();
@@ -191,7 +191,7 @@ public class MapShopJobsTests
 	}
 
 	[Fact]
-	public void J13_ReviewAndEventPopupsOnTheWayNoticesAndHuds()
+	public void ReviewAndEventPopupsOnTheWayNoticesAndHuds()
 	{
 		Map();
 		Run("call dbCellSample(Clone) getButtonClicked; wait 2");

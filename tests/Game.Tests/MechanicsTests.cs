@@ -69,7 +69,7 @@ public class MechanicsTests
 	}
 
 	[Fact]
-	public void J21_MatchesBreakWireRockCrystalShadowsShotsFreeDwarfsChestsOpen()
+	public void MatchesBreakWireRockCrystalShadowsShotsFreeDwarfsChestsOpen()
 	{
 		Play(3);
 		Assert.Equal(7, Count(ETileType.Wire));
@@ -128,7 +128,7 @@ public class MechanicsTests
 	}
 
 	[Fact]
-	public void J21_AtTurnEndVirusSpreadsAndTimeBombsCountDownToGameOver()
+	public void AtTurnEndVirusSpreadsAndTimeBombsCountDownToGameOver()
 	{
 		Play(8);
 		Assert.Equal(5, Count(ETileType.Virus, ETileType.WeakVirus));
@@ -160,7 +160,7 @@ public class MechanicsTests
 	}
 
 	[Fact]
-	public void J21_GravityTurnsAfterMovesPortalsPassTilesAndBasketsCollectMarbles()
+	public void GravityTurnsAfterMovesPortalsPassTilesAndBasketsCollectMarbles()
 	{
 		Play(12);
 		GravityManager gravity = Find<GravityManager>();
@@ -215,7 +215,7 @@ public class MechanicsTests
 	}
 
 	[Fact]
-	public void J21_MirrorsBreakAndMoveAndTheBossDecaysBlocks()
+	public void MirrorsBreakAndMoveAndTheBossDecaysBlocks()
 	{
 		Play(13);
 		Assert.Equal("6", Label(EGameSuccessType.BreakMirror));

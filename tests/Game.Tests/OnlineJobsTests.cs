@@ -9,7 +9,7 @@ using static GameStart;
 public class OnlineJobsTests
 {
 	[Fact]
-	public void J28_FacebookLoginMakesMeAndServerFriendsBuddiesWithPicturesOnTheMap()
+	public void FacebookLoginMakesMeAndServerFriendsBuddiesWithPicturesOnTheMap()
 	{
 		Map();
 		try {
@@ -60,7 +60,7 @@ public class OnlineJobsTests
 	}
 
 	[Fact]
-	public void J29_AccessMergesServerAndLocalStageScoresAndTheRankPopupListsFriends()
+	public void AccessMergesServerAndLocalStageScoresAndTheRankPopupListsFriends()
 	{
 		Map();
 		UserDataManager.Instance.saveScore(0, 900);
@@ -96,7 +96,7 @@ public class OnlineJobsTests
 	}
 
 	[Fact]
-	public void J30_StartSchedulesRetentionPushesAndPauseInAGameSchedulesTheHeartPush()
+	public void StartSchedulesRetentionPushesAndPauseInAGameSchedulesTheHeartPush()
 	{
 		AndroidNotificationManager.calls.Clear();
 		FlurryAgent.calls.Clear();

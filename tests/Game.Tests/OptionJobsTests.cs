@@ -17,7 +17,7 @@ public class OptionJobsTests
 	}
 
 	[Fact]
-	public void J14_OptionMenuSavesTogglesPagesTipsAndExitsPerScene()
+	public void OptionMenuSavesTogglesPagesTipsAndExitsPerScene()
 	{
 		Fresh();
 		Engine.Run(5f);
@@ -70,7 +70,7 @@ public class OptionJobsTests
 	}
 
 	[Fact]
-	public void J15_AchievementsShowProgressAndGiveAClearedStepsRewardOnce()
+	public void AchievementsShowProgressAndGiveAClearedStepsRewardOnce()
 	{
 		Fresh();
 		Engine.Run(5f);
@@ -114,7 +114,7 @@ public class OptionJobsTests
 	}
 
 	[Fact]
-	public void J16_LeaderboardSortsFriendsByStarsAndIsRebuiltOnLoginAndLogout()
+	public void LeaderboardSortsFriendsByStarsAndIsRebuiltOnLoginAndLogout()
 	{
 		Fresh();
 		Engine.Run(5f);
@@ -137,7 +137,7 @@ public class OptionJobsTests
 	}
 
 	[Fact]
-	public void J31_EverythingSavedIsBackAfterARestartWithTheHeartsChargedMeanwhile()
+	public void EverythingSavedIsBackAfterARestartWithTheHeartsChargedMeanwhile()
 	{
 		Fresh();
 		Engine.Run(5f);
@@ -188,7 +188,7 @@ public class OptionJobsTests
 	}
 
 	[Fact]
-	public void J32_DebugButtonsResetAndRefreshWhatTheySay()
+	public void DebugButtonsResetAndRefreshWhatTheySay()
 	{
 		Fresh();
 		Engine.Run(5f);

@@ -8,7 +8,7 @@ using static GameStart;
 public class StartTests
 {
 	[Fact]
-	public void J1_StartLoadsTablesCreatesSaveChecksVersionAndFadesIn()
+	public void StartLoadsTablesCreatesSaveChecksVersionAndFadesIn()
 	{
 		StringWriter log = new StringWriter();
 		TextWriter err = Console.Error;
@@ -35,7 +35,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J2_StartButtonFadesOutAndLoadsMap()
+	public void StartButtonFadesOutAndLoadsMap()
 	{
 		Fresh();
 		Engine.Run(6f);
