@@ -4,7 +4,7 @@ using Xunit;
 using static GameStart;
 
 [Collection("game")]
-public class ItemJobsTests
+public class ItemTests
 {
 	// a fresh save whose progress reached the stage (the game's save API), then the map's stage button
 	static void SelectStage(int index, string button)

@@ -6,7 +6,7 @@ using Xunit;
 using static GameStart;
 
 [Collection("game")]
-public class OptionJobsTests
+public class OptionTests
 {
 	// a move the board offers, swiped on the screen as a finger would
 	static void PlayOneMove()

@@ -5,7 +5,7 @@ using Xunit;
 using static GameStart;
 
 [Collection("game")]
-public class GameJobsTests
+public class GameTests
 {
 	// a stage started, the board settled and the stage's tutorial dialogue closed
 	static void Play(int stage, params EItemType[] stocked)

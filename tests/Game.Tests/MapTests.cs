@@ -4,7 +4,7 @@ using Xunit;
 using static GameStart;
 
 [Collection("game")]
-public class MapJobsTests
+public class MapTests
 {
 	static MapSelectButton Button(int index) { return Find<MapPlateDraggable>().GetComponentsInChildren<MapSelectButton>().First(b => b.mapData.getIndex() == index); }
 

@@ -5,7 +5,7 @@ using Xunit;
 using static GameStart;
 
 [Collection("game")]
-public class MapShopJobsTests
+public class MapShopTests
 {
 	[Fact]
 	public void CoinHudOpensTheGemShopPricedByTheStoreAndOnlyAPaidAnswerAddsCoins()

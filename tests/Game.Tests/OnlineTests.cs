@@ -6,7 +6,7 @@ using Xunit;
 using static GameStart;
 
 [Collection("game")]
-public class OnlineJobsTests
+public class OnlineTests
 {
 	[Fact]
 	public void FacebookLoginMakesMeAndServerFriendsBuddiesWithPicturesOnTheMap()
