@@ -7,7 +7,7 @@ public static class NGUITools
 	// an instance of prefab under parent, at the parent's origin
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = (GameObject)Object.Instantiate(prefab);
+		GameObject go = Object.Instantiate(prefab);
 		Attach(parent, go);
 		return go;
 	}
