@@ -458,7 +458,7 @@ namespace UnityEngine
 		internal static Object Clone(Object o, Vector3? pos, Quaternion? rot)
 		{
 			GameObject src = o as GameObject ?? (o as Component)?.gameObject;
-			if (src == null) { Object copy = o.Copy(); return copy; }
+			if (src == null) return o.Copy();
 			var map = new Dictionary<Object, Object>();
 			bool asset = sBuildingAsset;
 			sBuildingAsset = false;

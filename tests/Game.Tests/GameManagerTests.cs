@@ -71,8 +71,7 @@ public class GameManagerTests
 	{
 		Start(1, 7);
 		GameManager gm = GameManager.Instance;
-		GameObject go = Engine.Create("Target", typeof(GameSceneTargetObject));
-		GameSceneTargetObject target = go.GetComponent<GameSceneTargetObject>();
+		GameSceneTargetObject target = Engine.Create("Target", typeof(GameSceneTargetObject)).GetComponent<GameSceneTargetObject>();
 		target.successTargetType = EGameSuccessType.ShootDwarf;
 		target.targetEnabled = true;
 		Engine.Step();
