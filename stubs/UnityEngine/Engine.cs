@@ -362,7 +362,7 @@ namespace UnityEngine
 			object r = null;
 			try { r = m.Invoke(c, null); }
 			catch (TargetInvocationException e) { Error(e.InnerException, c); }
-			if (r is IEnumerator e2 && c is MonoBehaviour b) Start(b, e2, null);
+			if (r is IEnumerator routine && c is MonoBehaviour b) Start(b, routine, null);
 			return r;
 		}
 
