@@ -362,7 +362,7 @@ namespace UnityEngine
 			object r = null;
 			try { r = m.Invoke(c, null); }
 			catch (TargetInvocationException e) { Error(e.InnerException, c); }
-			if (r is IEnumerator e2 && c is MonoBehaviour b) Start(b, e2, null);
+			if (r is IEnumerator routine && c is MonoBehaviour b) Start(b, routine, null);
 			return r;
 		}
 
@@ -458,7 +458,7 @@ namespace UnityEngine
 		internal static Object Clone(Object o, Vector3? pos, Quaternion? rot)
 		{
 			GameObject src = o as GameObject ?? (o as Component)?.gameObject;
-			if (src == null) { Object copy = o.Copy(); return copy; }
+			if (src == null) return o.Copy();
 			var map = new Dictionary<Object, Object>();
 			bool asset = sBuildingAsset;
 			sBuildingAsset = false;
