@@ -44,16 +44,16 @@ public class PortalObject : MonoBehaviour
 	{
 		Vector3 localPos = Vector3.zero;
 		Vector3 tileSize = GameManager.Instance.GetTileSize();
-		float eularZ = 0f;
+		float eulerZ = 0f;
 		switch(_dir)
 		{
 		case EMovingDirection.Horizontal:
 			localPos.y -= tileSize.x * 0.5f;
-			eularZ = _isOnTop ? 90 : -90;
+			eulerZ = _isOnTop ? 90 : -90;
 			break;
 		case EMovingDirection.Vertical:
 			localPos.y -= tileSize.y * 0.5f;
-			eularZ = _isOnTop ? 180 : 0;
+			eulerZ = _isOnTop ? 180 : 0;
 			break;
 		}
 		
@@ -62,7 +62,7 @@ public class PortalObject : MonoBehaviour
 		portalBackSprite.transform.localPosition = localPos;
 		portalFrontSprite.transform.localPosition = localPos;
 
-		Quaternion q = Quaternion.Euler(new Vector3(0, 0, eularZ));
+		Quaternion q = Quaternion.Euler(new Vector3(0, 0, eulerZ));
 		this.gameObject.transform.localRotation = q;
 	}
 

@@ -28,25 +28,25 @@ public class PushNotificationManager : SceneSingleton<PushNotificationManager>
 		Debug.Log("RegisterForRemoteNotifications");
 
 		SA_Singleton<GoogleCloudMessageService>.instance.addEventListener ("cloud_message_service_registration_failed", OnRegFailed);
-		SA_Singleton<GoogleCloudMessageService>.instance.addEventListener ("cloud_message_service_registration_recived", OnRegstred);
+		SA_Singleton<GoogleCloudMessageService>.instance.addEventListener ("cloud_message_service_registration_recived", OnRegistered);
 		SA_Singleton<GoogleCloudMessageService>.instance.addEventListener ("cloud_message_loaded", OnMessageLoaded);
 
 		SA_Singleton<GoogleCloudMessageService>.instance.InitPushNotifications();
 		SA_Singleton<GoogleCloudMessageService>.instance.RgisterDevice ();
 	}
 	
-	private void OnTokenReived(CEvent e) {
+	private void OnTokenReceived(CEvent e) {
 		
 		IOSNotificationDeviceToken deviceToken = e.data as IOSNotificationDeviceToken;
 		
 		Debug.Log ("OnTokenReived");
 		Debug.Log (deviceToken.tokenString);
-		ISN_Singleton<IOSNotificationController>.instance.removeEventListener ("device_token_received", OnTokenReived);
+		ISN_Singleton<IOSNotificationController>.instance.removeEventListener ("device_token_received", OnTokenReceived);
 		push_token = deviceToken.tokenString;
 		SceneSingleton<NetworkHandler>.Instance.push_token(push_token, SystemInfo.deviceUniqueIdentifier, GameDataManager.GAME_VERSION, networkHandlerOnPushToken);
 	}
 	
-	private void OnRemoteNotificationReived(CEvent e) {
+	private void OnRemoteNotificationReceived(CEvent e) {
 	}
 
 	// ===================== ANDROID CALLBACKS ========================= //
@@ -64,7 +64,7 @@ public class PushNotificationManager : SceneSingleton<PushNotificationManager>
 	}
 
 
-	private void OnRegstred() {
+	private void OnRegistered() {
 
 		push_token = SA_Singleton<GoogleCloudMessageService>.instance.registrationId;
 
