@@ -19,11 +19,11 @@ public class IntroSceneManager : MonoBehaviour {
 		
 		IntroSceneTransformManager.fadeOutEndEvent -= fadeOutEnded;
 		
-		IntroSceneEffectManager _Instance = IntroSceneEffectManager.Instance;
-	    if (_Instance != null)
+		IntroSceneEffectManager effectManager = IntroSceneEffectManager.Instance;
+	    if (effectManager != null)
 	    {
-            _Instance.makeEffectObj(_Instance.objSnow, new Vector3(-100f, 350f, 0f), _Instance.gameObject, false);
-            _Instance.makeEffectObj(_Instance.objSnow2, new Vector3(0f, 350f, 0f), _Instance.gameObject, false);
+            effectManager.makeEffectObj(effectManager.objSnow, new Vector3(-100f, 350f, 0f), effectManager.gameObject, false);
+            effectManager.makeEffectObj(effectManager.objSnow2, new Vector3(0f, 350f, 0f), effectManager.gameObject, false);
             
 	    }
 	}

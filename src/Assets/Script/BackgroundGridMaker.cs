@@ -77,9 +77,9 @@ public class BackgroundGridMaker : MonoBehaviour {
 				UIBasicSprite.Flip cornerFlip = UIBasicSprite.Flip.Nothing;
 				bool addCornerSprite = false;
 				string cornerSprite = string.Empty;
-				string ret2 = findEdgeSrcEx (rowIter, colIter, out cornerSprite, out flip, out cornerFlip, out addCornerSprite);
-				if (string.IsNullOrEmpty(ret2) == false) {
-					UISprite side = makeSprite(rowIter, colIter, ret2, EEdgeDirection.NoDir, 0);
+				string sideSpriteName = findEdgeSrcEx (rowIter, colIter, out cornerSprite, out flip, out cornerFlip, out addCornerSprite);
+				if (string.IsNullOrEmpty(sideSpriteName) == false) {
+					UISprite side = makeSprite(rowIter, colIter, sideSpriteName, EEdgeDirection.NoDir, 0);
 					side.flip = flip;
 				}
 				if (addCornerSprite) {
@@ -733,11 +733,11 @@ public class BackgroundGridMaker : MonoBehaviour {
 			{
 				if (Utility.IsTileExist(curRow, curCol, true) == false)
 				{
-					Vector3 dv = Utility.PositionWithRowNCol(curRow, curCol);
-					dv.x += UnityEngine.Random.Range(-1f*15, 15);
-					dv.y += UnityEngine.Random.Range(-1f*18, 18);
+					Vector3 effectPosition = Utility.PositionWithRowNCol(curRow, curCol);
+					effectPosition.x += UnityEngine.Random.Range(-1f*15, 15);
+					effectPosition.y += UnityEngine.Random.Range(-1f*18, 18);
 					
-					GameObject obj = effectMgr.makeEffectObj(effectMgr.objGameEnding, dv, effectMgr.gameObject, false);
+					GameObject obj = effectMgr.makeEffectObj(effectMgr.objGameEnding, effectPosition, effectMgr.gameObject, false);
 					SceneEffectManager.setObjectLoop(obj, true);
 					successEffectObjList.Add(obj);
 				}
@@ -756,14 +756,14 @@ public class BackgroundGridMaker : MonoBehaviour {
 		foreach (GameObject obj in successEffectObjList) {
 			Vector3 localPos = obj.transform.localPosition;
 			
-			float plusFactor = localPos.x != 0f ? targetSize.x/Mathf.Abs(localPos.x) : 0f;
-			float minusFactor = localPos.y != 0f ? targetSize.y/Mathf.Abs(localPos.y) : 0f;
+			float xFactor = localPos.x != 0f ? targetSize.x/Mathf.Abs(localPos.x) : 0f;
+			float yFactor = localPos.y != 0f ? targetSize.y/Mathf.Abs(localPos.y) : 0f;
 			
-			if (plusFactor > minusFactor) {
-				localPos *= plusFactor;
-			} else if (plusFactor <= minusFactor) {
-				if (minusFactor != 0f)
-					localPos *= minusFactor;
+			if (xFactor > yFactor) {
+				localPos *= xFactor;
+			} else if (xFactor <= yFactor) {
+				if (yFactor != 0f)
+					localPos *= yFactor;
 				else
 					localPos = targetSize;
 			}

@@ -89,8 +89,8 @@ public class ResultPopup : PopupNormalBig
 		LogManager.Log("setPopup 1. stageString set");
 
 		// 자원 표기
-		int ugr = GameManager.Instance.rewardMoney;
-		if(ugr <= 0)
+		int rewardMoney = GameManager.Instance.rewardMoney;
+		if(rewardMoney <= 0)
 		{
 
 				moneyLabel.alpha = 0f;

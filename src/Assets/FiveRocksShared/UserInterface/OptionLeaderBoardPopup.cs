@@ -72,12 +72,12 @@ public class OptionLeaderBoardPopup : PopupNormalBig {
 			buddyObject.transform.localScale = new Vector3(1f, 1f, 1f);
 
 			RankItemCell cell = buddyObject.GetComponent<RankItemCell>();
-			int str_star_count = oneBuddy.total_star_count;
+			int starCount = oneBuddy.total_star_count;
 			if(oneBuddy.isMe == true)
 			{
-				str_star_count = UserDataManager.Instance.totalStarCount;
+				starCount = UserDataManager.Instance.totalStarCount;
 			}
-			cell.initItem(cnt++, oneBuddy.photo_texture, oneBuddy.photo_url, oneBuddy.name, str_star_count, oneBuddy.id);
+			cell.initItem(cnt++, oneBuddy.photo_texture, oneBuddy.photo_url, oneBuddy.name, starCount, oneBuddy.id);
 			
 		}
 

@@ -50,43 +50,43 @@ public class GameSceneTargetManager : MonoBehaviour {
 	private void setTargetSuccessType(EGameSuccessType _type) {
 		targetSuccessType = _type;
 		
-		string folderIngame = "game_ui_target_bar_";
+		string gaugeSpriteName = "game_ui_target_bar_";
 		
 		switch (_type) {
 		case EGameSuccessType.OverScore:
 			maxValue = GameManager.mapData.getScoreLimit(3);
-			folderIngame += "score";
+			gaugeSpriteName += "score";
 			break;
 		case EGameSuccessType.KillEveryMonster:
 			maxValue = GameManager.Instance.getMaxAlienCount();
-			folderIngame += "shadow";
+			gaugeSpriteName += "shadow";
 			break;
 		case EGameSuccessType.AchieveMission:
 			maxValue = GameManager.Instance.maxTotalMissionCount;
-			folderIngame += "mission";
+			gaugeSpriteName += "mission";
 			break;
 		case EGameSuccessType.ShootDwarf:
 			maxValue = GameManager.Instance.reqDwarfCount;
-			folderIngame += "dwarf";
+			gaugeSpriteName += "dwarf";
 			break;
 		case EGameSuccessType.GatherMarble:
 			maxValue = 1; // marble needs one marble
-			folderIngame += "mission";
+			gaugeSpriteName += "mission";
 			break;
 		case EGameSuccessType.BreakMirror:
 			maxValue = GameManager.Instance.maxMirrorCount;
-			folderIngame += "mission";
+			gaugeSpriteName += "mission";
 			break;
 		default:
 			maxValue = 1;
 			break;
 		}
 		
-		CGLog.Normal("GAUGE NAME: " + folderIngame + " / TYPE: " + _type);
+		CGLog.Normal("GAUGE NAME: " + gaugeSpriteName + " / TYPE: " + _type);
 		
 		
-		gaugeSprite.spriteName = folderIngame;
-		gaugeUnderSprite.spriteName = folderIngame;
+		gaugeSprite.spriteName = gaugeSpriteName;
+		gaugeUnderSprite.spriteName = gaugeSpriteName;
 		
 		targetObjectSet.setSuccessType(_type);
 	}
@@ -158,8 +158,8 @@ public class GameSceneTargetManager : MonoBehaviour {
 				+ toBarVector;
 			
 			float distance = Vector3.Distance(_target.transform.localPosition, targetVector);
-			float temp = UnityEngine.Random.Range(0f, 0.25f);
-			float moveTime = distance * 0.0014f + 0.12f + temp;
+			float randomExtraTime = UnityEngine.Random.Range(0f, 0.25f);
+			float moveTime = distance * 0.0014f + 0.12f + randomExtraTime;
 			
 			TweenPosition mover = TweenPosition.Begin(moveEffect, moveTime, targetVector);
 			
@@ -189,9 +189,9 @@ public class GameSceneTargetManager : MonoBehaviour {
 				gm.ShowEffect(gm.targetEffectHit, go.transform.localPosition, 0);
 			}
 			
-			string[] temp = go.name.Split(new char[]{':'});
-			go.name = temp[0];
-			string countString = temp[1];
+			string[] nameParts = go.name.Split(new char[]{':'});
+			go.name = nameParts[0];
+			string countString = nameParts[1];
 			if (int.TryParse(countString, out count) == false || count <= 0) {
 				CGLog.Warning("WRONG VALUE " + countString);
 			}

@@ -35,8 +35,8 @@ public class TileAnimationBigBomb : TileAnimationObject {
 
     // *direction(1|-1) is 아래서부터 찾는지 혹은 위서부터 찾는지. 이것 또한 diretion
     private int findRow(int _col, int _direction) {
-        int whatIsDefault = 1000;
-        int t = (_direction == -1) ? -1 : whatIsDefault;
+        int noRowFound = 1000;
+        int t = (_direction == -1) ? -1 : noRowFound;
 
         foreach (Tile tile in tileDic.Values) {
             if (tile.getCol() == _col) {
@@ -46,7 +46,7 @@ public class TileAnimationBigBomb : TileAnimationObject {
                     t = tile.getRow();
             }
         }
-        if (t == whatIsDefault)
+        if (t == noRowFound)
             t = -1;
         return t;
     }

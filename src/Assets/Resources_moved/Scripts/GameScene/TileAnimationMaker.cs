@@ -115,7 +115,7 @@ public class TileAnimationMaker : MonoBehaviour {
     public void ReadyAnimation (Tile _target, Tile _aiming, bool _readyDecayAnimation) {
         targetTile = _target;
         aimingTile = _aiming;
-        ETileType b1Type = Utility.FindCombineType(targetTile, aimingTile);
+        ETileType combinedType = Utility.FindCombineType(targetTile, aimingTile);
         EAnimatingType aniType = EAnimatingType.NoAnimation;
         DataLogType log = DataLogType.MapBug;
         aimingType = aimingTile.getTileType();
@@ -123,16 +123,16 @@ public class TileAnimationMaker : MonoBehaviour {
         if (_readyDecayAnimation) {
             aniType = EAnimatingType.Decayed;
             scoreType = EScoreAddType.Invalid;
-        } else if (b1Type > 0) {
-            if (b1Type == ETileType.Bomb_Edge) {
+        } else if (combinedType > 0) {
+            if (combinedType == ETileType.Bomb_Edge) {
                 aniType = EAnimatingType.Composition_M4_M5;
                 log = DataLogType.BombCompose45;
                 scoreType = EScoreAddType.ShootM5;
-            } else if (b1Type == ETileType.Bomb_Cross) {
+            } else if (combinedType == ETileType.Bomb_Cross) {
                 aniType = EAnimatingType.Diagonal;
                 log = DataLogType.BombCompose46;
                 scoreType = EScoreAddType.ShootM6;
-            } else if (b1Type == ETileType.Bomb_BigM6) {
+            } else if (combinedType == ETileType.Bomb_BigM6) {
                 aniType = EAnimatingType.Composition_M5_M6;
                 log = DataLogType.BombCompose56;
                 scoreType = EScoreAddType.ShootM6Big;
