@@ -233,7 +233,7 @@ public class ResultPopup : PopupNormalBig
 				
 				mto.targetColor = color;		// 타일 이미지가 정해질 것이다
 				mto.addDepth(60);
-				float xpos = -80f + (float)(missionCellCount++ * 80f);
+				float xpos = -80f + (missionCellCount++ * 80f);
 				float ypos = -40f;
 				mto.transform.localPosition = new Vector3(xpos, ypos, 0f);
 				mto.count = gmc.maxCount - gmc.currentCount;		// 카운트 숫자 채우기

@@ -56,7 +56,7 @@ public class ImageShaker : MonoBehaviour {
 			return;
 		}
 		
-		float time = Mathf.Sqrt((float)currentShakeCount) * 0.045f/ Mathf.Sqrt(mShakeCount);
+		float time = Mathf.Sqrt(currentShakeCount) * 0.045f/ Mathf.Sqrt(mShakeCount);
 		
 		float offsetX = Random.Range(mShakeDistance - mShakeRange, mShakeDistance + mShakeRange);
 		float offsetY = Random.Range(mShakeDistance - mShakeRange, mShakeDistance + mShakeRange);

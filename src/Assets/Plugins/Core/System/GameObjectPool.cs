@@ -56,7 +56,7 @@ public class GameObjectPool {
 		T component = newClone.GetComponent<T>();
 		if( component == null ) {
 			Debug.LogError("is not contain Componet : " + typeof(T));
-			return (T)null;
+			return null;
 		}
 		
 		return component;

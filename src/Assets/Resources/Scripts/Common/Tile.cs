@@ -346,7 +346,7 @@ public class Tile : MonoBehaviour
 		if(!animationActivated){
 			return;
 		}
-		float _nValue = (float)mBombPower;
+		float _nValue = mBombPower;
 		float expandTo = 1.36f * _nValue;
 		float growTime = 0.28f * Mathf.Sqrt(_nValue);
 		

@@ -119,7 +119,7 @@ public class GameSceneTargetObject : MonoBehaviour, IGameManager {
 		
 		int count2 = 0;
 		foreach ( MissionTargetObject val in missionTargetDic.Values ) {
-			float addedX = (float)(count2++) * interval;
+			float addedX = count2++ * interval;
 			
 			Vector3 newPos = originPos;
 			newPos.x += addedX;
