@@ -67,8 +67,7 @@ public class BackgroundGridMaker : MonoBehaviour {
 		for (int colIter = -1; colIter < maxCol + 1; colIter++) {
 			for (int rowIter = -1; rowIter < maxRow + 1; rowIter++) {
 				if (Utility.IsTileExist(rowIter, colIter, true)) {
-					EEdgeDirection tmpKey = EEdgeDirection.NoDir;
-					makeSprite(rowIter, colIter, "grid_bg", tmpKey, 0);
+					makeSprite(rowIter, colIter, "grid_bg", EEdgeDirection.NoDir, 0);
 					continue;
 				}
 
@@ -694,8 +693,7 @@ public class BackgroundGridMaker : MonoBehaviour {
 		UISprite alter = NGUITools.AddSprite(tileBoard, atlas, _name);
 		alter.width = (int)pos.x + 1;
 		alter.height = (int)pos.y + 1;
-		Vector3 origin = Utility.PositionWithRowNCol (_row, _col);
-		alter.transform.localPosition = origin;
+		alter.transform.localPosition = Utility.PositionWithRowNCol (_row, _col);
 		alter.depth = _depth;
 		alter.alpha = maxAlpha;
 		alter.type = UIBasicSprite.Type.Sliced;

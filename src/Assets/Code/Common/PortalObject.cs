@@ -62,8 +62,7 @@ public class PortalObject : MonoBehaviour
 		portalBackSprite.transform.localPosition = localPos;
 		portalFrontSprite.transform.localPosition = localPos;
 
-		Quaternion q = Quaternion.Euler(new Vector3(0, 0, eulerZ));
-		this.gameObject.transform.localRotation = q;
+		this.gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0, 0, eulerZ));
 	}
 
 	public void setIsOut(int _portalID)

@@ -54,14 +54,12 @@ public class ResultPopup : PopupNormalBig
 
 	private void shallowDestroy(GameObject _go)	// 삭제하진 않지만 원점으로부터 너무 멀어져서 보이지 않게 설정
 	{
-		Vector3 oldLocalPosition = _go.transform.localPosition + new Vector3(0f, 2000f, 0f);
-		_go.transform.localPosition = oldLocalPosition;
+		_go.transform.localPosition += new Vector3(0f, 2000f, 0f);
 	}
 
 	private void restoreRemovedObject(GameObject _go)
 	{
-		Vector3 oldLocalPosition = _go.transform.localPosition + new Vector3(0f, -2000f, 0f);
-		_go.transform.localPosition = oldLocalPosition;
+		_go.transform.localPosition += new Vector3(0f, -2000f, 0f);
 	}
 
 	#endregion

@@ -79,9 +79,8 @@ public class NumberLabel : MonoBehaviour {
 		
 		foreach(char data in mText.ToCharArray())
 		{
-			string dataStr = data.ToString();
 			int num = -1;
-			if(int.TryParse(dataStr, out num))
+			if(int.TryParse(data.ToString(), out num))
 			{
 				if(num >= 0 && num < 10)
 				{

@@ -22,14 +22,11 @@ public class OptionPopup : PopupNormalBig
 		bool isPushOn = OptionManager.sharedManager.push;
 
 		string imgNameOff = "option_icon_6";
-		string bgmNameOn  = !isBgmOn ? imgNameOff : "sfx_on";
-		bgmIconSprite.spriteName = bgmNameOn;
+		bgmIconSprite.spriteName = !isBgmOn ? imgNameOff : "sfx_on";
 		
-		string sfxNameOn  = !isSfxOn ? imgNameOff : "bgm_on";
-		sfxIconSprite.spriteName = sfxNameOn;
+		sfxIconSprite.spriteName = !isSfxOn ? imgNameOff : "bgm_on";
 
-		string pushNameOn  = !isPushOn ? imgNameOff : "option_icon_4";
-		pushIconSprite.spriteName = pushNameOn;
+		pushIconSprite.spriteName = !isPushOn ? imgNameOff : "option_icon_4";
 	}
 	
 	public void sfxButtonClicked()
@@ -52,8 +49,7 @@ public class OptionPopup : PopupNormalBig
 	
 	public void creditButtonClicked()
 	{
-		bool b = true;
-		creditObject.SetActive(b);
+		creditObject.SetActive(true);
 	}
 	
 	public void closeButtonClicked()

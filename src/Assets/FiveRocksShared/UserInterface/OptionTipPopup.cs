@@ -27,8 +27,7 @@ public class OptionTipPopup : PopupNormalBig
 			UILocalize localize = buttonLabel.GetComponent<UILocalize>();
 			if(localize != null)
 			{
-				string key = "gotit";
-				localize.key = key;
+				localize.key = "gotit";
 				localize.gameObject.SendMessage("OnLocalize");
 			}
 			else
@@ -41,8 +40,7 @@ public class OptionTipPopup : PopupNormalBig
 		}
 		else
 		{
-			Texture tex = tipTextureList[currentTipIndex];
-			currentTipTexture.mainTexture = tex;
+			currentTipTexture.mainTexture = tipTextureList[currentTipIndex];
 		}
 	}
 	

@@ -19,8 +19,7 @@ public class GameSceneItemToggleButton : MonoBehaviour
 	private void OnClick ()
 	{
 		var localPos = itemPlate.transform.localPosition;
-		var localX = movingPosition - localPos.x;
-		localPos.x = localX;
+		localPos.x = movingPosition - localPos.x;
 
 		var tween1 = TweenPosition.Begin (itemPlate, 0.31f, localPos);
 		tween1.method = UITweener.Method.EaseOut;

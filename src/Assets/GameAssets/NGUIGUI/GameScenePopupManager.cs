@@ -26,8 +26,7 @@ public class GameScenePopupManager : PopupManager {
 			var mgr = UnityEngine.Object.FindObjectOfType(typeof(GameSceneItemUIManager)) as GameSceneItemUIManager;
 			if (mgr != null) {
 				BuyMoreChancePopup popup = _popup as BuyMoreChancePopup;
-				string sendMessage = popup.isItemBought ? "gameContinued" : "gameFailed";
-				mgr.SendMessage(sendMessage);
+				mgr.SendMessage(popup.isItemBought ? "gameContinued" : "gameFailed");
 			}
 		}
 	}

@@ -89,8 +89,7 @@ public class ImageShaker : MonoBehaviour {
 		{
 			float offsetAngle = Random.Range(-mShakeAngleRange, mShakeAngleRange);
 			
-			Quaternion angle = Quaternion.Euler(new Vector3(0f, 0f, offsetAngle));
-			gameObject.transform.localRotation = angle;
+			gameObject.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, offsetAngle));
 		}
 	}
 	

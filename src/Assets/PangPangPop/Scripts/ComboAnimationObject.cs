@@ -26,8 +26,7 @@ public class ComboAnimationObject : MonoBehaviour
     {
         this.explosiveType = _explosiveType;
         
-        string comboImageName = (_phaseCount -1).ToString() + "_combo_text";
-        comboSprite.spriteName = comboImageName;
+        comboSprite.spriteName = (_phaseCount -1).ToString() + "_combo_text";
         auraSprite.alpha = 0f;
         
         string msg = (_phaseCount -1).ToString() + " Combo!";
@@ -49,8 +48,7 @@ public class ComboAnimationObject : MonoBehaviour
     
     private void moveDownEnded()
     {
-        string typeStr = TileSprite.GetTileSpriteName(explosiveType);
-        explosiveSprite.spriteName = typeStr;
+        explosiveSprite.spriteName = TileSprite.GetTileSpriteName(explosiveType);
         explosiveSprite.alpha = 1f;
         
         TweenAlpha ta = TweenAlpha.Begin(auraSprite.gameObject, 0.54f, 1f);

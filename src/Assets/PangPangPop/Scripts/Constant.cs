@@ -42,7 +42,6 @@ public class Constant
 	
 	public Vector2 windowSize()
 	{
-		Vector2 windowSize = new Vector2(480f, 800f);
-		return windowSize;
+		return new Vector2(480f, 800f);
 	}
 }

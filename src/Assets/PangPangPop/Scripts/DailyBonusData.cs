@@ -13,10 +13,8 @@ public class DailyBonusData
     {
         this.mIndex = Utility.XmlParseInt(_n, "index");
         this.mPhase = Utility.XmlParseInt(_n, "phase");
-        int typeInt = Utility.XmlParseInt(_n, "type");
-        mType = (EDailyBonusType)typeInt;
-        int valueInt = Utility.XmlParseInt(_n, "value");
-        this.setRewardValue(mType, valueInt);
+        mType = (EDailyBonusType)Utility.XmlParseInt(_n, "type");
+        this.setRewardValue(mType, Utility.XmlParseInt(_n, "value"));
     }
     
     private void setRewardValue(EDailyBonusType _type, int _value)

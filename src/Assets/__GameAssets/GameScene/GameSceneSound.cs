@@ -80,9 +80,7 @@ public class GameSceneSound : SoundManager {
 	}
 	
 	private float volume(EGameSceneSound _s) {
-		float v = 1f;
-		
-		return v;
+		return 1f;
 	}
 	
 	public void playSound(EGameSceneSound _s) {
@@ -113,10 +111,7 @@ public class GameSceneSound : SoundManager {
 			return;
 		}
 		
-		int clipIndex = (int)_s;
-		AudioClip c = sfxList[clipIndex];
-		
-		this.stopLoopSFX(c);
+		this.stopLoopSFX(sfxList[(int)_s]);
 	}
 	
 	
@@ -156,9 +151,6 @@ public class GameSceneSound : SoundManager {
 	}
 	
 	public void playBGM(EGameSceneBGM _b) {
-		int index = (int)_b;
-		AudioClip c = bgmList[index];
-		
-		playBGM(c);
+		playBGM(bgmList[(int)_b]);
 	}
 }

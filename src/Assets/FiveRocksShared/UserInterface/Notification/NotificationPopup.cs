@@ -56,12 +56,10 @@ public class NotificationPopup : MonoBehaviour
 		foreach(NotificationNode wNode in nodeList)
 		{
 			int i = nodeList.IndexOf(wNode);
-			bool b = (i==nodeIndex);
-			wNode.gameObject.SetActive(b);
+			wNode.gameObject.SetActive(i==nodeIndex);
 		}
 		
-		string text = (nodeIndex+1).ToString() + "/" + nodeList.Count.ToString();
-		notiCountLabel.text = text;
+		notiCountLabel.text = (nodeIndex+1).ToString() + "/" + nodeList.Count.ToString();
 	}
 	
 	void nextButtonClicked()

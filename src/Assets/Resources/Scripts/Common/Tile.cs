@@ -447,8 +447,7 @@ public class Tile : MonoBehaviour
 				dwarfComponent = gameObject.AddComponent<TileDwarfComponent>();
 				dwarfComponent.dwarfCount = 1;
 				dwarfComponent.dwarfID = value;
-				ETileType dwarfType = (value > 0 ? ETileType.DWARF : ETileType.ClosedCrown);
-				SetTileType(dwarfType);
+				SetTileType(value > 0 ? ETileType.DWARF : ETileType.ClosedCrown);
 			}
 		}
 	}
@@ -549,8 +548,7 @@ public class Tile : MonoBehaviour
 			return (color.r + color.g + color.b) / 3;
 		}
 		set{
-			Color color = new Color(value, value, value, this.tSprite.alpha);
-			tSprite.color = color;
+			tSprite.color = new Color(value, value, value, this.tSprite.alpha);
 		}
 	}
 	
@@ -795,8 +793,7 @@ public class Tile : MonoBehaviour
 		directionForBomb = _d;
 		if(_d != EMovingDirection.Horizontal && _d != EMovingDirection.Vertical)
 		{
-			int _temp = Random.Range(1,3);
-			directionForBomb = (EMovingDirection)(_temp);
+			directionForBomb = (EMovingDirection)Random.Range(1,3);
 		}
 	}
 

@@ -18,8 +18,7 @@ public class TileAimObject : MonoBehaviour {
             float xRatio = tileSize.x / tailSprite.width;
             float yRatio = tileSize.y / tailSprite.height;
             float ratio = (xRatio + yRatio) * 0.5f * 1.02f;
-            Vector3 scale = gameObject.transform.localScale * ratio;
-            gameObject.transform.localScale = scale;
+            gameObject.transform.localScale = gameObject.transform.localScale * ratio;
         }
 
         foreach (UISprite sprite in aimSpriteList) {
@@ -51,8 +50,7 @@ public class TileAimObject : MonoBehaviour {
         }
         UISprite sprite = aimSpriteList[index];
         if (sprite != null) {
-            float alpha = _value ? prevAlpha : 0;
-            sprite.alpha = alpha;
+            sprite.alpha = _value ? prevAlpha : 0;
         }
     }
     public void aimEnd () {

@@ -196,8 +196,7 @@ public class TileAnimationMaker : MonoBehaviour {
         if (createdObject == null) {
             CGLog.Error("READY OBJECT FIRST");
         } else {
-            TileManager tManager = TileManager.Instance;
-            createdObject.SetDatas(aimingTile, targetTile, this, tManager, _targetPosition, scoreType, sound);
+            createdObject.SetDatas(aimingTile, targetTile, this, TileManager.Instance, _targetPosition, scoreType, sound);
             playingAnimationObjectList.Add(createdObject);
             CGLog.Warning("ANIMATION START: " + playingAnimationObjectList.Count);
         }

@@ -141,9 +141,7 @@ public class GameSceneUIManager : MonoBehaviour, IGameManager {
 			comboLabel.alpha = 1;
 		}
 		
-		string comboString = (_currentPhaseCount - 1).ToString() + " Combo!";
-		
-		comboLabel.text = comboString;
+		comboLabel.text = (_currentPhaseCount - 1).ToString() + " Combo!";
 	}
 	
 	public void endGame(int _finalScore, int _finalMoveCount, bool _isSuccess)

@@ -23,8 +23,7 @@ public class GameStartBar : MonoBehaviour {
 		successObject.SetActive(false);
 		failObject.SetActive(false);
 		
-		MapData mapData = GameManager.mapData;
-		setMapData(mapData);
+		setMapData(GameManager.mapData);
 	}
 	
 	public void setMapData( MapData _mData ) {

@@ -52,8 +52,7 @@ public class TimeBombManager : MonoBehaviour, IGameManager {
 			return;
 		}
 		
-		GameDataManager gdMgr = GameDataManager.Instance;
-		targetTimeBombData = gdMgr.getTimeBombData(_timeBombID);
+		targetTimeBombData = GameDataManager.Instance.getTimeBombData(_timeBombID);
 		if(targetTimeBombData == null){
 			mIsTimeBombActionActivated = false;
 		}else{

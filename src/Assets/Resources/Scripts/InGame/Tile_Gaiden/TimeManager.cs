@@ -49,8 +49,7 @@ public class TimeManager {
 	
 	static public float afterBombTimeValue {
 		get {
-			MapData _data = GameManager.mapData;
-			if(_data == null)
+			if(GameManager.mapData == null)
 			{
 				return 1f;
 			}
@@ -68,8 +67,7 @@ public class TimeManager {
 	
 	static public float scoringTimeValue{
 		get {
-			MapData _data = GameManager.mapData;
-			if(_data == null)
+			if(GameManager.mapData == null)
 			{
 				return 1f;
 			}
