@@ -47,7 +47,7 @@ public class Crosshair : MonoBehaviour
 		Vector3 vector = _pos - this.gameObject.transform.localPosition;	// destination - current pos
 		
 		float angle = (vector.x == 0 && vector.y == 0) ? 0 : Mathf.Atan2(vector.y, vector.x);
-        angle = angle*180 / 3.1415927f - 90;
+        angle = angle*180 / Mathf.PI - 90;
 		
 		if (aimEffect != null)
 			aimEffect.transform.localPosition = _pos;

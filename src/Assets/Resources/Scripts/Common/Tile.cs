@@ -1057,7 +1057,7 @@ public class Tile : MonoBehaviour
 				return false;
 			else if (type == ETileType.Treasure)
 				return false;
-			else if ((int)type > 2 && (int)type < 7)
+			else if ((int)type > (int)ETileType.__Bomb_Start__ && (int)type < (int)ETileType.VerticalBomb)
 				return false;
 			else if (crystalOpenType != ETileType.Invalid)
 				return false;
@@ -1113,9 +1113,9 @@ public class Tile : MonoBehaviour
 	
 	public bool isTileBombCanShoot(bool _hasOwnerShip = true)
 	{
-		if((int)type <= 2)
+		if((int)type <= (int)ETileType.__Bomb_Start__)
 			return false;
-		else if((int)type >= 7)
+		else if((int)type >= (int)ETileType.VerticalBomb)
 			return false;
 
 		if(_hasOwnerShip == false)
@@ -1138,7 +1138,7 @@ public class Tile : MonoBehaviour
 	{
 		get
 		{
-			if((int)type > 15 && (int)type < 23)
+			if((int)type > (int)ETileType.__Explosive_Start__ && (int)type < (int)ETileType.Explosive_SmallBomb)
 				return true;
 			return false;
 		}
