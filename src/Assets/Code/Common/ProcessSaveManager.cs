@@ -6,7 +6,7 @@ public class ProcessSaveManager
 	#region TUTORIAL CLEARED LIST
 	private List<int> clearedTutorialList = null;
 	private string clearedTutorialPath = null;
-	private void loadTutorialRewardGetList()
+	private void loadClearedTutorialList()
 	{
 		clearedTutorialPath = "$%YTEJGDAFGHHFNGRSDTUTDSORIFALAAAS";
 		clearedTutorialList = Utility.loadList<int>(clearedTutorialPath);
@@ -252,7 +252,7 @@ public class ProcessSaveManager
 
 	public ProcessSaveManager()
 	{
-		loadTutorialRewardGetList();
+		loadClearedTutorialList();
 		loadUnlockTicketIDList();
 		loadBombMakeTipCount();
 		loadUnlockedItem();

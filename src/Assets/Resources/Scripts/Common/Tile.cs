@@ -346,9 +346,9 @@ public class Tile : MonoBehaviour
 		if(!animationActivated){
 			return;
 		}
-		float _nValue = mBombPower;
-		float expandTo = 1.36f * _nValue;
-		float growTime = 0.28f * Mathf.Sqrt(_nValue);
+		float power = mBombPower;
+		float expandTo = 1.36f * power;
+		float growTime = 0.28f * Mathf.Sqrt(power);
 		
 		float growWidth = width * expandTo;
 		float growHeight = height * expandTo;

@@ -117,9 +117,9 @@ public class GameSceneTargetObject : MonoBehaviour, IGameManager {
 		Vector3 originPos = new Vector3(41f, -3f, 0f);
 		originPos.x -= (count-1) * interval * (0.5f);
 		
-		int count2 = 0;
+		int placedCount = 0;
 		foreach ( MissionTargetObject val in missionTargetDic.Values ) {
-			float addedX = count2++ * interval;
+			float addedX = placedCount++ * interval;
 			
 			Vector3 newPos = originPos;
 			newPos.x += addedX;
