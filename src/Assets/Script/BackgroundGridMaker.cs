@@ -67,8 +67,7 @@ public class BackgroundGridMaker : MonoBehaviour {
 		for (int colIter = -1; colIter < maxCol + 1; colIter++) {
 			for (int rowIter = -1; rowIter < maxRow + 1; rowIter++) {
 				if (Utility.IsTileExist(rowIter, colIter, true)) {
-					EEdgeDirection tmpKey = EEdgeDirection.NoDir;
-					makeSprite(rowIter, colIter, "grid_bg", tmpKey, 0);
+					makeSprite(rowIter, colIter, "grid_bg", EEdgeDirection.NoDir, 0);
 					continue;
 				}
 
@@ -77,9 +76,9 @@ public class BackgroundGridMaker : MonoBehaviour {
 				UIBasicSprite.Flip cornerFlip = UIBasicSprite.Flip.Nothing;
 				bool addCornerSprite = false;
 				string cornerSprite = string.Empty;
-				string ret2 = findEdgeSrcEx (rowIter, colIter, out cornerSprite, out flip, out cornerFlip, out addCornerSprite);
-				if (string.IsNullOrEmpty(ret2) == false) {
-					UISprite side = makeSprite(rowIter, colIter, ret2, EEdgeDirection.NoDir, 0);
+				string sideSpriteName = findEdgeSrcEx (rowIter, colIter, out cornerSprite, out flip, out cornerFlip, out addCornerSprite);
+				if (string.IsNullOrEmpty(sideSpriteName) == false) {
+					UISprite side = makeSprite(rowIter, colIter, sideSpriteName, EEdgeDirection.NoDir, 0);
 					side.flip = flip;
 				}
 				if (addCornerSprite) {
@@ -694,8 +693,7 @@ public class BackgroundGridMaker : MonoBehaviour {
 		UISprite alter = NGUITools.AddSprite(tileBoard, atlas, _name);
 		alter.width = (int)pos.x + 1;
 		alter.height = (int)pos.y + 1;
-		Vector3 origin = Utility.PositionWithRowNCol (_row, _col);
-		alter.transform.localPosition = origin;
+		alter.transform.localPosition = Utility.PositionWithRowNCol (_row, _col);
 		alter.depth = _depth;
 		alter.alpha = maxAlpha;
 		alter.type = UIBasicSprite.Type.Sliced;
@@ -733,11 +731,11 @@ public class BackgroundGridMaker : MonoBehaviour {
 			{
 				if (Utility.IsTileExist(curRow, curCol, true) == false)
 				{
-					Vector3 dv = Utility.PositionWithRowNCol(curRow, curCol);
-					dv.x += UnityEngine.Random.Range(-1f*15, 15);
-					dv.y += UnityEngine.Random.Range(-1f*18, 18);
+					Vector3 effectPosition = Utility.PositionWithRowNCol(curRow, curCol);
+					effectPosition.x += UnityEngine.Random.Range(-1f*15, 15);
+					effectPosition.y += UnityEngine.Random.Range(-1f*18, 18);
 					
-					GameObject obj = effectMgr.makeEffectObj(effectMgr.objGameEnding, dv, effectMgr.gameObject, false);
+					GameObject obj = effectMgr.makeEffectObj(effectMgr.objGameEnding, effectPosition, effectMgr.gameObject, false);
 					SceneEffectManager.setObjectLoop(obj, true);
 					successEffectObjList.Add(obj);
 				}
@@ -756,14 +754,14 @@ public class BackgroundGridMaker : MonoBehaviour {
 		foreach (GameObject obj in successEffectObjList) {
 			Vector3 localPos = obj.transform.localPosition;
 			
-			float plusFactor = localPos.x != 0f ? targetSize.x/Mathf.Abs(localPos.x) : 0f;
-			float minusFactor = localPos.y != 0f ? targetSize.y/Mathf.Abs(localPos.y) : 0f;
+			float xFactor = localPos.x != 0f ? targetSize.x/Mathf.Abs(localPos.x) : 0f;
+			float yFactor = localPos.y != 0f ? targetSize.y/Mathf.Abs(localPos.y) : 0f;
 			
-			if (plusFactor > minusFactor) {
-				localPos *= plusFactor;
-			} else if (plusFactor <= minusFactor) {
-				if (minusFactor != 0f)
-					localPos *= minusFactor;
+			if (xFactor > yFactor) {
+				localPos *= xFactor;
+			} else if (xFactor <= yFactor) {
+				if (yFactor != 0f)
+					localPos *= yFactor;
 				else
 					localPos = targetSize;
 			}

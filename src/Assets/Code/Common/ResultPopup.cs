@@ -54,14 +54,12 @@ public class ResultPopup : PopupNormalBig
 
 	private void shallowDestroy(GameObject _go)	// 삭제하진 않지만 원점으로부터 너무 멀어져서 보이지 않게 설정
 	{
-		Vector3 oldLocalPosition = _go.transform.localPosition + new Vector3(0f, 2000f, 0f);
-		_go.transform.localPosition = oldLocalPosition;
+		_go.transform.localPosition += new Vector3(0f, 2000f, 0f);
 	}
 
 	private void restoreRemovedObject(GameObject _go)
 	{
-		Vector3 oldLocalPosition = _go.transform.localPosition + new Vector3(0f, -2000f, 0f);
-		_go.transform.localPosition = oldLocalPosition;
+		_go.transform.localPosition += new Vector3(0f, -2000f, 0f);
 	}
 
 	#endregion
@@ -89,8 +87,8 @@ public class ResultPopup : PopupNormalBig
 		LogManager.Log("setPopup 1. stageString set");
 
 		// 자원 표기
-		int ugr = GameManager.Instance.rewardMoney;
-		if(ugr <= 0)
+		int rewardMoney = GameManager.Instance.rewardMoney;
+		if(rewardMoney <= 0)
 		{
 
 				moneyLabel.alpha = 0f;
@@ -233,7 +231,7 @@ public class ResultPopup : PopupNormalBig
 				
 				mto.targetColor = color;		// 타일 이미지가 정해질 것이다
 				mto.addDepth(60);
-				float xpos = -80f + (float)(missionCellCount++ * 80f);
+				float xpos = -80f + (missionCellCount++ * 80f);
 				float ypos = -40f;
 				mto.transform.localPosition = new Vector3(xpos, ypos, 0f);
 				mto.count = gmc.maxCount - gmc.currentCount;		// 카운트 숫자 채우기

@@ -346,9 +346,9 @@ public class Tile : MonoBehaviour
 		if(!animationActivated){
 			return;
 		}
-		float _nValue = (float)mBombPower;
-		float expandTo = 1.36f * _nValue;
-		float growTime = 0.28f * Mathf.Sqrt(_nValue);
+		float power = mBombPower;
+		float expandTo = 1.36f * power;
+		float growTime = 0.28f * Mathf.Sqrt(power);
 		
 		float growWidth = width * expandTo;
 		float growHeight = height * expandTo;
@@ -447,8 +447,7 @@ public class Tile : MonoBehaviour
 				dwarfComponent = gameObject.AddComponent<TileDwarfComponent>();
 				dwarfComponent.dwarfCount = 1;
 				dwarfComponent.dwarfID = value;
-				ETileType dwarfType = (value > 0 ? ETileType.DWARF : ETileType.ClosedCrown);
-				SetTileType(dwarfType);
+				SetTileType(value > 0 ? ETileType.DWARF : ETileType.ClosedCrown);
 			}
 		}
 	}
@@ -549,8 +548,7 @@ public class Tile : MonoBehaviour
 			return (color.r + color.g + color.b) / 3;
 		}
 		set{
-			Color color = new Color(value, value, value, this.tSprite.alpha);
-			tSprite.color = color;
+			tSprite.color = new Color(value, value, value, this.tSprite.alpha);
 		}
 	}
 	
@@ -795,8 +793,7 @@ public class Tile : MonoBehaviour
 		directionForBomb = _d;
 		if(_d != EMovingDirection.Horizontal && _d != EMovingDirection.Vertical)
 		{
-			int _temp = Random.Range(1,3);
-			directionForBomb = (EMovingDirection)(_temp);
+			directionForBomb = (EMovingDirection)Random.Range(1,3);
 		}
 	}
 
@@ -1060,7 +1057,7 @@ public class Tile : MonoBehaviour
 				return false;
 			else if (type == ETileType.Treasure)
 				return false;
-			else if ((int)type > 2 && (int)type < 7)
+			else if ((int)type > (int)ETileType.__Bomb_Start__ && (int)type < (int)ETileType.VerticalBomb)
 				return false;
 			else if (crystalOpenType != ETileType.Invalid)
 				return false;
@@ -1116,9 +1113,9 @@ public class Tile : MonoBehaviour
 	
 	public bool isTileBombCanShoot(bool _hasOwnerShip = true)
 	{
-		if((int)type <= 2)
+		if((int)type <= (int)ETileType.__Bomb_Start__)
 			return false;
-		else if((int)type >= 7)
+		else if((int)type >= (int)ETileType.VerticalBomb)
 			return false;
 
 		if(_hasOwnerShip == false)
@@ -1141,7 +1138,7 @@ public class Tile : MonoBehaviour
 	{
 		get
 		{
-			if((int)type > 15 && (int)type < 23)
+			if((int)type > (int)ETileType.__Explosive_Start__ && (int)type < (int)ETileType.Explosive_SmallBomb)
 				return true;
 			return false;
 		}
