@@ -206,7 +206,7 @@ public class GameStartManager : MonoBehaviour {
 	void RetrieveScoreCallback(IScore[] scores) {
 		
         if(scores != null) {
-			List<string> unknowScores = new List<string>();
+			List<string> unknownScores = new List<string>();
             foreach(IScore score in scores)
             {
                 if (score == null) continue;
@@ -220,10 +220,10 @@ public class GameStartManager : MonoBehaviour {
 				                                                            intScore,
                                                                             -1, 
 				                                                            false);
-				unknowScores.Add(score.userID);
+				unknownScores.Add(score.userID);
             }
-			if (unknowScores.Count > 0) {
-				Social.LoadUsers(unknowScores.ToArray(), RetrieveUserCallback);
+			if (unknownScores.Count > 0) {
+				Social.LoadUsers(unknownScores.ToArray(), RetrieveUserCallback);
 			}
         }
     }

@@ -18,9 +18,9 @@ public class BackgroundManager : MonoBehaviour {
 		}
 
 		int chapter = GameManager.mapData.getChapter ();
-		int testureOffset = textures.Count;
-		if (chapter > testureOffset) {
-			chapter = testureOffset; 
+		int textureCount = textures.Count;
+		if (chapter > textureCount) {
+			chapter = textureCount; 
 		}
 		if (chapter > 0) {
 			texture.mainTexture = textures [chapter - 1];

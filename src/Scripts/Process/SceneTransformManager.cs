@@ -236,20 +236,20 @@ public class SceneTransformManager : MonoBehaviour
         }
         labelIndex++;
 
-        List<string> targetStorList = null;
+        List<string> targetStoryList = null;
         if(targetTicketData != null){
-            targetStorList = targetTicketData.storys;
+            targetStoryList = targetTicketData.storys;
         }
         else if(targetStageEventData != null){
-            targetStorList = targetStageEventData.storys;
+            targetStoryList = targetStageEventData.storys;
         }
 
 
-        if (targetStorList.Count <= labelIndex) {
+        if (targetStoryList.Count <= labelIndex) {
             showButtonDelay();
         }
         else {
-            string labelString = targetStorList[labelIndex];
+            string labelString = targetStoryList[labelIndex];
             UILabel label = labels[labelIndex];
             label.text = labelString;
             

@@ -338,20 +338,20 @@ public class TutorialGuideLayer : TutorialLayer
 
 		foreach(string one in splitedData)
 		{
-			char divder		= '.';
+			char divider		= '.';
 			bool arrowMoving = false;
 			if(one.Contains(">"))
 			{
-				divder			= '>';
+				divider			= '>';
 				arrowMoving	= true;
 			}
 			else if(one.Contains("-"))
 			{
-				divder = '-';
+				divider = '-';
 			}
-			if(divder != '.')
+			if(divider != '.')
 			{
-				setOneMovingDest(one, divder, arrowMoving);
+				setOneMovingDest(one, divider, arrowMoving);
 			}
 		}
 	}

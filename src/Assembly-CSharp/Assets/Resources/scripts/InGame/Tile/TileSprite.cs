@@ -16,7 +16,7 @@ public class TileSprite : MonoBehaviour {
 		int colorValue = (int)color;
 		
 		string tmmPrefix = "boss_me_";
-		string commonExpPreifx = "explosive_";
+		string commonExpPrefix = "explosive_";
 		
 		switch (type)
 		{
@@ -45,13 +45,13 @@ public class TileSprite : MonoBehaviour {
 			spriteName = "combo_line_0"; 
 			break;
 		case ETileType.Explosive_SmallBomb:
-			spriteName = commonExpPreifx + "sbomb";
+			spriteName = commonExpPrefix + "sbomb";
 			break;
 		case ETileType.Explosive_BigBomb:
-			spriteName = commonExpPreifx + "bbomb";
+			spriteName = commonExpPrefix + "bbomb";
 			break;
 		case ETileType.Explosive_AllBomb:
-			spriteName = commonExpPreifx + "all";
+			spriteName = commonExpPrefix + "all";
 			break;
 		case ETileType.Explosive_3COMBO:
 			spriteName = "3_combo";
