@@ -596,13 +596,13 @@ public class GameStartManager : MonoBehaviour {
 				if (serverVer.CompareTo(clientVer) > 0) {
 					Debug.Log("New version is available for update.");
 					AndroidDialog dialog = AndroidDialog.Create("Wicked Snow White", "New version is available for update.", "Go update", "Later");
-					dialog.OnComplete += onAndroidUpdadteAlertDialogClose;
+					dialog.OnComplete += onAndroidUpdateAlertDialogClose;
 				}
 			}
 		}
 	}
 	
-	void onIOSUpdadteAlertDialogClose(IOSDialogResult result) {		
+	void onIOSUpdateAlertDialogClose(IOSDialogResult result) {		
 		switch (result) {
 		case IOSDialogResult.YES:
 			Invoke("goAppStore", 0.1f); // GUIManager.DestroySceneGuiElements() 이놈 오류때문에 딜레이 호출.
@@ -612,7 +612,7 @@ public class GameStartManager : MonoBehaviour {
 		}
 	}
 	
-	void onAndroidUpdadteAlertDialogClose(AndroidDialogResult result) {
+	void onAndroidUpdateAlertDialogClose(AndroidDialogResult result) {
 		switch (result) {
 		case AndroidDialogResult.YES:
 			Invoke("goAppStore", 0.1f); // GUIManager.DestroySceneGuiElements() 이놈 오류때문에 딜레이 호출.

@@ -9,7 +9,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 	public static string SERVER_IP = "https://game-server.example:8080/wicked/api/";
 
 	// transact delegate id related to network request
-	protected static int _transation_id	= 0;
+	protected static int _transaction_id	= 0;
 	
 	// delegate container
 	protected Dictionary<int, OnNetworkResult>	dicTransaction;
@@ -68,7 +68,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 		
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "version.jsp", wwwForm));
@@ -121,7 +121,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 		
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "insertPushToken.jsp", wwwForm));
@@ -170,7 +170,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 		
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "access.jsp", wwwForm));
@@ -215,7 +215,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 		
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "insertRelation.jsp", wwwForm));
@@ -248,7 +248,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 		
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "selectFriendScore.jsp", wwwForm));
@@ -283,7 +283,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 		
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "userdata.jsp", wwwForm));
@@ -320,7 +320,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 		
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "selectStageScore.jsp", wwwForm));
@@ -356,7 +356,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "updateUserScore.jsp", wwwForm));
@@ -404,7 +404,7 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		wwwForm.AddField("token", Json.Serialize(dicParam));
 		wwwForm.AddField("d", "y");
 		
-		int tid = _transation_id++;
+		int tid = _transaction_id++;
 		dicTransaction.Add(tid, responseCallback);
 		
 		StartCoroutine(coroutineNetworkHandler(tid, "updateStageScore.jsp", wwwForm));

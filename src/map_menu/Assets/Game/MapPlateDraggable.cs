@@ -55,7 +55,7 @@ public class MapPlateDraggable : MonoBehaviour
     private EDragStatus dStatus = EDragStatus.Stopped;
     private float prevDirection = 0;
     private float slideVelocity = 0;
-    private float fraction = 0;
+    private float friction = 0;
     #endregion
 
     public RewardPopup rPopupSample = null;
@@ -97,7 +97,7 @@ public class MapPlateDraggable : MonoBehaviour
         smallerScale = windowScaleFactor;
         biggerScale = windowScaleFactor;
 
-        fraction = 1611;
+        friction = 1611;
         slideVelocity = 0f;
 
         atlas = AtlasLoader.Loader.atlas;
@@ -1152,7 +1152,7 @@ public class MapPlateDraggable : MonoBehaviour
         else if (dStatus == EDragStatus.Released)
         {
             Vector3 offset = new Vector3(0, slideVelocity * Time.deltaTime, 0);
-            slideVelocity -= fraction * Time.deltaTime * prevDirection;
+            slideVelocity -= friction * Time.deltaTime * prevDirection;
 
             if (slideVelocity * prevDirection < 1)
             {
@@ -1398,7 +1398,7 @@ public class MapPlateDraggable : MonoBehaviour
         float dist = touchedPosition.y - originPosition.y;
         float speed = draggedTime == 0 ? 0 : dist / draggedTime;
 
-        slideVelocity = speed - fraction * Time.deltaTime;
+        slideVelocity = speed - friction * Time.deltaTime;
     }
 
     public void setZoom(bool _value, MapSelectButton _button)
