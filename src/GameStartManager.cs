@@ -327,7 +327,7 @@ public class GameStartManager : MonoBehaviour {
 			if (data == null)
 				return;
 			
-			bool uidChanged = false;
+			bool sameUser = false;
 			string fbid = string.Empty;
 			
 			int serverMaxClearedStage = 0;
@@ -338,13 +338,13 @@ public class GameStartManager : MonoBehaviour {
 				fbid = data["fbid"] as string;
 				string prevUID = UserDataManager.Instance.uid;
 				if (string.IsNullOrEmpty(prevUID)) {
-					uidChanged = false;
+					sameUser = false;
 				} else {
 					if (!prevUID.Equals(fbid)) {
 						UserDataManager.Instance.clearFbFriendCache();
-						uidChanged = false;
+						sameUser = false;
 					} else {
-						uidChanged = true;
+						sameUser = true;
 					}
 				}
 				UserDataManager.Instance.uid = fbid;
@@ -369,7 +369,7 @@ public class GameStartManager : MonoBehaviour {
 			}
 			
 			// case 1
-			if (!uidChanged && serverScores.Count == 0) {
+			if (!sameUser && serverScores.Count == 0) {
 				Debug.Log("[CASE 1] : if user is first acccess user then upload local score data to server.");
 				Dictionary<int, int> localScoreDic = UserDataManager.Instance.getMaxScoreDic();
 				serverMaxClearedStage = 0;
@@ -386,7 +386,7 @@ public class GameStartManager : MonoBehaviour {
 					networkHandlerOnUpdateUserScore);
 			}
 			// case 2
-			else if (!uidChanged && serverScores.Count > 0) {
+			else if (!sameUser && serverScores.Count > 0) {
 				Debug.Log("[CASE 2] : if other user is access on same device and server data is exist, then download server score to local.");
 				GameDataManager.Instance.resetSavedMap();
 				UserDataManager.Instance.resetScore();
@@ -415,7 +415,7 @@ public class GameStartManager : MonoBehaviour {
 				serverScores.Clear();
 			}
 			// case 3
-			else if (uidChanged && serverScores.Count == 0) {
+			else if (sameUser && serverScores.Count == 0) {
 				Debug.Log("[CASE 3] : if same user is access on same device, but server date is not exist, then upload local score data to server.");
 				
 				Dictionary<int, int> localScoreDic = UserDataManager.Instance.getMaxScoreDic();
@@ -433,7 +433,7 @@ public class GameStartManager : MonoBehaviour {
 					networkHandlerOnUpdateUserScore);
 			}
 			// case 4
-			else if(uidChanged && serverScores.Count > 0) {
+			else if(sameUser && serverScores.Count > 0) {
 				Debug.Log("[CASE 4] : if same user is access on same device, but server date is exist, then merge local score and server score.");
 				
 				int prevStarCount = UserDataManager.Instance.totalStarCount;

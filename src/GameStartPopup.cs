@@ -27,35 +27,35 @@ public class GameStartPopup : PopupNormalBig {
 		itemComponent.setMapData(_m);
 		
 		// goal sprite
-		string i = string.Empty;
+		string goalSpriteName = string.Empty;
 		
 		switch (_m.firstSuccessType) {
 		case EGameSuccessType.GatherMarble:
-			i = "mode_mirror";
+			goalSpriteName = "mode_mirror";
 			break;
 		case EGameSuccessType.KillEveryMonster:
-			i = "target_shadow";
+			goalSpriteName = "target_shadow";
 			break;
 		case EGameSuccessType.OverScore:
 		case EGameSuccessType.AchieveMission:
 		case EGameSuccessType.BreakMirror:
-			i = "target_score";
+			goalSpriteName = "target_score";
 			break;
 		case EGameSuccessType.ShootDwarf:
-			i = "target_dwarf";
+			goalSpriteName = "target_dwarf";
 			break;
 		}
 		
 		// boss target check
 		if (_m.bossID >= 0) {
 			bossTargetSprite.alpha = 1f;
-			i = "target_boss_1";
+			goalSpriteName = "target_boss_1";
 		} else {
 			bossTargetSprite.alpha = 0f;
 		}
 		
-		if (!i.Equals(string.Empty)) {
-			goalSprite.spriteName = i;
+		if (!goalSpriteName.Equals(string.Empty)) {
+			goalSprite.spriteName = goalSpriteName;
 			goalSprite.MakePixelPerfect();
 		}
 		

@@ -217,8 +217,8 @@ public class UserDataManager
 		{
 			_savedTime = secondsFromBeginning;
 		}
-		double _passTimeMillisec = secondsFromBeginning - _savedTime;
-		int 	_chargedHeart 	= (int)(_passTimeMillisec / mHeartChargeTime);
+		double _passedSeconds = secondsFromBeginning - _savedTime;
+		int 	_chargedHeart 	= (int)(_passedSeconds / mHeartChargeTime);
 		
 		mCurHeart = _currentHeart + _chargedHeart;
 		if (mCurHeart > maxHeart)
@@ -234,7 +234,7 @@ public class UserDataManager
 			saveHeart (mCurHeart);
 		}
 		
-		float 	_savedSeconds = (float)_passTimeMillisec;
+		float 	_savedSeconds = (float)_passedSeconds;
 		if (_chargedHeart > 0)
 		{
 			_savedSeconds -= _chargedHeart * mHeartChargeTime;

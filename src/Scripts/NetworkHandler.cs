@@ -386,11 +386,11 @@ public class NetworkHandler : SceneSingleton<NetworkHandler> {
 		List<object> arrData = new List<object>();
 		foreach(Score item in listStageScore)
 		{
-			Dictionary<string, object> friend_list = new Dictionary<string, object>();
-			friend_list.Add("stage", item.stage);
-			friend_list.Add("score", item.score);
+			Dictionary<string, object> stage_score = new Dictionary<string, object>();
+			stage_score.Add("stage", item.stage);
+			stage_score.Add("score", item.score);
 
-			arrData.Add(friend_list);
+			arrData.Add(stage_score);
 		}
 		
 		

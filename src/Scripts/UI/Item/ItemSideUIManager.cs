@@ -114,8 +114,8 @@ public class ItemSideUIManager : MonoBehaviour
 			
 			if (typeof(ItemSideUIUsingItem) == component.GetType()) {
 				
-				ItemSideUIUsingItem course = (ItemSideUIUsingItem) component;
-				course.setMapData(_m);
+				ItemSideUIUsingItem item = (ItemSideUIUsingItem) component;
+				item.setMapData(_m);
 			}
 		}
 	}

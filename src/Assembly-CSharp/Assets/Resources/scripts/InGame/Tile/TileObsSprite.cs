@@ -17,27 +17,27 @@ public class TileObsSprite : MonoBehaviour {
 		int typeInt = (int)_type;
 		if(_type == ETileType.CrystalWeakVirus)
 			typeInt--;
-		string nam = "obs_"+typeInt;
+		string spriteName = "obs_"+typeInt;
 		if((int)_type > 100 && (int)_type < 201){
 			if(_type == ETileType.Virus || _type == ETileType.WeakVirus){
 				if(!_aniPlayed){
-					nam += "_0";
+					spriteName += "_0";
 				}else{
-					nam += "_3";
+					spriteName += "_3";
 				}
 			}else if(_type == ETileType.Rock && _count >= 2){
-				nam += "_double";
+				spriteName += "_double";
 			}
 		}else if(_type == ETileType.Gem){
-			nam = "gem";
+			spriteName = "gem";
 		}else if(_type == ETileType.Coin){
-			nam = "coin";
+			spriteName = "coin";
 		}else if((int)_type >= 60 && (int)_type <= 63){
-			nam = "exp_"+typeInt;
+			spriteName = "exp_"+typeInt;
 		}
 		
-		CGLog.Warning("OBS NAME: "+nam+" / "+_type+" / "+_count);
-		return nam;
+		CGLog.Warning("OBS NAME: "+spriteName+" / "+_type+" / "+_count);
+		return spriteName;
 	}
 	
 	public void setTileObsTexture(ETileType _type, int _count){

@@ -109,8 +109,8 @@ public class TileSprite : MonoBehaviour {
 	public void SetDwarfSprite(ETileColor _color, int _index, int _count){
 		bool feverDwarf = (_index < 0)? true : false;
 	
-		int len = (int)_color;
-		string spName = "dwarf_"+(len);
+		int colorValue = (int)_color;
+		string spName = "dwarf_"+(colorValue);
 		if(feverDwarf){
 			spName += "_hat";
 		}
@@ -119,8 +119,8 @@ public class TileSprite : MonoBehaviour {
 	}
 	
 	public void SetTimeBombSprite(ETileColor _color, int _index, int _count){
-		int len = (int)_color;
-		string spName = "block_"+(len);
+		int colorValue = (int)_color;
+		string spName = "block_"+(colorValue);
 		sprite.spriteName = spName;
 	}
 	
