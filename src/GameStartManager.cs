@@ -270,7 +270,7 @@ public class GameStartManager : MonoBehaviour {
 	}
 	
 	protected void OnFacebookMyInfoLoaded(Notification notification) {
-		bool result = (bool)notification.userInfo[(object)"result"];
+		bool result = (bool)notification.userInfo["result"];
 		if (result) {
 			Buddy newMe = SceneSingleton<BuddyManager>.Instance.Me();
 			if (newMe != null) {
@@ -288,10 +288,10 @@ public class GameStartManager : MonoBehaviour {
 	// 친구는 주기적으로 업데이트.
 	// 1. 저장된 캐시와 동기화.
 	protected void OnFacebookFriendsLoaded(Notification notification) {
-		bool result = (bool)notification.userInfo[(object)"result"];
+		bool result = (bool)notification.userInfo["result"];
 		if (result) {
-			if (notification.userInfo.Contains((object)"list")) {
-				List<Buddy> newFriends = notification.userInfo[(object)"list"] as List<Buddy>;
+			if (notification.userInfo.Contains("list")) {
+				List<Buddy> newFriends = notification.userInfo["list"] as List<Buddy>;
 				List<Buddy> changedFriends = new List<Buddy>();
 				Dictionary<string, string> friendCaches = UserDataManager.Instance.loadFbFriendCache();
 				

@@ -56,7 +56,7 @@ public class SceneEffectManager : MonoBehaviour
             return null;
         }
         
-        GameObject effectObj = (GameObject)GameObjectPool.Instantiate(_effectObj);
+        GameObject effectObj = GameObjectPool.Instantiate(_effectObj);
         if (effectObj.transform.parent != _parent.transform)  {
             effectObj.transform.parent = _parent.transform;
         }
@@ -138,7 +138,7 @@ public class SceneEffectManager : MonoBehaviour
             pos.z = parentPos.z;
         }
 
-        GameObject particleObj = (GameObject)GameObjectPool.Instantiate(_sample.gameObject);
+        GameObject particleObj = GameObjectPool.Instantiate(_sample.gameObject);
         if (particleObj.transform.parent != _parent.transform) {
             particleObj.transform.parent = _parent.transform;
         }

@@ -267,7 +267,7 @@ public class TutorialGuideLayer : TutorialLayer
 
 		tempSprite.transform.localPosition = positionWithRowNCol(_row, _col);
 
-		tempSprite.width	= (int)(GameManager.Instance.tileWidth);
+		tempSprite.width	= GameManager.Instance.tileWidth;
 
 		tempSprite.height	= GameManager.Instance.tileHeight;
 
@@ -487,8 +487,8 @@ public class TutorialGuideLayer : TutorialLayer
 
 			//Make effect
 			UISprite tempSprite		= NGUITools.AddSprite(gameObject, atlas, "bolck_remove_effect");
-			tempSprite.width		= (int)(GameManager.Instance.tileWidth);
-			tempSprite.height		= (int)(GameManager.Instance.tileHeight);
+			tempSprite.width		= GameManager.Instance.tileWidth;
+			tempSprite.height		= GameManager.Instance.tileHeight;
 			tempSprite.transform.localPosition = tg.sprite.transform.localPosition;
 			tempSprite.depth		= areaSprite.depth + 1;
 
