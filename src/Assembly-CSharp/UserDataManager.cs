@@ -371,9 +371,7 @@ public class UserDataManager
 		get
 		{
 			TimeSpan span = new TimeSpan (DateTime.UtcNow.Ticks - beginDateTime.Ticks);
-			double totalMillisec = span.TotalSeconds;
-			
-			return totalMillisec;
+			return span.TotalSeconds;
 		}
 	}
 	
@@ -1060,8 +1058,7 @@ public class UserDataManager
 				int minute = int.Parse(timeStrSplit[4]);
 				int second = int.Parse(timeStrSplit[5]);
 				
-				DateTime outTime = new DateTime(year, month, day, hour, minute, second);
-				return outTime;
+				return new DateTime(year, month, day, hour, minute, second);
 			}
 			catch(Exception e)
 			{
@@ -1228,8 +1225,7 @@ public class UserDataManager
 
 	public Dictionary<string, string> loadFbFriendCache()
 	{
-		Dictionary<string, string> dic = Utility.loadDictionary<string, string>(fbFriendsCacheName);
-		return dic;
+		return Utility.loadDictionary<string, string>(fbFriendsCacheName);
 	}
 	
 	public void saveFbFriendCache(List<Buddy> listFriend)

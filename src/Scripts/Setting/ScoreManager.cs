@@ -182,7 +182,6 @@ public class ScoreManager
         int noneValue = scoreDic[hitType];
         int typeValue = scoreDic.ContainsKey(_type) ? scoreDic[_type] : 0;
 
-        int scoreValue = (noneValue * _count) + typeValue;
-        return scoreValue;
+        return (noneValue * _count) + typeValue;
     }
 }

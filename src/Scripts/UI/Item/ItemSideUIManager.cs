@@ -68,9 +68,7 @@ public class ItemSideUIManager : MonoBehaviour
 		ItemSideUIComponent sample = sampleList[index];
 		GameObject gameObject = NGUITools.AddChild(base.gameObject, sample.gameObject);
 		
-		ItemSideUIComponent component = gameObject.GetComponent<ItemSideUIComponent>();
-		
-		return component;
+		return gameObject.GetComponent<ItemSideUIComponent>();
 	}
 	
 	void Awake() 

@@ -281,8 +281,7 @@ public class TutorialGuideLayer : TutorialLayer
 		float centerX = tileSize.x * (maxRow - 1) * -0.5f;
 		float centerY = tileSize.y * (maxCol - 1) * -0.5f;
 
-		Vector3 returnVector	= new Vector3(centerX + tileSize.x * _row, centerY + tileSize.y * _col, 0.0f) + tileStartPosition;
-		return returnVector;
+		return new Vector3(centerX + tileSize.x * _row, centerY + tileSize.y * _col, 0.0f) + tileStartPosition;
 	}
 
 	private ETileColor findTileColor(int _row, int _col )

@@ -7,8 +7,7 @@ public class UIPanelFinder : MonoBehaviour
 		get
 		{
 			UIPanelFinder finder	= FindObjectOfType(typeof(UIPanelFinder)) as UIPanelFinder;
-			UIPanel tempPanel = finder.gameObject.GetComponent<UIPanel>();
-			return tempPanel;
+			return finder.gameObject.GetComponent<UIPanel>();
 		}
 	}
 }
