@@ -22,8 +22,7 @@ public class NotiEventPopup : PopupNormalBig {
 		labelDesc.text = Localization.Get( data.desc );
 
 		if( data.imageIndex != -1 ) {
-			string spriteName = "noti_" + data.imageIndex;
-			spImage.spriteName = spriteName;
+			spImage.spriteName = "noti_" + data.imageIndex;
 		}
 	}
 

@@ -43,8 +43,7 @@ public class OnMapRewardData
 	{
 		mIndex = Utility.XmlParseInt(_n, "index");
 		
-		int type = Utility.XmlParseInt(_n, "type");
-		mType = (EOnMapRewardType)type;
+		mType = (EOnMapRewardType)Utility.XmlParseInt(_n, "type");
 		mRewardValue = Utility.XmlParseInt(_n, "value");
 		mMapID = Utility.XmlParseInt(_n, "mapid");
 	}

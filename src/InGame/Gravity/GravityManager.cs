@@ -82,8 +82,7 @@ public class GravityManager : MonoBehaviour , IGameManager{
 		
 		switch(currentGravityData.changeStep) {
 		case EGravityStepChange.RandomChange:
-			int randomIndex = UnityEngine.Random.Range(pureNextIndex + 1, pureNextIndex + 4) % 4;
-			pureNextIndex = randomIndex;
+			pureNextIndex = UnityEngine.Random.Range(pureNextIndex + 1, pureNextIndex + 4) % 4;
 			break;
 		case EGravityStepChange.ClockWise:
 			if(pureNextIndex < 2) {

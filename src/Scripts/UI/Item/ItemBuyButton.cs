@@ -48,9 +48,7 @@ public class ItemBuyButton : MonoBehaviour
 		if (sprite == null) return;
 		
 		
-		string src = (checkedCount > 0 ? "use" : "back");
-		
-		sprite.spriteName = src;
+		sprite.spriteName = (checkedCount > 0 ? "use" : "back");
 	}
 	
 	void OnClick() 

@@ -33,11 +33,9 @@ public class ItemEtcData : ItemMetaData
 	
 	public ItemEtcData(XmlNode _n) : base(_n, EItemKindType.AfterGame)
 	{
-		int etcIndex = Utility.XmlParseInt(_n, "type");
-		mEtcItemType = (EEtcItemType) etcIndex;
+		mEtcItemType = (EEtcItemType) Utility.XmlParseInt(_n, "type");
 		
-		int bonusIndex = Utility.XmlParseInt(_n, "bonus");
-		EBonusBombTileType bonusIndexType = (EBonusBombTileType) bonusIndex;
+		EBonusBombTileType bonusIndexType = (EBonusBombTileType) Utility.XmlParseInt(_n, "bonus");
 		
 		mBonusBombTileType = ETileType.Invalid;
 		

@@ -92,9 +92,7 @@ public class PopupBase : MonoBehaviour
 			gameObject.transform.localScale = new Vector3(_popupScale, _popupScale, _popupScale);
 
 			Vector3 _offSet = new Vector3(0f, 150f * (1f-_popupScale), 0f);
-			Vector3 _pos = gameObject.transform.localPosition + _offSet;
-
-			gameObject.transform.localPosition = _pos;
+			gameObject.transform.localPosition = gameObject.transform.localPosition + _offSet;
 		}
 
 		virtual public void moveIn()
@@ -127,8 +125,7 @@ public class PopupBase : MonoBehaviour
 				CGLog.Normal(gameObject + " moveOut");
 
 				TweenAlpha darknessMover = TweenAlpha.Begin(darkness.gameObject, moveTime * 0.5f, 0f);
-				string _funcName = _destroy ? "destroyPopup" : "popupMovedOut";
-				darknessMover.callWhenFinished = _funcName;
+				darknessMover.callWhenFinished = _destroy ? "destroyPopup" : "popupMovedOut";
 				darknessMover.eventReceiver = gameObject;
 
 				if (messageReceiver != null && _destroy) {

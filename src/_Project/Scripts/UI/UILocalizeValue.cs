@@ -8,8 +8,7 @@ public class UILocalizeValue : UILocalize
 		UILabel label	= gameObject.GetComponent<UILabel>();
 		if(label != null)
 		{
-			string Value	= Localization.Get(key).Replace("##", _value.ToString());
-			this.value		= Value;
+			this.value		= Localization.Get(key).Replace("##", _value.ToString());
 		}
 	}
 }

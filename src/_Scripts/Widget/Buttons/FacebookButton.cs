@@ -31,8 +31,7 @@ public class FacebookButton : MonoBehaviour {
             // button init
             if (labelButton != null)
             {
-                string str = Localization.Get("facebook_connect");
-                labelButton.text = str;
+                labelButton.text = Localization.Get("facebook_connect");
             }
         }
         else {
@@ -43,8 +42,7 @@ public class FacebookButton : MonoBehaviour {
                 // button init
                 if (labelButton != null)
                 {
-                    string str = Localization.Get("facebook_disconnect");
-                    labelButton.text = str;
+                    labelButton.text = Localization.Get("facebook_disconnect");
                 }
             }
         }
@@ -131,16 +129,14 @@ public class FacebookButton : MonoBehaviour {
                     // button init
                     if (labelButton != null)
                     {
-                        string str = Localization.Get("facebook_connect");
-                        labelButton.text = str;
+                        labelButton.text = Localization.Get("facebook_connect");
                     }
                 }
                 else {
                     // button init
                     if (labelButton != null)
                     {
-                        string str = Localization.Get("facebook_disconnect");
-                        labelButton.text = str;
+                        labelButton.text = Localization.Get("facebook_disconnect");
                     }
                 }
             }
@@ -170,8 +166,7 @@ public class FacebookButton : MonoBehaviour {
 
             if (labelButton != null)
             {
-                string str = Localization.Get("facebook_connect");
-                labelButton.text = str;
+                labelButton.text = Localization.Get("facebook_connect");
             }
         }
         else {

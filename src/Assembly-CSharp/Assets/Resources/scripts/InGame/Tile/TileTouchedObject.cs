@@ -22,8 +22,7 @@ void Awake () {
 	public void setTouched (int _row, int _col)
 	{
 		touchedCircle.alpha = 0f;
-		Vector3 myP = Utility.PositionWithRowNCol(_row, _col);
-		base.gameObject.transform.localPosition = myP;
+		base.gameObject.transform.localPosition = Utility.PositionWithRowNCol(_row, _col);
 		touchedGrid.alpha = 1f;
 	}
 	
@@ -46,7 +45,6 @@ void Awake () {
 		if(circleAngle > 360f){
 			circleAngle -= 360f;
 		}
-		Quaternion _q = Quaternion.Euler(new Vector3(0f, 0f, circleAngle));
-		touchedCircle.transform.localRotation = _q;
+		touchedCircle.transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, circleAngle));
 	}
 }
