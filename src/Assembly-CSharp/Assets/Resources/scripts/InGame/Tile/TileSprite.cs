@@ -134,9 +134,9 @@ public class TileSprite : MonoBehaviour {
 		
 		Vector3 size = GameManager.Instance.GetTileSize();
 		
-		if((int)tileType > 2 && (int)tileType < 7){
+		if(tileType > ETileType.__Bomb_Start__ && tileType < ETileType.VerticalBomb){
 			size *= 1.17f;
-		}else if ((int)tileType > 15 && (int)tileType < 23) {
+		}else if (tileType > ETileType.__Explosive_Start__ && tileType < ETileType.Explosive_SmallBomb) {
 			size *= 1.17f;
 		}else if (tileType == ETileType.Basic) {
 			size *= 1.03f;
