@@ -45,9 +45,9 @@ public class UIWidgetBlinkAnimation : MonoBehaviour
             return;
         }
 
-        Func<IEnumerator> LineOnEffect = this.ButtonFadeInAnimation;
-        StopCoroutine(LineOnEffect.Method.Name);
-        StartCoroutine(LineOnEffect.Method.Name);
+        Func<IEnumerator> fadeAnimation = this.ButtonFadeInAnimation;
+        StopCoroutine(fadeAnimation.Method.Name);
+        StartCoroutine(fadeAnimation.Method.Name);
     }
 
     private void HideWidgetAnimation()
@@ -57,13 +57,13 @@ public class UIWidgetBlinkAnimation : MonoBehaviour
             return;
         }
 
-        Func<IEnumerator> LineOnEffect = this.ButtonFadeOutAnimation;
-        StopCoroutine(LineOnEffect.Method.Name);
-        StartCoroutine(LineOnEffect.Method.Name);
+        Func<IEnumerator> fadeAnimation = this.ButtonFadeOutAnimation;
+        StopCoroutine(fadeAnimation.Method.Name);
+        StartCoroutine(fadeAnimation.Method.Name);
 
-        Func<IEnumerator> LineOnEffect2 = this.LabelFadeOutAnimation;
-        StopCoroutine(LineOnEffect2.Method.Name);
-        StartCoroutine(LineOnEffect2.Method.Name);
+        Func<IEnumerator> fadeAnimation2 = this.LabelFadeOutAnimation;
+        StopCoroutine(fadeAnimation2.Method.Name);
+        StartCoroutine(fadeAnimation2.Method.Name);
     }
 
     private void ShowLabelAnimation()
@@ -73,9 +73,9 @@ public class UIWidgetBlinkAnimation : MonoBehaviour
             return;
         }
 
-        Func<IEnumerator> LineOnEffect = this.LabelFadeInAnimation;
-        StopCoroutine(LineOnEffect.Method.Name);
-        StartCoroutine(LineOnEffect.Method.Name);
+        Func<IEnumerator> fadeAnimation = this.LabelFadeInAnimation;
+        StopCoroutine(fadeAnimation.Method.Name);
+        StartCoroutine(fadeAnimation.Method.Name);
     }
     // fade in, fade out, blink
 

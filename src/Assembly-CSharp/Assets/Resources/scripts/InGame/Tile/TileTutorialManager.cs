@@ -28,8 +28,8 @@ public class TileTutorialManager : MonoBehaviour {
 			return;
 		}
 		
-		int mIndex = GameManager.mapData.getIndex();
-		tutorialDataList = GameDataManager.Instance.getTutorialDataList(mIndex);
+		int mapIndex = GameManager.mapData.getIndex();
+		tutorialDataList = GameDataManager.Instance.getTutorialDataList(mapIndex);
 		if(tutorialDataList == null || tutorialDataList.Count <= 0){
 			mTutorialStatus = ETutorialStatus.NotExist;
 		}else{
