@@ -206,7 +206,7 @@ public class GameStartManager : MonoBehaviour {
 	void RetrieveScoreCallback(IScore[] scores) {
 		
         if(scores != null) {
-			List<string> unknowScores = new List<string>();
+			List<string> unknownScores = new List<string>();
             foreach(IScore score in scores)
             {
                 if (score == null) continue;
@@ -220,10 +220,10 @@ public class GameStartManager : MonoBehaviour {
 				                                                            intScore,
                                                                             -1, 
 				                                                            false);
-				unknowScores.Add(score.userID);
+				unknownScores.Add(score.userID);
             }
-			if (unknowScores.Count > 0) {
-				Social.LoadUsers(unknowScores.ToArray(), RetrieveUserCallback);
+			if (unknownScores.Count > 0) {
+				Social.LoadUsers(unknownScores.ToArray(), RetrieveUserCallback);
 			}
         }
     }
@@ -270,7 +270,7 @@ public class GameStartManager : MonoBehaviour {
 	}
 	
 	protected void OnFacebookMyInfoLoaded(Notification notification) {
-		bool result = (bool)notification.userInfo[(object)"result"];
+		bool result = (bool)notification.userInfo["result"];
 		if (result) {
 			Buddy newMe = SceneSingleton<BuddyManager>.Instance.Me();
 			if (newMe != null) {
@@ -288,10 +288,10 @@ public class GameStartManager : MonoBehaviour {
 	// 친구는 주기적으로 업데이트.
 	// 1. 저장된 캐시와 동기화.
 	protected void OnFacebookFriendsLoaded(Notification notification) {
-		bool result = (bool)notification.userInfo[(object)"result"];
+		bool result = (bool)notification.userInfo["result"];
 		if (result) {
-			if (notification.userInfo.Contains((object)"list")) {
-				List<Buddy> newFriends = notification.userInfo[(object)"list"] as List<Buddy>;
+			if (notification.userInfo.Contains("list")) {
+				List<Buddy> newFriends = notification.userInfo["list"] as List<Buddy>;
 				List<Buddy> changedFriends = new List<Buddy>();
 				Dictionary<string, string> friendCaches = UserDataManager.Instance.loadFbFriendCache();
 				
@@ -327,7 +327,7 @@ public class GameStartManager : MonoBehaviour {
 			if (data == null)
 				return;
 			
-			bool uidChanged = false;
+			bool sameUser = false;
 			string fbid = string.Empty;
 			
 			int serverMaxClearedStage = 0;
@@ -338,13 +338,13 @@ public class GameStartManager : MonoBehaviour {
 				fbid = data["fbid"] as string;
 				string prevUID = UserDataManager.Instance.uid;
 				if (string.IsNullOrEmpty(prevUID)) {
-					uidChanged = false;
+					sameUser = false;
 				} else {
 					if (!prevUID.Equals(fbid)) {
 						UserDataManager.Instance.clearFbFriendCache();
-						uidChanged = false;
+						sameUser = false;
 					} else {
-						uidChanged = true;
+						sameUser = true;
 					}
 				}
 				UserDataManager.Instance.uid = fbid;
@@ -369,7 +369,7 @@ public class GameStartManager : MonoBehaviour {
 			}
 			
 			// case 1
-			if (!uidChanged && serverScores.Count == 0) {
+			if (!sameUser && serverScores.Count == 0) {
 				Debug.Log("[CASE 1] : if user is first acccess user then upload local score data to server.");
 				Dictionary<int, int> localScoreDic = UserDataManager.Instance.getMaxScoreDic();
 				serverMaxClearedStage = 0;
@@ -386,7 +386,7 @@ public class GameStartManager : MonoBehaviour {
 					networkHandlerOnUpdateUserScore);
 			}
 			// case 2
-			else if (!uidChanged && serverScores.Count > 0) {
+			else if (!sameUser && serverScores.Count > 0) {
 				Debug.Log("[CASE 2] : if other user is access on same device and server data is exist, then download server score to local.");
 				GameDataManager.Instance.resetSavedMap();
 				UserDataManager.Instance.resetScore();
@@ -415,7 +415,7 @@ public class GameStartManager : MonoBehaviour {
 				serverScores.Clear();
 			}
 			// case 3
-			else if (uidChanged && serverScores.Count == 0) {
+			else if (sameUser && serverScores.Count == 0) {
 				Debug.Log("[CASE 3] : if same user is access on same device, but server date is not exist, then upload local score data to server.");
 				
 				Dictionary<int, int> localScoreDic = UserDataManager.Instance.getMaxScoreDic();
@@ -433,7 +433,7 @@ public class GameStartManager : MonoBehaviour {
 					networkHandlerOnUpdateUserScore);
 			}
 			// case 4
-			else if(uidChanged && serverScores.Count > 0) {
+			else if(sameUser && serverScores.Count > 0) {
 				Debug.Log("[CASE 4] : if same user is access on same device, but server date is exist, then merge local score and server score.");
 				
 				int prevStarCount = UserDataManager.Instance.totalStarCount;
@@ -596,13 +596,13 @@ public class GameStartManager : MonoBehaviour {
 				if (serverVer.CompareTo(clientVer) > 0) {
 					Debug.Log("New version is available for update.");
 					AndroidDialog dialog = AndroidDialog.Create("Wicked Snow White", "New version is available for update.", "Go update", "Later");
-					dialog.OnComplete += onAndroidUpdadteAlertDialogClose;
+					dialog.OnComplete += onAndroidUpdateAlertDialogClose;
 				}
 			}
 		}
 	}
 	
-	void onIOSUpdadteAlertDialogClose(IOSDialogResult result) {		
+	void onIOSUpdateAlertDialogClose(IOSDialogResult result) {		
 		switch (result) {
 		case IOSDialogResult.YES:
 			Invoke("goAppStore", 0.1f); // GUIManager.DestroySceneGuiElements() 이놈 오류때문에 딜레이 호출.
@@ -612,7 +612,7 @@ public class GameStartManager : MonoBehaviour {
 		}
 	}
 	
-	void onAndroidUpdadteAlertDialogClose(AndroidDialogResult result) {
+	void onAndroidUpdateAlertDialogClose(AndroidDialogResult result) {
 		switch (result) {
 		case AndroidDialogResult.YES:
 			Invoke("goAppStore", 0.1f); // GUIManager.DestroySceneGuiElements() 이놈 오류때문에 딜레이 호출.

@@ -217,8 +217,8 @@ public class UserDataManager
 		{
 			_savedTime = secondsFromBeginning;
 		}
-		double _passTimeMillisec = secondsFromBeginning - _savedTime;
-		int 	_chargedHeart 	= (int)(_passTimeMillisec / mHeartChargeTime);
+		double _passedSeconds = secondsFromBeginning - _savedTime;
+		int 	_chargedHeart 	= (int)(_passedSeconds / mHeartChargeTime);
 		
 		mCurHeart = _currentHeart + _chargedHeart;
 		if (mCurHeart > maxHeart)
@@ -234,7 +234,7 @@ public class UserDataManager
 			saveHeart (mCurHeart);
 		}
 		
-		float 	_savedSeconds = (float)_passTimeMillisec;
+		float 	_savedSeconds = (float)_passedSeconds;
 		if (_chargedHeart > 0)
 		{
 			_savedSeconds -= _chargedHeart * mHeartChargeTime;
@@ -371,9 +371,7 @@ public class UserDataManager
 		get
 		{
 			TimeSpan span = new TimeSpan (DateTime.UtcNow.Ticks - beginDateTime.Ticks);
-			double totalMillisec = span.TotalSeconds;
-			
-			return totalMillisec;
+			return span.TotalSeconds;
 		}
 	}
 	
@@ -1060,8 +1058,7 @@ public class UserDataManager
 				int minute = int.Parse(timeStrSplit[4]);
 				int second = int.Parse(timeStrSplit[5]);
 				
-				DateTime outTime = new DateTime(year, month, day, hour, minute, second);
-				return outTime;
+				return new DateTime(year, month, day, hour, minute, second);
 			}
 			catch(Exception e)
 			{
@@ -1228,8 +1225,7 @@ public class UserDataManager
 
 	public Dictionary<string, string> loadFbFriendCache()
 	{
-		Dictionary<string, string> dic = Utility.loadDictionary<string, string>(fbFriendsCacheName);
-		return dic;
+		return Utility.loadDictionary<string, string>(fbFriendsCacheName);
 	}
 	
 	public void saveFbFriendCache(List<Buddy> listFriend)

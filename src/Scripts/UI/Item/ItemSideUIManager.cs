@@ -68,9 +68,7 @@ public class ItemSideUIManager : MonoBehaviour
 		ItemSideUIComponent sample = sampleList[index];
 		GameObject gameObject = NGUITools.AddChild(base.gameObject, sample.gameObject);
 		
-		ItemSideUIComponent component = gameObject.GetComponent<ItemSideUIComponent>();
-		
-		return component;
+		return gameObject.GetComponent<ItemSideUIComponent>();
 	}
 	
 	void Awake() 
@@ -114,8 +112,8 @@ public class ItemSideUIManager : MonoBehaviour
 			
 			if (typeof(ItemSideUIUsingItem) == component.GetType()) {
 				
-				ItemSideUIUsingItem course = (ItemSideUIUsingItem) component;
-				course.setMapData(_m);
+				ItemSideUIUsingItem item = (ItemSideUIUsingItem) component;
+				item.setMapData(_m);
 			}
 		}
 	}

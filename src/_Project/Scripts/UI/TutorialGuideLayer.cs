@@ -267,7 +267,7 @@ public class TutorialGuideLayer : TutorialLayer
 
 		tempSprite.transform.localPosition = positionWithRowNCol(_row, _col);
 
-		tempSprite.width	= (int)(GameManager.Instance.tileWidth);
+		tempSprite.width	= GameManager.Instance.tileWidth;
 
 		tempSprite.height	= GameManager.Instance.tileHeight;
 
@@ -281,8 +281,7 @@ public class TutorialGuideLayer : TutorialLayer
 		float centerX = tileSize.x * (maxRow - 1) * -0.5f;
 		float centerY = tileSize.y * (maxCol - 1) * -0.5f;
 
-		Vector3 returnVector	= new Vector3(centerX + tileSize.x * _row, centerY + tileSize.y * _col, 0.0f) + tileStartPosition;
-		return returnVector;
+		return new Vector3(centerX + tileSize.x * _row, centerY + tileSize.y * _col, 0.0f) + tileStartPosition;
 	}
 
 	private ETileColor findTileColor(int _row, int _col )
@@ -338,20 +337,20 @@ public class TutorialGuideLayer : TutorialLayer
 
 		foreach(string one in splitedData)
 		{
-			char divder		= '.';
+			char divider		= '.';
 			bool arrowMoving = false;
 			if(one.Contains(">"))
 			{
-				divder			= '>';
+				divider			= '>';
 				arrowMoving	= true;
 			}
 			else if(one.Contains("-"))
 			{
-				divder = '-';
+				divider = '-';
 			}
-			if(divder != '.')
+			if(divider != '.')
 			{
-				setOneMovingDest(one, divder, arrowMoving);
+				setOneMovingDest(one, divider, arrowMoving);
 			}
 		}
 	}
@@ -487,8 +486,8 @@ public class TutorialGuideLayer : TutorialLayer
 
 			//Make effect
 			UISprite tempSprite		= NGUITools.AddSprite(gameObject, atlas, "bolck_remove_effect");
-			tempSprite.width		= (int)(GameManager.Instance.tileWidth);
-			tempSprite.height		= (int)(GameManager.Instance.tileHeight);
+			tempSprite.width		= GameManager.Instance.tileWidth;
+			tempSprite.height		= GameManager.Instance.tileHeight;
 			tempSprite.transform.localPosition = tg.sprite.transform.localPosition;
 			tempSprite.depth		= areaSprite.depth + 1;
 

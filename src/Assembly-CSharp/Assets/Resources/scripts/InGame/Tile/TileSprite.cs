@@ -16,7 +16,7 @@ public class TileSprite : MonoBehaviour {
 		int colorValue = (int)color;
 		
 		string tmmPrefix = "boss_me_";
-		string commonExpPreifx = "explosive_";
+		string commonExpPrefix = "explosive_";
 		
 		switch (type)
 		{
@@ -45,13 +45,13 @@ public class TileSprite : MonoBehaviour {
 			spriteName = "combo_line_0"; 
 			break;
 		case ETileType.Explosive_SmallBomb:
-			spriteName = commonExpPreifx + "sbomb";
+			spriteName = commonExpPrefix + "sbomb";
 			break;
 		case ETileType.Explosive_BigBomb:
-			spriteName = commonExpPreifx + "bbomb";
+			spriteName = commonExpPrefix + "bbomb";
 			break;
 		case ETileType.Explosive_AllBomb:
-			spriteName = commonExpPreifx + "all";
+			spriteName = commonExpPrefix + "all";
 			break;
 		case ETileType.Explosive_3COMBO:
 			spriteName = "3_combo";
@@ -109,8 +109,8 @@ public class TileSprite : MonoBehaviour {
 	public void SetDwarfSprite(ETileColor _color, int _index, int _count){
 		bool feverDwarf = (_index < 0)? true : false;
 	
-		int len = (int)_color;
-		string spName = "dwarf_"+(len);
+		int colorValue = (int)_color;
+		string spName = "dwarf_"+(colorValue);
 		if(feverDwarf){
 			spName += "_hat";
 		}
@@ -119,8 +119,8 @@ public class TileSprite : MonoBehaviour {
 	}
 	
 	public void SetTimeBombSprite(ETileColor _color, int _index, int _count){
-		int len = (int)_color;
-		string spName = "block_"+(len);
+		int colorValue = (int)_color;
+		string spName = "block_"+(colorValue);
 		sprite.spriteName = spName;
 	}
 	
@@ -134,9 +134,9 @@ public class TileSprite : MonoBehaviour {
 		
 		Vector3 size = GameManager.Instance.GetTileSize();
 		
-		if((int)tileType > 2 && (int)tileType < 7){
+		if(tileType > ETileType.__Bomb_Start__ && tileType < ETileType.VerticalBomb){
 			size *= 1.17f;
-		}else if ((int)tileType > 15 && (int)tileType < 23) {
+		}else if (tileType > ETileType.__Explosive_Start__ && tileType < ETileType.Explosive_SmallBomb) {
 			size *= 1.17f;
 		}else if (tileType == ETileType.Basic) {
 			size *= 1.03f;
