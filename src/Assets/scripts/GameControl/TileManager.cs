@@ -219,7 +219,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
             TileBombSheild sheild = tile.gameObject.GetComponent<TileBombSheild>();
             if (sheild != null)
             {
-                sheild.removeSheild();
+                sheild.removeShield();
                 restoreAbsolutelyRemovedTile(tile);
             }
         }

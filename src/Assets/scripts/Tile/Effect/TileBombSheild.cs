@@ -2,23 +2,23 @@ using UnityEngine;
 
 public class TileBombSheild : MonoBehaviour {
 
-    UISprite sheildSprite;
+    UISprite shieldSprite;
 	// Use this for initialization
     void Awake()
     {
-        sheildSprite = NGUITools.AddSprite(this.gameObject, AtlasLoader.Loader.atlas, "obs_110");
+        shieldSprite = NGUITools.AddSprite(this.gameObject, AtlasLoader.Loader.atlas, "obs_110");
         
         Vector3 size = GameManager.Instance.GetTileSize() * 1.1f;
-        this.sheildSprite.width = (int)size.x;
-        this.sheildSprite.height = (int)size.y;
-        this.sheildSprite.depth = 11;
+        this.shieldSprite.width = (int)size.x;
+        this.shieldSprite.height = (int)size.y;
+        this.shieldSprite.depth = 11;
     }
-	public void removeSheild()
+	public void removeShield()
     {
-        TweenAlpha alp = TweenAlpha.Begin(sheildSprite.gameObject, 0.35f, 0);
+        TweenAlpha alp = TweenAlpha.Begin(shieldSprite.gameObject, 0.35f, 0);
         alp.callWhenFinished = "fadeOutEnded";
         alp.eventReceiver = gameObject;
-        TweenScale.Begin(sheildSprite.gameObject, 0.3f, GameManager.Instance.GetTileSize() * 1.5f);
+        TweenScale.Begin(shieldSprite.gameObject, 0.3f, GameManager.Instance.GetTileSize() * 1.5f);
     }
 
     void fadeOutEnded()
@@ -27,7 +27,7 @@ public class TileBombSheild : MonoBehaviour {
     }
     void OnDestroy()
     {
-        Destroy(sheildSprite.gameObject);
+        Destroy(shieldSprite.gameObject);
     }
     
 }
