@@ -42,7 +42,7 @@ public class MissionTargetObject : MonoBehaviour
     }
 
     private bool mEnableMission;
-    public bool enableMisssion {
+    public bool enableMission {
         get {
             return mEnableMission;
         }

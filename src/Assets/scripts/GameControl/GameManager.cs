@@ -571,7 +571,7 @@ public class GameManager
 	{
 		foreach (GameMissionChecker checker in missionCheckerList) {
 			if (!checker.missionCleared) {
-				checker.misssionEnable = true;
+				checker.missionEnable = true;
 				return;
 			}
 		}

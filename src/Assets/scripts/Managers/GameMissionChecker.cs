@@ -63,7 +63,7 @@ public class GameMissionChecker {
 	// t : 확인 할 타일
 	public bool canMissionAchieved(Tile _t, bool _readyMission){
 		// 미사용 미션이면
-		if (!misssionEnable && _readyMission) {
+		if (!missionEnable && _readyMission) {
 			return false;
 		}
 		
@@ -120,14 +120,14 @@ public class GameMissionChecker {
 		}
 	}
 
-	public bool misssionEnable{
+	public bool missionEnable{
 		get{ return mEnableMission; }
 		set {
 			mEnableMission = value;
 		}
 	}
 
-	public bool misssionHidden{
+	public bool missionHidden{
 		get{ return mHiddenMission; }
 		set {
 			mHiddenMission = value;

@@ -85,7 +85,7 @@ public class GameSceneTargetObject : MonoBehaviour, IGameManager {
 				
 				targetObject.targetColor = tileColor;
 				targetObject.count = checker.maxCount;
-				targetObject.hiddenMission = checker.misssionHidden;
+				targetObject.hiddenMission = checker.missionHidden;
 				missionTargetDic.Add(tileColor, targetObject);
 			}
 		}
@@ -98,16 +98,16 @@ public class GameSceneTargetObject : MonoBehaviour, IGameManager {
 			
 			
 			if ( checker.missionCleared ) {
-				target.enableMisssion = true;
+				target.enableMission = true;
 			} else if ( !firstMissionTargetEnabled ) {
-				target.enableMisssion = true;
+				target.enableMission = true;
 				firstMissionTargetEnabled = true;
 			} else {
-				target.enableMisssion = false;
+				target.enableMission = false;
 			}
 			
 			
-			if ( target.enableMisssion ) {
+			if ( target.enableMission ) {
 				target.count = checker.maxCount - checker.currentCount;
 			}
 		}
