@@ -1006,7 +1006,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				{
 					continue;
 				}
-				effectMgr.ShowBicBombEffect(t.transform.localPosition);
+				effectMgr.ShowBigBombEffect(t.transform.localPosition);
 				if (timeBombManager.attack(t, 1))
 				{
 					removeTileAbsolutely(t, EMovingDirection.Neutral);

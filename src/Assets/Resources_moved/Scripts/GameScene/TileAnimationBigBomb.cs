@@ -13,7 +13,7 @@ public class TileAnimationBigBomb : TileAnimationObject {
     }
     protected override void playStartAnimation() {
         base.playStartAnimation();
-        effectManager.ShowBicBombEffect(targetTile.transform.localPosition);
+        effectManager.ShowBigBombEffect(targetTile.transform.localPosition);
     }
     protected override void playEachTileAnimation() {
         base.playEachTileAnimation();

@@ -385,7 +385,7 @@ public class GameSceneEffectManager : SceneEffectManager {
 		return newParticle;
 	}
 
-	public GameObject ShowBicBombEffect(Vector3 pos) {
+	public GameObject ShowBigBombEffect(Vector3 pos) {
 		
 		GameObject newParticle = GameObjectPool.Instantiate(objComboBigBombEffect);
 		
