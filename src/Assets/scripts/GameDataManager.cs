@@ -1134,9 +1134,9 @@ public class GameDataManager
 		
 		MapData curMapData = this.wickedStageMapDataTable[mapKey];
 		
-		return this.getNextWickecStageMapData(curMapData.getIndex());
+		return this.getNextWickedStageMapData(curMapData.getIndex());
 	}
-	public MapData getNextWickecStageMapData(int _index)
+	public MapData getNextWickedStageMapData(int _index)
 	{
 		foreach(MapData mapData in this.wickedStageMapDataTable.Values)
 		{

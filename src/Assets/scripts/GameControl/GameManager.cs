@@ -164,7 +164,7 @@ public class GameManager
 		MapData m = mMapData;
 		bool isWicked = m.getStageType() == EStageType.WickedStage;
 		if (_isNext) {
-			m = isWicked ? GameDataManager.Instance.getNextWickecStageMapData(m.getIndex()) : GameDataManager.Instance.getNextMapData(m.getIndex());
+			m = isWicked ? GameDataManager.Instance.getNextWickedStageMapData(m.getIndex()) : GameDataManager.Instance.getNextMapData(m.getIndex());
 		}
 		if (m == null || !m.isUnlocked || UserDataManager.Instance.currentHeart < m.getHeart()) {
 			return false;
