@@ -28,7 +28,7 @@ public class AchievementItemCell : MonoBehaviour
 	{
 	}
 
-	public void initItem(AchievementExData achievement, int currentValue, bool isCleardAchievement, bool isAcceptedReward)
+	public void initItem(AchievementExData achievement, int currentValue, bool isClearedAchievement, bool isAcceptedReward)
 	{
 		_achievement = achievement;
 		
@@ -63,7 +63,7 @@ public class AchievementItemCell : MonoBehaviour
 		
 		this.labelGoalStatus.text = currentValue.ToString() + "/" + achievement.value.ToString();
 		
-		if (isCleardAchievement) {
+		if (isClearedAchievement) {
 			if (isAcceptedReward) {
 				this.objectStatus.SetActive(false);
 				this.objectRewardButton.SetActive(false);

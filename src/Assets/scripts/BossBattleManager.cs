@@ -196,18 +196,18 @@ public class BossBattleManager : MonoBehaviour {
 				tilesByColor.Add(tColor, tList);
 		}
 		
-		List<Tile> choosenList	= null;
+		List<Tile> chosenList	= null;
 		foreach(List<Tile> tiles in tilesByColor.Values) {
-			if(choosenList == null || choosenList.Count < tiles.Count)
-				choosenList = tiles;
+			if(chosenList == null || chosenList.Count < tiles.Count)
+				chosenList = tiles;
 		}
 		
-		if(choosenList == null || choosenList.Count == 0)
+		if(chosenList == null || chosenList.Count == 0)
 			return null;
 		
-		int randIndex			= Random.Range(0, choosenList.Count);
+		int randIndex			= Random.Range(0, chosenList.Count);
 		
-		Tile targetTile			= choosenList[randIndex];
+		Tile targetTile			= chosenList[randIndex];
 		
 		foreach(List<Tile> tiles in tilesByColor.Values)
 			tiles.Clear();

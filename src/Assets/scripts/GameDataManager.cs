@@ -219,13 +219,13 @@ public class GameDataManager
 	{
 		foreach(string srcPath in this.fileSrcList)
 		{
-			string xmllString = Utility.loadValue<string>(srcPath);
-			if(xmllString == null || xmllString.Equals(string.Empty))
+			string xmlString = Utility.loadValue<string>(srcPath);
+			if(xmlString == null || xmlString.Equals(string.Empty))
 			{
 				return false;
 			}
 
-			XmlNodeList nodeList = Utility.GetXmlNodeListWithString(xmllString);
+			XmlNodeList nodeList = Utility.GetXmlNodeListWithString(xmlString);
 			try
 			{
 				this.loadData(srcPath, nodeList);

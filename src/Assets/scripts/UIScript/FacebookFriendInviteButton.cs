@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class FacebookFriendInviteButton : MonoBehaviour
 {
-	private bool sendInvition;
+	private bool sendInvitation;
 
 	public WickedStageGameStartPopup popup;
 
@@ -27,12 +27,12 @@ public class FacebookFriendInviteButton : MonoBehaviour
 
 	public bool IsSendInvitation()
 	{
-		return this.sendInvition;
+		return this.sendInvitation;
 	}
 
 	public void onClickInviteButton()
 	{
-		if (this.sendInvition)
+		if (this.sendInvitation)
 		{
 			return;
 		}
@@ -42,7 +42,7 @@ public class FacebookFriendInviteButton : MonoBehaviour
 	public void setInvitationInfo(string uid)
 	{
 		this.invitationId = uid;
-		this.sendInvition = true;
+		this.sendInvitation = true;
 		this.spAdd.gameObject.SetActive(false);
 		FBManager.sharedManager.RequestUserPicture(uid, new Facebook.FacebookDelegate(this.CallbackUserPicture));
 	}
