@@ -194,9 +194,9 @@ public class AchievementExManager
 			achievementPercent = achievementPercent < 1.0f ? 1.0f: achievementPercent;
 			if(Utility.ANDROID_GOOGLE_PLAY) {
 				if(_data.value < _value || _data.value == _value) {
-					string friendlistID = GooglePlayGameUtil.AchievementCodeFromId(_data.achievementID);
-					if( !string.IsNullOrEmpty(friendlistID) ) {
-						Social.ReportProgress(friendlistID, 100.0, (bool success) => {
+					string achievementCode = GooglePlayGameUtil.AchievementCodeFromId(_data.achievementID);
+					if( !string.IsNullOrEmpty(achievementCode) ) {
+						Social.ReportProgress(achievementCode, 100.0, (bool success) => {
 						});
 					}
 				}

@@ -113,10 +113,10 @@ public class BossBattleManager : MonoBehaviour {
 		
 		this.Invoke("moveDwarfOut", dwarfSpr, 0.51f);
 		
-		GameSceneEffectManager game = GameSceneEffectManager.Instance;
-		if(game != null)
+		GameSceneEffectManager effectMgr = GameSceneEffectManager.Instance;
+		if(effectMgr != null)
 		{
-			game.ShowEffect(game.breakIce, _t.transform.localPosition, 0);
+			effectMgr.ShowEffect(effectMgr.breakIce, _t.transform.localPosition, 0);
 		}
 	}
 	
@@ -295,9 +295,9 @@ public class BossBattleManager : MonoBehaviour {
 		
 		GameSceneSound.Instance.playSound(EGameSceneSound.BossMagic);
 		
-		Transform pinger		= armSprite.transform.GetChild(0);
+		Transform finger		= armSprite.transform.GetChild(0);
 		
-		Vector3 effectStartPos	= pinger.position;
+		Vector3 effectStartPos	= finger.position;
 		
 		GameSceneEffectManager effectMgr = GameSceneEffectManager.Instance;
 		if(effectMgr == null)
@@ -336,9 +336,9 @@ public class BossBattleManager : MonoBehaviour {
 	}
 	
 	void decayTileEnded(Tile _t) {
-		GameSceneEffectManager game = GameSceneEffectManager.Instance;
-		if(game != null) {
-			game.ShowEffect(game.bossAttacked, _t.transform.localPosition, 0);
+		GameSceneEffectManager effectMgr = GameSceneEffectManager.Instance;
+		if(effectMgr != null) {
+			effectMgr.ShowEffect(effectMgr.bossAttacked, _t.transform.localPosition, 0);
 		}
 		
 		_t.decayed					= true;

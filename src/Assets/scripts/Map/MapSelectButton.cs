@@ -117,8 +117,8 @@ public class MapSelectButton : MapButtonWithoutUIButton
 		}
 		nLabel.depth = 5;
 		
-        int _wavestartscore = UserDataManager.Instance.maxScore(mData.getIndex());
-        int _haveStar = mData.starCount(_wavestartscore);
+        int _maxScore = UserDataManager.Instance.maxScore(mData.getIndex());
+        int _haveStar = mData.starCount(_maxScore);
         
         for (int i = 0; i < 3; i++)
         {

@@ -54,14 +54,14 @@ public class StartSceneDataLoader : MonoBehaviour {
 	
 	IEnumerator dataLoad(object _obj) {
 		
-		string src = "http://maps.example/map/" + _obj.ToString() + ".xml";
-		WWW url = new WWW(src);
+		string url = "http://maps.example/map/" + _obj.ToString() + ".xml";
+		WWW www = new WWW(url);
 		
-		yield return url;
+		yield return www;
 		
-		if(url.error == null) {
-			loadGameDataManagerWithSrc(_obj.ToString(), url.text);
-			NGUITools.Save(_obj.ToString(), url.bytes);
+		if(www.error == null) {
+			loadGameDataManagerWithSrc(_obj.ToString(), www.text);
+			NGUITools.Save(_obj.ToString(), www.bytes);
 		}
 		loadCount--;
 		CGLog.Normal(loadCount + " / " + _obj);

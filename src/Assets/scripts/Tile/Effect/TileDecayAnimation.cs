@@ -14,9 +14,9 @@ public class TileDecayAnimation : MonoBehaviour
 
     public void startAnimation(ETileColor _color)
     {
-        Vector3 go = GameManager.Instance.GetTileSize();
-        stopMotion.forceWidth = (int)go.x;
-        stopMotion.forceHeight = (int)go.y;
+        Vector3 tileSize = GameManager.Instance.GetTileSize();
+        stopMotion.forceWidth = (int)tileSize.x;
+        stopMotion.forceHeight = (int)tileSize.y;
         stopMotion.frameCount = 6;
         stopMotion.frameTime = 0.17f;
         stopMotion.isRepeat = true;

@@ -16,7 +16,7 @@ public class TileDwarfComponent : MonoBehaviour
     
     void Awake()
     {
-        AtlasLoader atlas = AtlasLoader.Loader;
+        AtlasLoader loader = AtlasLoader.Loader;
 
         Vector3 inner = GameManager.Instance.GetTileSize();
         inner.y *= -0.41f;
@@ -24,26 +24,26 @@ public class TileDwarfComponent : MonoBehaviour
 
         // 난이이 카운팅 텍스트에 대한 처리
         this.dwarfCountLabel = NGUITools.AddWidget<UILabel>(gameObject);
-        this.dwarfCountLabel.font = atlas.forText;
+        this.dwarfCountLabel.font = loader.forText;
         this.dwarfCountLabel.fontSize = 20;
         this.dwarfCountLabel.depth = 14;
         this.dwarfCountLabel.transform.localPosition = inner;
 
         // 카운팅 텍스트 배경에 대한 처리
-        this.dwarfCountBGSprite = NGUITools.AddSprite(gameObject, atlas.atlas, "dwarf_counting");
+        this.dwarfCountBGSprite = NGUITools.AddSprite(gameObject, loader.atlas, "dwarf_counting");
         this.dwarfCountBGSprite.MakePixelPerfect();
         this.dwarfCountBGSprite.depth = 13;
         this.dwarfCountBGSprite.transform.localPosition = inner;
 
         // double 난쟁이 처리
         Vector3 size = GameManager.Instance.GetTileSize();
-        this.dwarfAddedSprite = NGUITools.AddSprite(gameObject, atlas.atlas, "double_ice_dwarf");
+        this.dwarfAddedSprite = NGUITools.AddSprite(gameObject, loader.atlas, "double_ice_dwarf");
         this.dwarfAddedSprite.width = (int)GameManager.Instance.tileWidth;
         this.dwarfAddedSprite.height = (int)GameManager.Instance.tileHeight;
         this.dwarfAddedSprite.depth = 11;
 
         // 난쟁이의 눈깔 처리
-        dwarfEyeSprite = NGUITools.AddSprite(this.gameObject, atlas.atlas, "eye_0");
+        dwarfEyeSprite = NGUITools.AddSprite(this.gameObject, loader.atlas, "eye_0");
         dwarfEyeSprite.depth = 10;
 
         int v = UnityEngine.Random.Range(0, 3);
