@@ -33,7 +33,7 @@ public class MapButtonWithoutUIButton : MonoBehaviour {
 			return false;
 		}
 		
-		float extSize = (float)13.0f * _scale;
+		float extSize = 13.0f * _scale;
 		Vector3 tempPos = gameObject.transform.localPosition * _scale;
 		float width = areaSprite.width * _scale + 0;
 		float height = areaSprite.height * _scale + 0;

@@ -92,7 +92,7 @@ public class Mirror : MonoBehaviour
 
         Vector3 curPos = gameObject.transform.localPosition;
 
-        Vector3 _screenSize = (Vector3) Utility.WindowSize;
+        Vector3 _screenSize = Utility.WindowSize;
         float _xValue = Random.Range(_screenSize.x * -0.075f, _screenSize.x * 0.075f);
         float _yValue = _screenSize.y * -0.2f;
         Vector3 _destination = curPos + new Vector3(_xValue, _yValue, 0);

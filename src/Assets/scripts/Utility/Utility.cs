@@ -477,7 +477,7 @@ public class Utility : MonoBehaviour {
 	}
 	
 	public static bool IsTileExist(Vector3 _pos) {
-		Vector3 rowNCol = (Vector3)RowNCol(_pos);
+		Vector3 rowNCol = RowNCol(_pos);
 		
 		return IsTileExist((int)rowNCol.x, (int)rowNCol.y);
 	}

@@ -32,7 +32,7 @@ public class StopMotionMakerFrame : MonoBehaviour {
 			sprite.MakePixelPerfect();
 
 			sprite.depth = 50;
-			stopMotion = sprite.gameObject.AddComponent<StopMotionSprite>() as StopMotionSprite;
+			stopMotion = sprite.gameObject.AddComponent<StopMotionSprite>();
 			stopMotion.nameFormat = mNameFormat;
 			stopMotion.messageReceiver = gameObject;
 		}

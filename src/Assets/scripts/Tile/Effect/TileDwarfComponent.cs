@@ -38,8 +38,8 @@ public class TileDwarfComponent : MonoBehaviour
         // double 난쟁이 처리
         Vector3 size = GameManager.Instance.GetTileSize();
         this.dwarfAddedSprite = NGUITools.AddSprite(gameObject, loader.atlas, "double_ice_dwarf");
-        this.dwarfAddedSprite.width = (int)GameManager.Instance.tileWidth;
-        this.dwarfAddedSprite.height = (int)GameManager.Instance.tileHeight;
+        this.dwarfAddedSprite.width = GameManager.Instance.tileWidth;
+        this.dwarfAddedSprite.height = GameManager.Instance.tileHeight;
         this.dwarfAddedSprite.depth = 11;
 
         // 난쟁이의 눈깔 처리
@@ -50,8 +50,8 @@ public class TileDwarfComponent : MonoBehaviour
 
         if (v == 0)
         {
-            dwarfEyeSprite.width = (int)GameManager.Instance.tileWidth;
-            dwarfEyeSprite.height = (int)GameManager.Instance.tileHeight;
+            dwarfEyeSprite.width = GameManager.Instance.tileWidth;
+            dwarfEyeSprite.height = GameManager.Instance.tileHeight;
             int n = UnityEngine.Random.Range(0, 7);
             string name = "eye_" + n;
             dwarfEyeSprite.spriteName = name;
