@@ -688,7 +688,7 @@ public class Utility : MonoBehaviour {
 		break;
 		// AfterGame
 		case EItemKindType.AfterGame:
-			combine = 115;
+			combine = (int)EItemType.IncreaseMoney;
 		break;
 		}
 		

@@ -59,7 +59,7 @@ public class SoundManager : MonoBehaviour {
             GameSceneSound gameSceneSoundInstance = GameSceneSound.Instance;
             if (gameSceneSoundInstance != null)
             {
-                for (int j=1; j<9; j++)
+                for (int j=(int)EGameSceneSound.BlockMatched; j<(int)EGameSceneSound.BlockDrop; j++)
                 {
                     if (_audio.Equals(GameSceneSound.Instance.sfxList[j]))
                     {

@@ -201,7 +201,7 @@ public class TutorialBombShootLayer : TutorialLayer
         dropSprite.transform.localPosition = destPos + dropHandPos;
 
         // arrow rotation, height setting
-        float angle = Mathf.Atan2(destPos.y - startPos.y, destPos.x - startPos.x) * 180 / 3.1415927f - 90;
+        float angle = Mathf.Atan2(destPos.y - startPos.y, destPos.x - startPos.x) * 180 / Mathf.PI - 90;
         float distance = Vector3.Distance(startPos, destPos);
         arrow.height = (int)distance;
         arrow.transform.localPosition = startPos;
