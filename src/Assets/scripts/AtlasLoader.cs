@@ -8,8 +8,7 @@ public class AtlasLoader : MonoBehaviour {
 
 	public static AtlasLoader Loader {
 		get {
-			AtlasLoader l = FindObjectOfType(typeof(AtlasLoader)) as AtlasLoader;
-			return l;
+			return FindObjectOfType(typeof(AtlasLoader)) as AtlasLoader;
 		}
 	}
 

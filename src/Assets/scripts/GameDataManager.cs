@@ -414,8 +414,7 @@ public class GameDataManager
 
 	private Dictionary<EItemType, ItemMetaData> getTargetDic(EItemKindType _kindType)
 	{
-		Dictionary<EItemType, ItemMetaData> targetDic = (_kindType == EItemKindType.BeforeGame ? this.itemBeforeGameDic : this.itemInGameDic);
-		return targetDic;
+		return (_kindType == EItemKindType.BeforeGame ? this.itemBeforeGameDic : this.itemInGameDic);
 	}
 	private Dictionary<EItemType, ItemMetaData> getTargetDic(EItemType _type)
 	{
@@ -721,8 +720,7 @@ public class GameDataManager
 			return null;
 		}
 
-		MapData data = this.mapDataTable[mapKey];
-		return data;
+		return this.mapDataTable[mapKey];
 	}
 
 	public MapData getMapData(int _index)
@@ -1105,8 +1103,7 @@ public class GameDataManager
 			return null;
 		}
 		
-		MapData data = this.wickedStageMapDataTable[mapKey];
-		return data;
+		return this.wickedStageMapDataTable[mapKey];
 	}
 	
 	public MapData getWickedStageMapData(int _index)

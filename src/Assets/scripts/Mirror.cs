@@ -29,8 +29,7 @@ public class Mirror : MonoBehaviour
     // 상점에서 갈아낸 개수가 shadowDataID 로 들어옴. 이때 새로운 스프라이트 이름을 반환하게 함.
     public static string shadowSrc(int _count)
     {
-        string _fileName = "hit_" + (_count - 1);
-        return _fileName;
+        return "hit_" + (_count - 1);
     }
 
     public void setCoordData(StCoordData _coord)

@@ -45,8 +45,7 @@ public class MirrorManager : MonoBehaviour
     }
     int shadowKey(int _row, int _col)
     {
-        int _key = _col * maxRow + _row;
-        return _key;
+        return _col * maxRow + _row;
     }
 
     public void setGravityValue(int _xValue, int _yValue)

@@ -42,8 +42,7 @@ public class Utility : MonoBehaviour {
 				float height = UIRoot.manualHeight;
 				float width = Screen.width * height / Screen.height;
 				
-				var size = new Vector2( width, height );
-				return size;
+				return new Vector2( width, height );
 			}
 			
 			return Vector2.zero;
@@ -82,8 +81,7 @@ public class Utility : MonoBehaviour {
 		if(UICamera.currentTouch != null) {
 			resultPos = UICamera.currentTouch.pos;
 		}
-		Vector2 touchedPosition = PositionInScreen(resultPos);
-		return touchedPosition;
+		return PositionInScreen(resultPos);
 	}
 
 	/*==========================================================================================
@@ -173,8 +171,7 @@ public class Utility : MonoBehaviour {
 		}
 		
 		try {
-			int result = int.Parse(_node[_key].InnerText);
-			return result;
+			return int.Parse(_node[_key].InnerText);
 		} catch(Exception) {
 		}
 		
@@ -194,8 +191,7 @@ public class Utility : MonoBehaviour {
 		}
 		
 		try {
-			float result = float.Parse(_node[_key].InnerText, System.Globalization.CultureInfo.InvariantCulture);
-			return result;
+			return float.Parse(_node[_key].InnerText, System.Globalization.CultureInfo.InvariantCulture);
 		} catch(Exception) {
 		}
 		
@@ -378,9 +374,7 @@ public class Utility : MonoBehaviour {
 		int xInt = (int)(resultPos.x / tileSize.x);
 		int yInt = (int)(resultPos.y / tileSize.y);
 		
-		Vector2 rowNCol = new Vector2(xInt, yInt);
-		
-		return rowNCol;
+		return new Vector2(xInt, yInt);
 	}
 	
 	// 현재 마우스 위치에 있는 Tile을 가져온다.
@@ -390,8 +384,7 @@ public class Utility : MonoBehaviour {
 		
 		if(Physics.Raycast(ray, out hit)) {
 			Debug.Log(hit.collider.name);
-			Tile tile = hit.collider.GetComponent<Tile>();
-			return tile;
+			return hit.collider.GetComponent<Tile>();
 		}
 		
 		return null;
@@ -431,9 +424,7 @@ public class Utility : MonoBehaviour {
 		int randomRow = UnityEngine.Random.Range(0, _row);
 		int randomCol = UnityEngine.Random.Range(0, _col);
 
-		Vector2 randomPosition = new Vector2(randomRow, randomCol);
-		
-		return randomPosition;
+		return new Vector2(randomRow, randomCol);
 	}
 	
 	// Random한 Position을 가져온다.
@@ -566,8 +557,7 @@ public class Utility : MonoBehaviour {
 		
 		if (_path == null || s == null) return null;
 
-		string str = Encoding.UTF8.GetString(s);
-		return str;
+		return Encoding.UTF8.GetString(s);
 	}
 
 	// path에 string저장
@@ -692,9 +682,7 @@ public class Utility : MonoBehaviour {
 		break;
 		}
 		
-		EItemType type = (EItemType) combine;
-		
-		return type;
+		return (EItemType) combine;
 	}
 	
 	public static Color bgColor(EGameSuccessType _type) {
@@ -882,8 +870,7 @@ public class Utility : MonoBehaviour {
 	#endregion
 	
 	public static string lineChangeConvertedString(string _origin) {
-		string changedString = _origin.Replace("/", "\n");
-		return changedString;
+		return _origin.Replace("/", "\n");
 	}
 
 	public static bool isTablet {
