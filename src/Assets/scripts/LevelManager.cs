@@ -39,7 +39,6 @@ public class LevelManager : MonoBehaviour, IUserDataManager {
 	}
 	
 	void OnClick() {
-		float newAlpha = expLabel.alpha == 0f ? 1f : 0f;
-		expLabel.alpha = newAlpha;
+		expLabel.alpha = expLabel.alpha == 0f ? 1f : 0f;
 	}
 }

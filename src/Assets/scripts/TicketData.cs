@@ -8,8 +8,7 @@ public class TicketData : LocalStringContainingData {
 	public TicketData( XmlNode _n ) {
 		mIndex = Utility.XmlParseInt( _n, "index" ) ;
 		mMapID= Utility.XmlParseInt( _n, "map_id" );
-		int typeInt = Utility.XmlParseInt( _n, "type" );
-		mUnlockType = (ETicketUnlockType) typeInt;
+		mUnlockType = (ETicketUnlockType) Utility.XmlParseInt( _n, "type" );
 		mPrice = Utility.XmlParseInt( _n, "price" );
 		storyKey = Utility.XmlParseString( _n, "story" );
 		quote = Utility.XmlParseString( _n, "quote" );

@@ -20,8 +20,7 @@ public class TicketUnlockedPopup : PopupNormalBig {
 			
 			episodeLabel.text = tText ;
 			
-			string tSpriteName = "unlock_chapter_" + chapter.ToString();
-			episodeSprite.spriteName = tSpriteName ;
+			episodeSprite.spriteName = "unlock_chapter_" + chapter.ToString();
 		}
 	}
 	

@@ -35,12 +35,10 @@ public class TutorialData : LocalStringContainingData
     {
         mIndex = Utility.XmlParseInt(_n, "index");
         mMapID = Utility.XmlParseInt(_n, "map_id");
-        int typeValue = Utility.XmlParseInt(_n,"type");
-        mDataType = (ETutorialDataType)typeValue;
+        mDataType = (ETutorialDataType)Utility.XmlParseInt(_n,"type");
         dialogueKey = Utility.XmlParseString(_n,"dialogue");
         mPauseGame = Utility.XmlParseBool(_n,"pause");
-        int faceValue = Utility.XmlParseInt(_n,"face");
-        mFaceType = (ETutorialFaceType)faceValue;
+        mFaceType = (ETutorialFaceType)Utility.XmlParseInt(_n,"face");
         mETCData = Utility.XmlParseString(_n,"etc_data");
     }
 

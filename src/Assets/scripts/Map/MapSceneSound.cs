@@ -31,8 +31,6 @@ public class MapSceneSound : SoundManager
             return;
         }
         
-        int _idx = (int)_sound;
-        AudioClip _se = sfxList[_idx];
-        soundCanPlay(_se, false);
+        soundCanPlay(sfxList[(int)_sound], false);
     }
 }

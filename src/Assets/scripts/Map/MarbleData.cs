@@ -21,15 +21,13 @@ public class MarbleData
         mOnMapCount = Utility.XmlParseInt(_n, "onmap_count");
         mStartCount = Utility.XmlParseInt(_n, "start_count");
 
-        string _startMap = Utility.XmlParseString(_n, "start_map");
-        mStartMap = Utility.CoordDataListFromString(_startMap); 
+        mStartMap = Utility.CoordDataListFromString(Utility.XmlParseString(_n, "start_map")); 
        
         if(mStartMap.Count > 0){
             mStartCount = mStartMap.Count;
         }
 
-        string _newMarbleDropMap = Utility.XmlParseString(_n, "drop_new"); 
-        mNewMarbleDropMap = Utility.CoordDataListFromString(_newMarbleDropMap);
+        mNewMarbleDropMap = Utility.CoordDataListFromString(Utility.XmlParseString(_n, "drop_new"));
     }
     
     public int index

@@ -8,9 +8,7 @@ public static class CSVReader {
 	public static Dictionary<string, List<string>> Load(string textName) {
 		string path = "Data/";
 		TextAsset ta = Resources.Load(path + textName) as TextAsset;
-		string ds = ta.text;
-		
-		return ReadCSV(ds);
+		return ReadCSV(ta.text);
 	}
 	
 	public static Dictionary<string, List<string>> ReadCSV(string csv) {

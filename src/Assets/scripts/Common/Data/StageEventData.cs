@@ -21,14 +21,11 @@ public class StageEventData : LocalStringContainingData {
 		mImageIndex = Utility.XmlParseInt(_n, "image_index");
 		storyKey = Utility.XmlParseString(_n, "story");
 		
-		int type = Utility.XmlParseInt(_n, "type");
-		mEventType = (EStageEventType)type;
+		mEventType = (EStageEventType)Utility.XmlParseInt(_n, "type");
 		
-		string title = Utility.XmlParseString(_n, "title");
-		mTitle = title;
+		mTitle = Utility.XmlParseString(_n, "title");
 		
-		string desc = Utility.XmlParseString(_n, "desc");
-		mDesc = desc;
+		mDesc = Utility.XmlParseString(_n, "desc");
 	}
 
 	protected override void translateAllString ()

@@ -16,8 +16,7 @@ public class TileAnimationObjectM6 : TileAnimationObject
         base.playStartAnimation();
 
         ParticleSystem p = effectManager.ShowEffect(effectManager.m6Effect, targetTile.transform.localPosition, false);
-        Vector3 size = new Vector3(2.2f, 2.2f, 2.2f) * Utility.WindowScaleFactor;
-        p.transform.localScale = size;
+        p.transform.localScale = new Vector3(2.2f, 2.2f, 2.2f) * Utility.WindowScaleFactor;
         p.Play();
 
     }

@@ -9,9 +9,7 @@ public class GameSceneGaugeStarObject : MonoBehaviour {
 	}
 
 	public void setStarCount(int _count){
-		string spriteName = "small_star_1_s";
-		
-		starSprite.spriteName = spriteName;
+		starSprite.spriteName = "small_star_1_s";
 		
 		this.opened = true;
 		

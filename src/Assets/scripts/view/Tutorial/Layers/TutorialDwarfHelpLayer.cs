@@ -23,8 +23,7 @@ public class TutorialDwarfHelpLayer : TutorialLayer
 
         playSpriteAnimation();
 
-        float delay = animationTime * 2.0f;
-        Invoke("tutorialEnd", delay);
+        Invoke("tutorialEnd", animationTime * 2.0f);
         currentShade.alpha = 0.0f;
     }
 
@@ -45,8 +44,7 @@ public class TutorialDwarfHelpLayer : TutorialLayer
         UISprite sprite = NGUITools.AddSprite(gameObject, atlas, "tutorial_help");
         sprite.MakePixelPerfect();
         sprite.pivot = UIWidget.Pivot.Bottom;
-        Vector3 spritePosition = Utility.PositionWithRowNCol(_coordData.row, _coordData.col);
-        sprite.transform.localPosition = spritePosition;
+        sprite.transform.localPosition = Utility.PositionWithRowNCol(_coordData.row, _coordData.col);
         sprite.depth = 11;
         sprite.alpha = 0.0f;
         helpSpriteList.Add(sprite);
