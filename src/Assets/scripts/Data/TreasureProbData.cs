@@ -9,7 +9,7 @@ public class TreasureProbData
     
     
     Dictionary<ETileType, int> probDic;
-    int summary;
+    int probSum;
 
     public TreasureProbData(XmlNode _n)
     {
@@ -31,8 +31,8 @@ public class TreasureProbData
         setValueInList(ETileType.CrystalWeakVirus,_n,"bush_flower_weak");
 
 
-        summary = 0;
-        foreach( int probValue in probDic.Values) summary += probValue;
+        probSum = 0;
+        foreach( int probValue in probDic.Values) probSum += probValue;
     }
 
     private void setValueInList(ETileType _type, XmlNode _n, string _key)
@@ -47,14 +47,14 @@ public class TreasureProbData
     {
         get
         {
-            int randValue = UnityEngine.Random.Range(0,summary);
-            int summaryProbCheck = 0;
+            int randValue = UnityEngine.Random.Range(0,probSum);
+            int probSumSoFar = 0;
             ETileType type = ETileType.Invalid;
             foreach(ETileType tileType in probDic.Keys)
             {
                 int probValue = probDic[tileType];
-                summaryProbCheck += probValue;
-                if(randValue < summaryProbCheck)
+                probSumSoFar += probValue;
+                if(randValue < probSumSoFar)
                 {
                     type = tileType;
                     break;

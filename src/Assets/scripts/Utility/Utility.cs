@@ -492,10 +492,10 @@ public class Utility : MonoBehaviour {
 			string[] objArr = objS.Split(objectDivider);
 			if(string.IsNullOrEmpty(objArr[0]) || string.IsNullOrEmpty(objArr[1])) continue;
 			
-			TKey tkParing = parseValue<TKey>(objArr[0]);
-			TValue tvParing = parseValue<TValue>(objArr[1]);
+			TKey tkParsed = parseValue<TKey>(objArr[0]);
+			TValue tvParsed = parseValue<TValue>(objArr[1]);
 			
-			dic.Add(tkParing, tvParing);
+			dic.Add(tkParsed, tvParsed);
 		}
 		
 		return dic;

@@ -159,9 +159,9 @@ public class TutorialBombShootLayer : TutorialLayer
         {
             for (int j = 1; j >= -1; j -= 2)
             {
-                int randomPos = i * j;
-                int checkRow = _horizontal ? _destRow + randomPos : _destRow;
-                int checkCol = !_horizontal ? _destCol + randomPos : _destCol;
+                int offset = i * j;
+                int checkRow = _horizontal ? _destRow + offset : _destRow;
+                int checkCol = !_horizontal ? _destCol + offset : _destCol;
                 Tile tile = tManager.getTile(checkRow, checkCol);
 
                 if (tile == null || tile.getTileType() != ETileType.Normal ||
@@ -171,11 +171,11 @@ public class TutorialBombShootLayer : TutorialLayer
                 if (tile == mTargetTile || tile == mHoldedTile)
                     continue;
 
-                if (randomPos != j && !hORvDic.ContainsKey(j))
+                if (offset != j && !hORvDic.ContainsKey(j))
                     continue;
 
                 tile.addDepth(currentShade.depth);
-                hORvDic.Add(randomPos, tile);
+                hORvDic.Add(offset, tile);
             }
         }
     }
