@@ -219,13 +219,13 @@ public class GameDataManager
 	{
 		foreach(string srcPath in this.fileSrcList)
 		{
-			string xmllString = Utility.loadValue<string>(srcPath);
-			if(xmllString == null || xmllString.Equals(string.Empty))
+			string xmlString = Utility.loadValue<string>(srcPath);
+			if(xmlString == null || xmlString.Equals(string.Empty))
 			{
 				return false;
 			}
 
-			XmlNodeList nodeList = Utility.GetXmlNodeListWithString(xmllString);
+			XmlNodeList nodeList = Utility.GetXmlNodeListWithString(xmlString);
 			try
 			{
 				this.loadData(srcPath, nodeList);
@@ -414,8 +414,7 @@ public class GameDataManager
 
 	private Dictionary<EItemType, ItemMetaData> getTargetDic(EItemKindType _kindType)
 	{
-		Dictionary<EItemType, ItemMetaData> targetDic = (_kindType == EItemKindType.BeforeGame ? this.itemBeforeGameDic : this.itemInGameDic);
-		return targetDic;
+		return (_kindType == EItemKindType.BeforeGame ? this.itemBeforeGameDic : this.itemInGameDic);
 	}
 	private Dictionary<EItemType, ItemMetaData> getTargetDic(EItemType _type)
 	{
@@ -721,8 +720,7 @@ public class GameDataManager
 			return null;
 		}
 
-		MapData data = this.mapDataTable[mapKey];
-		return data;
+		return this.mapDataTable[mapKey];
 	}
 
 	public MapData getMapData(int _index)
@@ -1105,8 +1103,7 @@ public class GameDataManager
 			return null;
 		}
 		
-		MapData data = this.wickedStageMapDataTable[mapKey];
-		return data;
+		return this.wickedStageMapDataTable[mapKey];
 	}
 	
 	public MapData getWickedStageMapData(int _index)
@@ -1134,9 +1131,9 @@ public class GameDataManager
 		
 		MapData curMapData = this.wickedStageMapDataTable[mapKey];
 		
-		return this.getNextWickecStageMapData(curMapData.getIndex());
+		return this.getNextWickedStageMapData(curMapData.getIndex());
 	}
-	public MapData getNextWickecStageMapData(int _index)
+	public MapData getNextWickedStageMapData(int _index)
 	{
 		foreach(MapData mapData in this.wickedStageMapDataTable.Values)
 		{

@@ -29,8 +29,7 @@ public class Mirror : MonoBehaviour
     // 상점에서 갈아낸 개수가 shadowDataID 로 들어옴. 이때 새로운 스프라이트 이름을 반환하게 함.
     public static string shadowSrc(int _count)
     {
-        string _fileName = "hit_" + (_count - 1);
-        return _fileName;
+        return "hit_" + (_count - 1);
     }
 
     public void setCoordData(StCoordData _coord)
@@ -92,7 +91,7 @@ public class Mirror : MonoBehaviour
 
         Vector3 curPos = gameObject.transform.localPosition;
 
-        Vector3 _screenSize = (Vector3) Utility.WindowSize;
+        Vector3 _screenSize = Utility.WindowSize;
         float _xValue = Random.Range(_screenSize.x * -0.075f, _screenSize.x * 0.075f);
         float _yValue = _screenSize.y * -0.2f;
         Vector3 _destination = curPos + new Vector3(_xValue, _yValue, 0);

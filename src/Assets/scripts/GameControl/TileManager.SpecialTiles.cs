@@ -1004,7 +1004,7 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
 				{
 					continue;
 				}
-				effectMgr.ShowBicBombEffect(t.transform.localPosition);
+				effectMgr.ShowBigBombEffect(t.transform.localPosition);
 				if (timeBombManager.attack(t, 1))
 				{
 					removeTileAbsolutely(t, EMovingDirection.Neutral);
