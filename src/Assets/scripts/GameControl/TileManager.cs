@@ -216,10 +216,10 @@ public partial class TileManager : MonoBehaviour, IGameManager, IUserDataManager
         
         if (removed || tile.isTileBombCanShoot(false) || tile.getTileType() == ETileType.DWARF || decayTileRemoving)
         {
-            TileBombSheild sheild = tile.gameObject.GetComponent<TileBombSheild>();
-            if (sheild != null)
+            TileBombSheild shield = tile.gameObject.GetComponent<TileBombSheild>();
+            if (shield != null)
             {
-                sheild.removeShield();
+                shield.removeShield();
                 restoreAbsolutelyRemovedTile(tile);
             }
         }
