@@ -39,7 +39,7 @@ public class PushNotificationManager : SceneSingleton<PushNotificationManager>
 		
 		IOSNotificationDeviceToken deviceToken = e.data as IOSNotificationDeviceToken;
 		
-		Debug.Log ("OnTokenReived");
+		Debug.Log ("OnTokenReceived");
 		Debug.Log (deviceToken.tokenString);
 		ISN_Singleton<IOSNotificationController>.instance.removeEventListener ("device_token_received", OnTokenReceived);
 		push_token = deviceToken.tokenString;
